@@ -1,0 +1,33 @@
+using Sollador.DataSpider.Framework.ExtensionObject;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script;
+using Sollador.DataSpider.WebStudio.Designer.Views.Script;
+using Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent;
+
+namespace Sollador.DataSpider.WebStudio.Designer.Views.Adapter
+{
+    /// <summary>
+    /// Supplies the configuration dialog factory for conditional loop components.
+    /// </summary>
+    class ConditionalLoopModelAdapterFactory : AdapterFactory
+    {
+        internal ConditionalLoopModelAdapterFactory() : base(typeof (ConditionalLoopComponentModel),
+            typeof (ICustomConfigDialogFactory))
+        {
+        }
+
+        /// <summary>
+        /// The cast fails for any object that is not a ConditionalLoopComponentModel; other
+        /// requested types give default(TType).
+        /// </summary>
+        public override TType GetAdapter<TType>(object o)
+        {
+// ReSharper disable once UnusedVariable
+            var model = (ConditionalLoopComponentModel) o;
+            if (typeof (TType).IsAssignableFrom(typeof (ICustomConfigDialogFactory)))
+            {
+                return new ConditionalLoopConfigDialogFactory() as TType;
+            }
+            return default(TType);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows;
+using Sollador.DataSpider.WebStudio.Designer.Views.DataGridView;
+
+namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette
+{
+    /// <summary>
+    /// Implemented by views that accept items dragged from the tool palette.
+    /// </summary>
+    public interface IToolPaletteItemDropTarget
+    {
+        void OnToolPaletteItemDropped(PalletItemDropEventArgs e);
+        void OnToolPaletteItemDragOver(PalletItemDragEventArgs e);
+    }
+}

@@ -1,0 +1,9 @@
+using Sollador.DataSpider.Framework.Services;
+
+namespace Sollador.DataSpider.WebStudio.Services
+{
+    public interface ILoginPageConfigService : IService
+    {
+        string GetProperty(string name);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Calendar
+{
+    public enum CalendarConfigDialogResult
+    {
+        OK,
+        Cancel
+    }
+}

@@ -1,0 +1,10 @@
+namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Environment
+{
+    public enum CommandKey
+    {
+        Add,
+        Edit,
+        Delete,
+        Reload
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Windows.Controls;
+
+namespace Sollador.DataSpider.WebStudio.Views.Controls
+{
+    /// <summary>
+    /// A read-only TabItem view over a model collection; every mutating ICollection member throws
+    /// NotSupportedException.
+    /// </summary>
+    public class ObservableTabItemCollection<TModel, TModelCollection> : ICollection<TabItem>, INotifyCollectionChanged where TModelCollection : ICollection<TModel>, INotifyCollectionChanged
+    {
+        private readonly TModelCollection models;
+        private readonly ObservableCollection<TabItem> tabItems;
+        private readonly Func<TModel, TabItem> converter;
+
+        /// <summary>
+        /// An empty handler is attached up front so raising the event never needs a null check.
+        /// </summary>
+        public event NotifyCollectionChangedEventHandler CollectionChanged = (sender, e) => { };
+
+        /// <summary>
+        /// Re-raises changes of the inner TabItem collection with this wrapper as the sender.
+        /// </summary>
+        private void OnTabItemCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            CollectionChanged(this, e);
+        }
+
+        #region ICollection<TabItem> Members
+
+        public void Add(TabItem item)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Clear()
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool Contains(TabItem item)
+        {
+            return tabItems.Contains(item);
+        }
+
+        public void CopyTo(TabItem[] array, int arrayIndex)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int Count
+        {
+            get { return tabItems.Count; }
+        }
+
+        /// <summary>
+        /// Callers must check this before adding or removing, because Add, Clear, Remove and CopyTo
+        /// throw.
+        /// </summary>
+        public bool IsReadOnly
+        {
+            get { return true; }
+        }
+
+        public bool Remove(TabItem item)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
+
+        #region IEnumerable<TabItem> Members
+
+        /// <summary>
+        /// Yields one item at a time so callers never get the inner ObservableCollection itself.
+        /// </summary>
+        public IEnumerator<TabItem> GetEnumerator()
+        {
+            foreach (var item in tabItems)
+            {
+                yield return item;
+            }
+        }
+
+        #endregion
+
+        #region IEnumerable Members
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+namespace Sollador.DataSpider.WebStudio.Views.Explorer.Property
+{
+    using System.Windows.Controls;
+
+    public partial class GeneralInfoPanel : UserControl
+    {
+        /// <summary>
+        /// Generated code; the layout lives in the XAML.
+        /// </summary>
+        public GeneralInfoPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Sollador.DataSpider.WebStudio.Views
+{
+    public enum LogoutOverlayResult
+    {
+        OK,
+        Cancel
+    }
+}
