@@ -2,16 +2,34 @@ using System;
 
 namespace Sollador.DataSpider.Framework.DataObjects
 {
+    /// <summary>
+    /// Handler for the events of a ContainerModel whose children are plain DataModels.
+    /// </summary>
+    public delegate void ContainerModelHandler(object sender, ContainerModelEventArgs args);
+
     public class ContainerModel : ContainerModel<DataModel>
     {
         public ContainerModel()
             : base()
         {
+            this.ForwardChildEvents();
         }
 
         public ContainerModel(string id)
             : base(id)
         {
+            this.ForwardChildEvents();
+        }
+
+        /// <summary>
+        /// The base class raises its generic events; each is passed on to the event of the same
+        /// name here.
+        /// </summary>
+        private void ForwardChildEvents()
+        {
+            base.ChildModelAdded += (s, a) => this.childModelAdded(s, new ContainerModelEventArgs(a.Operation, a.Target, a.Index));
+            base.ChildModelRemoved += (s, a) => this.childModelRemoved(s, new ContainerModelEventArgs(a.Operation, a.Target, a.Index));
+            base.ChildModelMoved += (s, a) => this.childModelMoved(s, new ContainerModelEventArgs(a.Operation, a.Target, a.Index));
         }
 
         public override void OnDispose()

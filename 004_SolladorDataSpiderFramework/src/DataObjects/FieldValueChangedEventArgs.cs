@@ -4,7 +4,7 @@ namespace Sollador.DataSpider.Framework.DataObjects {
 	/// <summary>
 	/// Old and new values are kept as object so one handler type serves every field type.
 	/// </summary>
-	public sealed class FieldValueChangedEventArgs : EventArgs {
+	public class FieldValueChangedEventArgs : EventArgs {
 		private readonly string name;
 		private readonly object oldValue;
 		private readonly object newValue;

@@ -9,7 +9,7 @@ namespace Sollador.DataSpider.Framework.ExtensionObject
         /// <summary>
         /// Both arguments are checked for null. The array is stored as given, not copied.
         /// </summary>
-        protected AdapterFactory(Type supportedObjectType, Type[] supportedAdapterTypes)
+        protected AdapterFactory(Type supportedObjectType, params Type[] supportedAdapterTypes)
         {
             Assert.NotNull(supportedObjectType, "SupportedObjectType");
             Assert.NotNull(supportedAdapterTypes, "SupportedAdapterTypes");

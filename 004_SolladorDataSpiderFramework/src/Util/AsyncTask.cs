@@ -30,7 +30,7 @@ namespace Sollador.DataSpider.Framework.Util
     {
       var hasError = false;
 
-      Deployment.Current.Dispatcher.BeginInvoke(() =>
+      ThreadUtil.InvokeInMainThread(() =>
       {
         try
         {

@@ -7,6 +7,23 @@ using System.Windows.Controls;
 namespace Sollador.DataSpider.Framework.Util
 {
     /// <summary>
+    /// Shows or records the notifications that UserNotification forwards.
+    /// </summary>
+    public interface MessageHandler
+    {
+        void Message(string title, string message);
+        void Message(string title, string message, string detail);
+        void Message(string title, string message, string detail, string linkText, Action hyperLinkClick);
+        void Warning(string title, string message);
+        void Warning(string title, string message, string detail);
+        void Error(Exception e);
+        void Error(string message);
+        void Error(string title, string message, string detail);
+        void Alert(string message, Exception e);
+        void Alert(string message, string detail);
+    }
+
+    /// <summary>
     /// Static facade that forwards every notification to a replaceable handler. By default that
     /// handler is ConsoleMessageHandler.
     /// </summary>
