@@ -9,7 +9,7 @@ namespace System.Windows
             Handled = handled;
         }
 
-        public Exception ExceptionObject { get; set; }
+        public Exception ExceptionObject { get; private set; }
 
         public bool Handled { get; set; }
     }

@@ -14,9 +14,9 @@ namespace System.Windows.Browser
             TagName = tagName.ToLowerInvariant();
         }
 
-        public string TagName { get; private set; }
+        internal string TagName { get; private set; }
 
-        public HtmlElement Parent { get; private set; }
+        internal HtmlElement Parent { get; private set; }
 
         public string Id
         {
@@ -34,7 +34,7 @@ namespace System.Windows.Browser
             attributes[name] = value;
         }
 
-        public string GetAttribute(string name)
+        internal string GetAttribute(string name)
         {
             string value;
             return attributes.TryGetValue(name, out value) ? value : null;

@@ -13,14 +13,14 @@ namespace System.Windows.Browser
             properties[name] = value;
         }
 
-        public object GetProperty(string name)
+        internal object GetProperty(string name)
         {
             object value;
             return properties.TryGetValue(name, out value) ? value : null;
         }
 
         /// <summary>Calls the object as a script function; the desktop has no script engine to run it.</summary>
-        public virtual object InvokeSelf(params object[] args)
+        public object InvokeSelf(params object[] args)
         {
             throw new InvalidOperationException("No script engine hosts this application: a script function can't be called.");
         }

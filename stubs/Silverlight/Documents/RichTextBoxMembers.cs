@@ -1,21 +1,10 @@
 // Stands in for the Silverlight runtime: RichTextBox.Blocks, which WPF keeps in RichTextBox.Document.Blocks.
 using System.Linq;
 using System.Windows.Controls;
+using System.Windows.Documents;
 
 namespace System.Windows.Documents
 {
-    public static class RichTextBoxBlocksExtensions
-    {
-        extension(RichTextBox richTextBox)
-        {
-            /// <summary>The blocks of the box's document, with the list access the callers use.</summary>
-            public RichTextBoxBlocks Blocks
-            {
-                get { return new RichTextBoxBlocks(richTextBox.Document.Blocks); }
-            }
-        }
-    }
-
     /// <summary>A RichTextBox's blocks (WPF's BlockCollection) with the index access Silverlight gives.</summary>
     public sealed class RichTextBoxBlocks
     {
@@ -55,6 +44,18 @@ namespace System.Windows.Documents
         public void RemoveAt(int index)
         {
             blocks.Remove(blocks.ElementAt(index));
+        }
+    }
+}
+
+public static class SilverlightRichTextBoxMembers
+{
+    extension(RichTextBox richTextBox)
+    {
+        /// <summary>The blocks of the box's document, with the list access the callers use.</summary>
+        public RichTextBoxBlocks Blocks
+        {
+            get { return new RichTextBoxBlocks(richTextBox.Document.Blocks); }
         }
     }
 }
