@@ -1,0 +1,11 @@
+// Stands in for Infragistics' StartupPosition: where a XamDialogWindow first appears in its container.
+namespace Infragistics.Controls.Interactions
+{
+    public enum StartupPosition
+    {
+        Center,
+        CenterOwner,
+        CenterScreen,
+        Manual
+    }
+}
