@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Infragistics.AutomationPeers;
 using Infragistics.Controls.Layouts.Primitives;
-using Infragistics.Controls.Layouts.Services;
 using System.Windows.Automation.Peers;
 using System.ComponentModel;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using System.Windows.Markup;
 
 using Infragistics.Controls.Layouts.Primitives;
 using System.Collections.Specialized;
-using Infragistics.Controls.Primitives;
 namespace Infragistics.Controls.Layouts
 {
 	using Infragistics.Controls.Layouts;
@@ -90,11 +89,11 @@ namespace Infragistics.Controls.Layouts
         {
             get
             {
-                return (Orientation)this.GetValue(SplitPane.OrientationProperty);
+                return (Orientation)this.GetValue(OrientationProperty);
             }
             set
             {
-                this.SetValue(SplitPane.OrientationProperty, value);
+                this.SetValue(OrientationProperty, value);
             }
         }
 

@@ -296,11 +296,11 @@ namespace Infragistics.Controls.Layouts
                         {
                             // Each pane records its current state before being hosted, docked or
                             // floating depending on how this group is resolved.
-                            pane.BackupPane(Primitives.PaneState.Dock);
+                            pane.BackupPane(PaneState.Dock);
                         }
                         else
                         {
-                            pane.BackupPane(Primitives.PaneState.Float);
+                            pane.BackupPane(PaneState.Float);
                         }
                         if (pane.CanPaneBeAddedToContainer)
                         {
@@ -353,7 +353,7 @@ namespace Infragistics.Controls.Layouts
 
                     foreach (var pane in this.Panes)
                     {
-                        pane.BackupPane(Primitives.PaneState.DockAsTabbedDocument);
+                        pane.BackupPane(PaneState.DockAsTabbedDocument);
 
                         if (pane.CanPaneBeAddedToContainer)
                         {

@@ -524,7 +524,7 @@ namespace Infragistics.Controls.Layouts
 			{
 				foreach ( ContentPane pane in this.UnpinnedPanes )
 				{
-					if ( pane.FlyoutState == UnpinnedFlyoutState.Opened )
+					if ( pane.FlyoutState == UnpinnedFlyoutState.Shown )
 						return pane;
 				}
 

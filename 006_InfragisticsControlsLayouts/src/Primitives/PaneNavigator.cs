@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Infragistics.Windows.Controls;
 using System.Collections.ObjectModel;
 using Infragistics.Controls.Menus.Primitives;
 using System.ComponentModel;

@@ -420,7 +420,7 @@ namespace Infragistics.Controls.Layouts.Primitives
         {
 			// With any other hover action, entering a tab does nothing and only a click or the
 			// menu opens a flyout.
-			if (this.XamDockManager.UnpinnedTabHoverAction == UnpinnedTabHoverAction.OpenOnHover)
+			if (this.XamDockManager.UnpinnedTabHoverAction == UnpinnedTabHoverAction.Flyout)
 			{
                 UnpinnedPaneHeader header = (UnpinnedPaneHeader)sender;
                 

@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 #else
-using System.Windows.Forms;
 #endif
 
 namespace Infragistics.Controls.Lists

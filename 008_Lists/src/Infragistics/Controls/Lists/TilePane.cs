@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Infragistics.Collections;
 using System.Windows.Automation.Peers;
-using Infragistics.Controls.Primitives;
 using System.Windows.Interop;
 using Infragistics.Controls.Lists.Primitives;
 using System.Runtime.CompilerServices;
@@ -1198,13 +1197,14 @@ namespace Infragistics.Controls.Lists
             switch(this.CommandType)
             {
                 case TilePaneCommand.Maximize:
+                case TilePaneCommand.ToggleTileState:
                     return new MaximizeCommand();
 
                 case TilePaneCommand.Restore:
                     return new RestoreCommand();
             }
-            // ToggleTileState resolves to no command here. For that type, the Parameter only sets
-            // the mode read by MaximizeCommand.
+            // ToggleTileState resolves to the maximize command, which reads the mode its Parameter
+            // set.
             return null;
         }
         #endregion

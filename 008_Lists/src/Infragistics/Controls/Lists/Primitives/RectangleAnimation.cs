@@ -5,7 +5,7 @@ using System.Windows.Controls;
 
 namespace Infragistics.Controls.Lists.Primitives
 {
-    public class RectangleAnimation : DependencyObject
+    public class RectangleAnimation : ContentElement
     {
         private PointAnimation _positionAnimation;
         private DoubleAnimation _widthAnimation;

@@ -4,7 +4,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Infragistics.Collections;
 using System.Windows.Automation.Peers;
-using Infragistics.Controls.Primitives;
 using System.Windows.Interop;
 using Infragistics.Controls.Lists.Primitives;
 using System.Runtime.CompilerServices;
