@@ -20,7 +20,6 @@ using Sollador.DataSpider.WebStudio.Models.Trigger;
 using Sollador.DataSpider.WebStudio.Models.Version;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models
 {
@@ -207,7 +206,7 @@ namespace Sollador.DataSpider.WebStudio.Models
 		{
 			loginSequence.Execute(delegate(LoginResult result, StudioContext newContext)
 			{
-				if (result.Status == LoginResult.StatusType.Success)
+				if (result.Status == LoginStatus.Success)
 				{
 					loginUser = newContext.loginUser;
 					isRepositoryAvailable = newContext.isRepositoryAvailable;

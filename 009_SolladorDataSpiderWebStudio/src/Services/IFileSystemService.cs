@@ -3,10 +3,8 @@ using System.IO;
 using System.Windows;
 
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Models.Data;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
 using Sollador.DataSpider.Framework.Services;
-using Sollador.DataSpider.WebStudio.Services.StateMachine;
 
 namespace Sollador.DataSpider.WebStudio.Services
 {

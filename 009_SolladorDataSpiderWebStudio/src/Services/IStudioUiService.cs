@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 
-using Sollador.DataSpider.Util;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Views;

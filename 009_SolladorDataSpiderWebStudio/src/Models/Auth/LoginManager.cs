@@ -73,7 +73,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Auth
 					}
 					Param userParam = result.GetParam("user");
 					DSUser dSUser = AuthUtil.ToDSUser(userParam);
-					callback(new LoginResult(LoginStatus.Authenticated), dSUser);
+					callback(new LoginResult(LoginStatus.Success), dSUser);
 				}
 			}, false, false);
 		}

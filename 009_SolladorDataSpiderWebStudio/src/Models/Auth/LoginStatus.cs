@@ -8,7 +8,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Auth
         /// <summary>
         /// The login was successful.
         /// </summary>
-        Authenticated         = 0,
+        Success         = 0,
         /// <summary>
         /// The login failed.
         /// </summary>

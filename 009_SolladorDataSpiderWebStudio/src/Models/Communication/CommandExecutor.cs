@@ -138,6 +138,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
             public void SendRequest(Action gotResponse) {
                 WebClient webClient = new WebClient();
                 webClient.Encoding = Encoding.UTF8;
+                webClient.BaseAddress = CommandUtil.BaseAddress;
                 webClient.Headers["X-Client-Type"] = CommandUtil.XClientType;
 
                 switch (type) {

@@ -24,6 +24,13 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
         public static readonly string XClientType = "Studio for Web";
 
         /// <summary>
+        /// The server address that the relative URIs of the commands and resources resolve
+        /// against, as Silverlight resolved them against the server the client came from. The
+        /// program's start sets it; every WebClient of the models takes it as its BaseAddress.
+        /// </summary>
+        public static string BaseAddress { get; set; }
+
+        /// <summary>
         /// 現在進行中のCommandLink処理が終了した後でactionを呼び出す。
         /// 
         /// 重要: アクションは別スレッド(WebClientのスレッド)で実行されることがある。
@@ -123,6 +130,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
 
             WebClient webClient = new WebClient();
             webClient.Encoding = Encoding.UTF8;
+            webClient.BaseAddress = CommandUtil.BaseAddress;
             webClient.Headers["X-Client-Type"] = CommandUtil.XClientType;
             webClient.Headers["content-type"] = "text/xml";
             webClient.UploadStringCompleted += (o, a) => {

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.Config {
     /// <summary>

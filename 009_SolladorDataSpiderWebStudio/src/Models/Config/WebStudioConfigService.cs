@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.Config {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.Crypto {
     /// <summary>

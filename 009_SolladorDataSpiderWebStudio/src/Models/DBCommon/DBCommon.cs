@@ -766,7 +766,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
         /// </summary>
         public void OpenDirectoryChooser()
         {
-            Sollador.DataSpider.WebStudio.Models.FileSystem.FileSystemType fileSystemType = IsServerLocal ? Models.FileSystem.FileSystemType.Local : Models.FileSystem.FileSystemType.Server;
+            Sollador.DataSpider.WebStudio.Models.FileSystem.FileSystemType fileSystemType = IsServerLocal ? Models.FileSystem.FileSystemType.ServerLocal : Models.FileSystem.FileSystemType.DataSpider;
             Controls.DirectoryChooser.DirectoryChooserDialog chooser =
                 new Controls.DirectoryChooser.DirectoryChooserDialog(this.PathTextBox.Text.Trim(), fileSystemType);
 
@@ -781,7 +781,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
         /// <param name="e">The <see cref="Sollador.DataSpider.WebStudio.Views.Controls.DirectoryChooser.DirectoryChooserDialogClosedEventArgs"/> instance containing the event data.</param>
         private void directoryChooser_Closed(object sender, Controls.DirectoryChooser.DirectoryChooserDialogClosedEventArgs e)
         {
-            if (e.Result == DialogResult.OK)
+            if (e.Result == Controls.DirectoryChooser.DirectoryChooserDialogResult.OK)
             {
                 this.PathTextBox.Text = e.Path;
             }
@@ -798,7 +798,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
                 path = new Models.FileSystem.FilePath(path).ParentAbsolutePath;
             }
 
-            Sollador.DataSpider.WebStudio.Models.FileSystem.FileSystemType fileSystemType = IsServerLocal ? Models.FileSystem.FileSystemType.Local : Models.FileSystem.FileSystemType.Server;
+            Sollador.DataSpider.WebStudio.Models.FileSystem.FileSystemType fileSystemType = IsServerLocal ? Models.FileSystem.FileSystemType.ServerLocal : Models.FileSystem.FileSystemType.DataSpider;
             Controls.FileChooser.FileChooserDialog chooser = new Controls.FileChooser.FileChooserDialog(path, fileSystemType);
             chooser.AddFilter(new Controls.FileChooser.FileFilter(FileExtensions, FileDescription));
             chooser.Closed += new EventHandler<Controls.FileChooser.FileChooserDialogClosedEventArgs>(fileChooser_Closed);
@@ -812,7 +812,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
         /// <param name="e">The <see cref="Sollador.DataSpider.WebStudio.Views.Controls.FileChooser.FileChooserDialogClosedEventArgs"/> instance containing the event data.</param>
         private void fileChooser_Closed(object sender, Controls.FileChooser.FileChooserDialogClosedEventArgs e)
         {
-            if (e.Result == DialogResult.OK)
+            if (e.Result == Controls.FileChooser.FileChooserDialogResult.OK)
             {
                 this.PathTextBox.Text = e.Path;
             }

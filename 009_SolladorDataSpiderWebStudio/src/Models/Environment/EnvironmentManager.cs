@@ -1,5 +1,4 @@
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using System;
 using System.Collections.Generic;
 

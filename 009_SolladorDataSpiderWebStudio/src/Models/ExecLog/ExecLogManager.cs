@@ -6,8 +6,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Util;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.ExecLog {
 	/// <summary>
@@ -243,7 +241,7 @@ namespace Sollador.DataSpider.WebStudio.Models.ExecLog {
 		private static void DownloadTextLog(TextLogDownloadContext context) {
 			// A fresh client per download, resolving the relative URL against the application's
 			// base address.
-			var webClient = new WebClient {Encoding = Encoding.UTF8};
+			var webClient = new WebClient {BaseAddress = CommandUtil.BaseAddress, Encoding = Encoding.UTF8};
 			webClient.OpenReadCompleted += (o, e) => {
 				if (e.Error == null) {
 					if (context.SuccessCallback != null) {

@@ -179,7 +179,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FTPServer
                 bool isStopped = Boolean.Parse(param["isStopped"]);
                 // Writes the field directly, so ServerStatusChanged is not raised for a plain
                 // status query.
-                serverStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Running;
+                serverStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Started;
                 if (callback != null)
                 {
                     callback(serverStatus);
@@ -206,7 +206,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FTPServer
                 {
                     Param param = response.Results[0].GetParam("serverStatus");
                     bool isStopped = Boolean.Parse(param["isStopped"]);
-                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Running;
+                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Started;
                 }
 
                 if (callback != null)
@@ -232,7 +232,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FTPServer
                 {
                     Param param = response.Results[0].GetParam("serverStatus");
                     bool isStopped = Boolean.Parse(param["isStopped"]);
-                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Running;
+                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Started;
                 }
 
                 if (callback != null)
@@ -259,7 +259,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FTPServer
                 {
                     Param param = response.Results[0].GetParam("serverStatus");
                     bool isStopped = Boolean.Parse(param["isStopped"]);
-                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Running;
+                    this.ServerStatus = isStopped ? ServerStatus.Stopped : ServerStatus.Started;
                 }
 
                 if (callback != null)

@@ -1,6 +1,4 @@
 using System;
-using Sollador.DataSpider.WebStudio.Models.FileSystem.Ref;
-using DS_Models = Sollador.DataSpider.Service.Remoting.WSClient.Models;
 
 namespace Sollador.DataSpider.WebStudio.Models.FileSystem
 {

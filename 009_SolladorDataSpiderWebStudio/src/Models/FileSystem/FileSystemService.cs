@@ -355,6 +355,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FileSystem
         {
             WebClient client = new WebClient
             {
+                BaseAddress = CommandUtil.BaseAddress,
                 Encoding = Encoding.UTF8
             };
             // Read errors are thrown from the completion handler; the callback only ever receives
@@ -392,6 +393,7 @@ namespace Sollador.DataSpider.WebStudio.Models.FileSystem
             }
             WebClient client = new WebClient
             {
+                BaseAddress = CommandUtil.BaseAddress,
                 Encoding = Encoding.UTF8
             };
             // Errors here are thrown on the completion callback rather than passed to
@@ -406,15 +408,9 @@ namespace Sollador.DataSpider.WebStudio.Models.FileSystem
                 {
                     openCallback(new OpenWriteContext(id, e.Result));
                 }
-            };
-            // Fires only after the caller closes the stream handed to openCallback, so
-            // closeCallback runs once the upload body has been sent.
-            client.WriteStreamClosed += delegate(object s, WriteStreamClosedEventArgs e) {
-                if (e.Error != null)
-                {
-                    throw new WebStudioException(e.Error.Message, e.Error);
-                }
 
+                // Closing the stream sends the upload body and throws if that fails; openCallback
+                // closes it before returning, so closeCallback runs once the body has been sent.
                 if (closeCallback != null)
                 {
                     closeCallback();

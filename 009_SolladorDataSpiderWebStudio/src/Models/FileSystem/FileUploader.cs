@@ -1,6 +1,4 @@
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Tools;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using System;
 using System.IO;
 

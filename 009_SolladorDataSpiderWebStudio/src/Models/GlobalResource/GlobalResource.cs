@@ -48,14 +48,14 @@ namespace Sollador.DataSpider.WebStudio.Models.GlobalResource
         private readonly List<Property> propertyList = new List<Property>();
         #endregion Constants
         /// <summary>
-        /// Registers the base fields with defaults of empty text, zero or PoolType.None. Property
+        /// Registers the base fields with defaults of empty text, zero or PoolType.Disabled. Property
         /// fields are added later by AddProperty.
         /// </summary>
         protected override void Initialize()
         {
             AddField(new StringField(NAME, string.Empty));
             AddField(new StringField(TYPE, string.Empty));
-            AddField(new IntField(POOL_TYPE, (int)PoolType.None));
+            AddField(new IntField(POOL_TYPE, (int)PoolType.Disabled));
             AddField(new IntField(CURRENT_LOAD, 0));
             AddField(new IntField(PASSIVE_SIZE, 0));
             AddField(new StringField(MODULE_NAME, string.Empty));

@@ -4,8 +4,6 @@ using System.Linq;
 
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Services;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Common.Models;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Common;

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.DataObjects.Validations;
 
 namespace Sollador.DataSpider.WebStudio.Models.GlobalSchema
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Sollador.DataSpider.Framework.Services;
-using Sollador.DataSpider.WebStudio.Common.Models;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.GlobalSchema
 {

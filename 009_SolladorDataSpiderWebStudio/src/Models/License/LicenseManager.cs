@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.License {
     /// <summary>

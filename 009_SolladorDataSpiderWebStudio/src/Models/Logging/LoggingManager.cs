@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.Properties;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.Logging {
     /// <summary>

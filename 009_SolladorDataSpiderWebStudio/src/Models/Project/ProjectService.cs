@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Logging;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.Framework.Services;
 
@@ -12,7 +11,6 @@ using Sollador.DataSpider.WebStudio.Resources;
 
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Auth = Sollador.DataSpider.WebStudio.Models.Auth;
-using Sollador.DataSpider.WebStudio.Models.Shell;
 
 namespace Sollador.DataSpider.WebStudio.Models.Project
 {

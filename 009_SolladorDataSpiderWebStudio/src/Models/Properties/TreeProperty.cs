@@ -4,7 +4,6 @@ using System.Linq;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Util;
 
 namespace Sollador.DataSpider.WebStudio.Models.Properties
 {

@@ -55,7 +55,7 @@ namespace Sollador.DataSpider.WebStudio.Models.PropertyConstraints
             {
                 // The group is visible when at least one field is visible; every constraint must
                 // have a boolean "visible" entry or the cast fails.
-                return ConfigElementFields.Filter((field) => (bool)field.FieldConstraint["visible"]).Length > 0;
+                return ConfigElementFields.Filter((@field) => (bool)@field.FieldConstraint["visible"]).Length > 0;
             }
         }
 

@@ -90,9 +90,9 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
             this.field        = field;
             this.sqlStatement = sqlStatement;
             this.wizardResult = new SQLWizardResult(string.Empty, string.Empty);
-            // Only an exact empty string opens the visual editor. Any other text, including null,
-            // opens the direct editor.
-            this.sqlEditMode  = (sqlStatement == string.Empty) ? EditMode.Visual : EditMode.Direct;
+            // Only an exact empty string starts a new statement (Add). Any other text, including
+            // null, is edited (Edit).
+            this.sqlEditMode  = (sqlStatement == string.Empty) ? EditMode.Add : EditMode.Edit;
             
             // SQLガイドを起動したタイミングで, DB接続を取得し, JOIN条件をWHERE句にjoinする必要があるかを取得する．
             DBConnection.GetDataBaseName(field, delegate(string str) {

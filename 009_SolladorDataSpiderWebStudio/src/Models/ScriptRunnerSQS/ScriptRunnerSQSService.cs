@@ -5,7 +5,6 @@ using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Param = Sollador.DataSpider.WebStudio.Models.Communication.Param;
 
 namespace Sollador.DataSpider.WebStudio.Models.ScriptRunnerSQS

@@ -1,6 +1,5 @@
 using System;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Extensions;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 
 namespace Sollador.DataSpider.WebStudio.Models.Server

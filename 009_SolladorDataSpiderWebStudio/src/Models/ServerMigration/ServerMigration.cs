@@ -1,8 +1,6 @@
 using System;
-using Sollador.DataSpider.WebStudio.Controls.ExportUsers;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Models.ServerMigration
 {

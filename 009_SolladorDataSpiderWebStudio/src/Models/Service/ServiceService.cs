@@ -3,18 +3,9 @@ using System.IO;
 using System.Collections.Generic;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Common.Util;
 using Sollador.DataSpider.WebStudio.Views;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Views.Project;
-using Sollador.DataSpider.WebStudio.Views.Project.Service;
-using Sollador.DataSpider.WebStudio.Views.Code;
-using Sollador.DataSpider.WebStudio.Models.Tree;
-using Sollador.DataSpider.WebStudio.Modules.Agent;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.Framework.Services;
-using Sollador.DataSpider.WebStudio.Common.UI;
-using Sollador.DataSpider.WebStudio.Models.Security;
 using Sollador.DataSpider.WebStudio.Models.Project;
 
 namespace Sollador.DataSpider.WebStudio.Models.Service

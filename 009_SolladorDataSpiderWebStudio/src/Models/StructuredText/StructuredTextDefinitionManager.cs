@@ -28,7 +28,7 @@ namespace Sollador.DataSpider.WebStudio.Models.StructuredText
 			Request request = Request.CreateCommand("import").Param("type", type.ToTypeString()).Param("operation", operation.ToOperationString())
 				.Param("path", path)
 				.Request;
-			Views.Studio.StudioContext.PostCommandAsync("structuredTextDefinitionManager", request, delegate(Response response)
+			StudioContext.PostCommandAsync("structuredTextDefinitionManager", request, delegate(Response response)
 			{
 				// Only the first result is read; each "property" parameter becomes a field keyed
 				// by its "key" attribute.
@@ -53,7 +53,7 @@ namespace Sollador.DataSpider.WebStudio.Models.StructuredText
 			{
 				requestBuilder.Param("property", property.TypedValue).Attr("key", property.Name);
 			}
-			Views.Studio.StudioContext.PostCommandAsync("structuredTextDefinitionManager", requestBuilder.Request, delegate(Response response)
+			StudioContext.PostCommandAsync("structuredTextDefinitionManager", requestBuilder.Request, delegate(Response response)
 			{
 				if (callback != null)
 				{

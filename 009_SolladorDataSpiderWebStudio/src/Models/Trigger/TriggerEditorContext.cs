@@ -1,9 +1,8 @@
 using System;
-using Sollador.DataSpider.WebStudio.Models.System;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.Framework.Assertion;
 
 namespace Sollador.DataSpider.WebStudio.Models.Trigger

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.Wizard;
-using Sollador.DataSpider.WebStudio.Views.Controls.Helps;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.System;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.Schema;
-using Sollador.DataSpider.WebStudio.Views.Studio;
-using Sollador.DataSpider.WebStudio.Views.Wizard;
 
 namespace Sollador.DataSpider.WebStudio.Models.Trigger
 {

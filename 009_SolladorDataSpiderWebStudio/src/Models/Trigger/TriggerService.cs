@@ -8,7 +8,6 @@ using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using System.Reflection;
 
 namespace Sollador.DataSpider.WebStudio.Models.Trigger

@@ -1,5 +1,4 @@
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Views.Controls.Helps;
 
 namespace Sollador.DataSpider.WebStudio.Models.Trigger
 {

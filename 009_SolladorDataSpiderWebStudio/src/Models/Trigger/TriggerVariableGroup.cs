@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Views.Controls.Helps;
 
 namespace Sollador.DataSpider.WebStudio.Models.Trigger
 {

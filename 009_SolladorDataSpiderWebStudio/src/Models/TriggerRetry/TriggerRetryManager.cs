@@ -2,7 +2,6 @@ using Sollador.DataSpider.WebStudio.Models.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 namespace Sollador.DataSpider.WebStudio.Models.TriggerRetry
 {
 

@@ -1,4 +1,4 @@
-namespace Sollador.TalreRen.WebStudio.Resources.ControlPanel.Tools.Environment {
+namespace Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.Environment {
     using System;
     
     
@@ -28,7 +28,7 @@ namespace Sollador.TalreRen.WebStudio.Resources.ControlPanel.Tools.Environment {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Sollador.TalreRen.WebStudio.Resources.ControlPanel.Tools.Environment.EnvironmentS" +
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.Environment.EnvironmentS" +
                             "trings", typeof(EnvironmentStrings).Assembly);
                     resourceMan = temp;
                 }

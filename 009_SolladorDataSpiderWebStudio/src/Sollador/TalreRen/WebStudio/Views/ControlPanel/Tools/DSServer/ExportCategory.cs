@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Sollador.TalreRen.Framework.Assertion;
+using Sollador.DataSpider.Framework.Assertion;
 
-namespace Sollador.TalreRen.WebStudio.Views.ControlPanel.Tools.DSServer
+namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {
     /// <summary>
     /// A node in the export selection tree. Its tri-state check mark is true or false when all

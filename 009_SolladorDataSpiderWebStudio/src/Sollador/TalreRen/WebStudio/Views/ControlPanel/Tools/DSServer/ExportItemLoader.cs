@@ -1,23 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sollador.TalreRen.Framework.Assertion;
-using Sollador.TalreRen.WebStudio.Models;
-using Sollador.TalreRen.WebStudio.Services;
-using Sollador.TalreRen.Framework.Util;
-using Sollador.TalreRen.WebStudio.Models.Calendar;
-using Sollador.TalreRen.WebStudio.Models.Project;
-using Sollador.TalreRen.WebStudio.Models.Logging;
-using Sollador.TalreRen.WebStudio.Models.FileSystem;
-using Sollador.TalreRen.WebStudio.Resources.ControlPanel.Tools.DSServer;
-using Sollador.TalreRen.WebStudio.Models.GlobalResource;
-using Sollador.TalreRen.WebStudio.Models.Environment;
-using Sollador.TalreRen.WebStudio.Services.Security;
-using Sollador.TalreRen.WebStudio.Models.Trigger;
-using Sollador.TalreRen.WebStudio.Models.GlobalSchema;
+using Sollador.DataSpider.Framework.Assertion;
+using Sollador.DataSpider.WebStudio.Models;
+using Sollador.DataSpider.WebStudio.Services;
+using Sollador.DataSpider.Framework.Util;
+using Sollador.DataSpider.WebStudio.Models.Calendar;
+using Sollador.DataSpider.WebStudio.Models.Project;
+using Sollador.DataSpider.WebStudio.Models.Logging;
+using Sollador.DataSpider.WebStudio.Models.FileSystem;
+using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.DSServer;
+using Sollador.DataSpider.WebStudio.Models.GlobalResource;
+using Sollador.DataSpider.WebStudio.Models.Environment;
+using Sollador.DataSpider.WebStudio.Models.Trigger;
+using Sollador.DataSpider.WebStudio.Models.GlobalSchema;
 
-namespace Sollador.TalreRen.WebStudio.Views.ControlPanel.Tools.DSServer
+namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {
+    // Inside Views.ControlPanel.Tools these names are also tool namespaces.
+    using Logger = Sollador.DataSpider.WebStudio.Models.Logging.Logger;
+    using Mount = Sollador.DataSpider.WebStudio.Models.FileSystem.Mount;
+    using GlobalSchema = Sollador.DataSpider.WebStudio.Models.GlobalSchema.GlobalSchema;
+
     /// <summary>
     /// Fills the fixed set of categories from several services. Done fires once every category has
     /// counted down once.

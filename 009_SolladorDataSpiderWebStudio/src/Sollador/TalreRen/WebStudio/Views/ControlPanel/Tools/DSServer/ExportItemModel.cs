@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel;
-using Sollador.TalreRen.WebStudio.Services;
-using Sollador.TalreRen.WebStudio.Controls;
-using Sollador.TalreRen.Framework.Assertion;
-using Sollador.TalreRen.Framework.Util;
-using Sollador.TalreRen.WebStudio.Models.Project;
+using Sollador.DataSpider.WebStudio.Services;
+using Sollador.DataSpider.Framework.Assertion;
+using Sollador.DataSpider.Framework.Util;
+using Sollador.DataSpider.WebStudio.Models.Project;
 
-namespace Sollador.TalreRen.WebStudio.Views.ControlPanel.Tools.DSServer
+namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {
     /// <summary>
     /// A leaf of the export tree. Items start checked, which matches the categories' initial true.
