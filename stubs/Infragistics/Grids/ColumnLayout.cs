@@ -24,7 +24,7 @@ namespace Infragistics.Controls.Grids
 
         public string TargetTypeName { get; set; }
 
-        public ColumnCollection Columns { get; private set; }
+        public ColumnCollection Columns { get; }
 
         internal XamGrid Grid { get; set; }
     }
@@ -55,7 +55,7 @@ namespace Infragistics.Controls.Grids
         /// <summary>The name of the property that holds the child items.</summary>
         public string Key { get; private set; }
 
-        public RowCollection Rows { get; private set; }
+        public RowCollection Rows { get; }
     }
 
     public class ChildBandCollection : ReadOnlyCollection<ChildBand>

@@ -30,9 +30,9 @@ namespace Infragistics.Controls.Grids
             set { SetValue(CellClickActionProperty, value); }
         }
 
-        public SelectedRowsCollection SelectedRows { get; private set; }
+        public SelectedRowsCollection SelectedRows { get; }
 
-        public SelectedCellsCollection SelectedCells { get; private set; }
+        public SelectedCellsCollection SelectedCells { get; }
     }
 
     public class EditingSettings : DependencyObject

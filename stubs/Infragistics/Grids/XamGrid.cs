@@ -137,13 +137,13 @@ namespace Infragistics.Controls.Grids
             set { SetValue(DeleteKeyActionProperty, value); }
         }
 
-        public ColumnCollection Columns { get; private set; }
+        public ColumnCollection Columns { get; }
 
         /// <summary>Columns for items of a named type, or for child items in a named property.</summary>
-        public ColumnLayoutCollection ColumnLayouts { get; private set; }
+        public ColumnLayoutCollection ColumnLayouts { get; }
 
         /// <summary>The data rows, in the items' order.</summary>
-        public RowCollection Rows { get; private set; }
+        public RowCollection Rows { get; }
 
         public SelectionSettings SelectionSettings
         {

@@ -45,12 +45,12 @@ namespace Infragistics.Controls.Menus
             set { SetValue(ItemsSourceProperty, value); }
         }
 
-        public NodeLayoutCollection GlobalNodeLayouts { get; private set; }
+        public NodeLayoutCollection GlobalNodeLayouts { get; }
 
         public TreeSelectionSettings SelectionSettings { get; private set; }
 
         /// <summary>The nodes of the top-level items.</summary>
-        public XamDataTreeNodesCollection Nodes { get; private set; }
+        public XamDataTreeNodesCollection Nodes { get; }
 
         public XamDataTreeNode ActiveNode
         {
@@ -194,7 +194,7 @@ namespace Infragistics.Controls.Menus
             this.SelectedNodes = new ObservableCollection<XamDataTreeNode>();
         }
 
-        public ObservableCollection<XamDataTreeNode> SelectedNodes { get; private set; }
+        public ObservableCollection<XamDataTreeNode> SelectedNodes { get; }
     }
 
     public class ActiveNodeChangedEventArgs : EventArgs
@@ -214,6 +214,6 @@ namespace Infragistics.Controls.Menus
             this.CurrentSelectedNodes = currentSelectedNodes;
         }
 
-        public ReadOnlyCollection<XamDataTreeNode> CurrentSelectedNodes { get; private set; }
+        public ReadOnlyCollection<XamDataTreeNode> CurrentSelectedNodes { get; }
     }
 }

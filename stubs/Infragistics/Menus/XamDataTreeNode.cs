@@ -68,7 +68,7 @@ namespace Infragistics.Controls.Menus
 
         public object Data { get; private set; }
 
-        public XamDataTreeNodesCollection Nodes { get; private set; }
+        public XamDataTreeNodesCollection Nodes { get; }
 
         public bool HasChildren
         {

@@ -24,7 +24,7 @@ namespace Infragistics.Controls.Menus
             this.Groups.CollectionChanged += (s, e) => this.Arrange();
         }
 
-        public ObservableCollection<OutlookBarGroup> Groups { get; private set; }
+        public ObservableCollection<OutlookBarGroup> Groups { get; }
 
         public override void OnApplyTemplate()
         {

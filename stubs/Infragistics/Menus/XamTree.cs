@@ -64,7 +64,7 @@ namespace Infragistics.Controls.Menus
         }
 
         /// <summary>The items of the selected tree items.</summary>
-        public ObservableCollection<object> SelectedItems { get; private set; }
+        public ObservableCollection<object> SelectedItems { get; }
 
         /// <summary>The tree items of the top-level items, in order.</summary>
         public ReadOnlyCollection<XamTreeItem> XamTreeItems
