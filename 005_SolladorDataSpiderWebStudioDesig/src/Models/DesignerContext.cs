@@ -1,7 +1,6 @@
 using System;
 
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Diagnosis;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;

@@ -1,13 +1,6 @@
 using System;
-using Sollador.DataSpider.WebStudio.Command;
-using Sollador.DataSpider.WebStudio.Command.CustomizedMenu;
-using Sollador.DataSpider.WebStudio.Designer.Commands;
-using Sollador.DataSpider.WebStudio.Designer.Commands.Edit;
-using Sollador.DataSpider.WebStudio.Designer.Commands.File;
-using Sollador.DataSpider.WebStudio.Designer.Commands.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Models.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Services {
 	/// <summary>

@@ -1,5 +1,4 @@
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Utils;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Services
 {

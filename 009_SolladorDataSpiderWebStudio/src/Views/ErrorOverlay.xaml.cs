@@ -115,7 +115,7 @@ namespace Sollador.DataSpider.WebStudio.Views
                     Type = type;
                     Visibility = Visibility.Visible;
                     OKButton.IsEnabled = true;
-                    ErrorAnimation.Begin();
+                    ((System.Windows.Media.Animation.Storyboard)Resources["ErrorAnimation"]).Begin(this);
                     Focus();
                 }
             }

@@ -32,7 +32,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             this.ButtonPanel.Visibility = Visibility.Visible;
 
             this.Visibility = Visibility.Visible;
-            this.LogoutAnimation.Begin();
+            ((System.Windows.Media.Animation.Storyboard)this.Resources["LogoutAnimation"]).Begin(this);
 
             this.Focus();
         }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Sollador.DataSpider.WebStudio.Domain;
 using Sollador.DataSpider.WebStudio.Models.Server;
 using Sollador.DataSpider.WebStudio.Resources;
 
@@ -39,7 +38,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             // Change Visibility and Start Animation
             Visibility = Visibility.Visible;
             // The animation starts only after the overlay becomes visible.
-            RebootAnimation.Begin();
+            ((Storyboard)Resources["RebootAnimation"]).Begin(this);
             // Focus moves to the overlay so keyboard input stops reaching the page beneath it.
             Focus( );
         }

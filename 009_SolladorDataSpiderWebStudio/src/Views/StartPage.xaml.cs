@@ -163,7 +163,7 @@ namespace Sollador.DataSpider.WebStudio.Views
 		/// Any result other than OK, such as a cancel, leaves the start page unchanged.
 		/// </summary>
 		private void OnProjectChooserClosed(object sender, ProjectChooserClosedEventArgs e) {
-            if (e.Result == ProjectChooserDialogResult.OK) {
+            if (e.Result == ProjectChooserResult.OK) {
                 Studio.Instance.OpenDesigner( e.SelectedProject.RepositoryPath );
              
             }

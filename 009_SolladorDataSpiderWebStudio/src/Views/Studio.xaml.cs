@@ -584,7 +584,7 @@ namespace Sollador.DataSpider.WebStudio.Views
 
         private void OnLogoutLayerButtonClicked(object sender, LogoutOverlayButtonClickedEventArgs e)
         {
-            if (e.Result == ButtonResult.Yes)
+            if (e.Result == LogoutOverlayResult.OK)
             {
                 IsLogoutInProgress = true;
                 BeforeLogout();
@@ -677,6 +677,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             // before the shell is used.
             instance = null;
             studioContext = null;
+            Models.StudioContext.Current = null;
 
             var rootPanel = (MainPanel)Application.Current.RootVisual;
             rootPanel.ShowLoginPage();
@@ -819,6 +820,7 @@ namespace Sollador.DataSpider.WebStudio.Views
         {
             // The context is stored statically so StudioContext is readable without an instance.
             studioContext = model.StudioContext;
+            Models.StudioContext.Current = studioContext;
             model.Menus.Add(new StudioMenuIconModel
             {
                 ImageUri = "/WebStudio.Studio;component/Images/Help.png",

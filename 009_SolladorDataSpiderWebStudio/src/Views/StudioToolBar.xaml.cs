@@ -205,7 +205,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             Storyboard storyboard = (Storyboard)Resources["MoveBar"];
             DoubleAnimation animation = (DoubleAnimation)storyboard.Children[0];
             animation.To = scrollPosition;
-            storyboard.Begin();
+            storyboard.Begin(this);
         }
     }
 }

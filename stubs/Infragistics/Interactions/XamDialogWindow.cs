@@ -114,6 +114,28 @@ namespace Infragistics.Controls.Interactions
             set { SetValue(RestrictInContainerProperty, value); }
         }
 
+        /// <summary>The window's top edge in its container; set, it is where a Manual window shows.</summary>
+        public double Top
+        {
+            get { return this.OffsetInContainer().Y; }
+            set { this.Margin = new Thickness(this.Margin.Left, value, 0, 0); }
+        }
+
+        /// <summary>The window's left edge in its container; set, it is where a Manual window shows.</summary>
+        public double Left
+        {
+            get { return this.OffsetInContainer().X; }
+            set { this.Margin = new Thickness(value, this.Margin.Top, 0, 0); }
+        }
+
+        private Point OffsetInContainer()
+        {
+            UIElement container = this.Parent as UIElement;
+            return container != null && this.IsLoaded
+                ? this.TranslatePoint(new Point(0, 0), container)
+                : new Point(this.Margin.Left, this.Margin.Top);
+        }
+
         public StartupPosition StartupPosition
         {
             get { return (StartupPosition)GetValue(StartupPositionProperty); }

@@ -16,6 +16,7 @@ namespace WebStudio.Tests.Models
     /// The commands go over HTTP to a server that the test runs itself on 127.0.0.1; the models'
     /// server address is pointed at it.
     /// </summary>
+    [Collection("StudioServer")]
     public class CommandQueueTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();

@@ -1,12 +1,10 @@
 using System;
 
-using Sollador.DataSpider.Framework.Diagnosis;
-using Sollador.DataSpider.Framework.Image;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Views.Editor;
+using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Document

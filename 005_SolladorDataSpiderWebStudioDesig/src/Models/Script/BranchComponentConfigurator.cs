@@ -5,8 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Controls;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {

@@ -4,7 +4,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Common;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     /// <summary>

@@ -8,12 +8,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     using Sollador.DataSpider.Framework;
     using Sollador.DataSpider.Framework.Assertion;
     using Sollador.DataSpider.Framework.DataObjects;
-    using Sollador.DataSpider.Framework.Logging;
-    using Sollador.DataSpider.Framework.Util.Collection;
-    using Sollador.DataSpider.WebStudio.Designer.Helpers;
-    using Sollador.DataSpider.WebStudio.Designer.Helpers.CodeSnippet;
-    using Sollador.DataSpider.WebStudio.Designer.Helpers.CodeSnippet.Template;
-    using Sollador.DataSpider.WebStudio.Designer.Models.Resource;
     using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
     using Sollador.DataSpider.WebStudio.Designer.Services;
     using Sollador.DataSpider.WebStudio.Designer.Views;
@@ -21,7 +15,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     using Sollador.DataSpider.WebStudio.Models;
     using Sollador.DataSpider.WebStudio.Models.IO;
     using Sollador.DataSpider.WebStudio.Models.Properties;
-    using Sollador.DataSpider.WebStudio.Utils;
 
 using Sollador.DataSpider.Framework.Util;
 
@@ -365,7 +358,7 @@ using Sollador.DataSpider.Framework.Util;
 
         public virtual bool SupportsMultipleInputDataFlow {
             // More than one XML input means the component accepts several input data flows.
-            get { return InputValueConstraints.Count(io => io.IOType == IoType.XML) > 1; }
+            get { return InputValueConstraints.Count(io => io.IOType == IoType.Xml) > 1; }
         }
 
         public virtual bool SupportsMultipleOutputDataFlow {
@@ -422,17 +415,17 @@ using Sollador.DataSpider.Framework.Util;
             get {
                 return !HasInput
                            ? false
-                           : inputValueConstraints.Any(input => input.IOType == IoType.XML);
+                           : inputValueConstraints.Any(input => input.IOType == IoType.Xml);
             }
         }
 
         public virtual bool HasMultipleXmlInput {
-            get { return inputValueConstraints.Where(input => input.IOType == IoType.XML).Count() > 1; }
+            get { return inputValueConstraints.Where(input => input.IOType == IoType.Xml).Count() > 1; }
         }
 
         public virtual string[] XmlInputKeys {
             get {
-                return inputValueConstraints.Where(input => input.IOType == IoType.XML)
+                return inputValueConstraints.Where(input => input.IOType == IoType.Xml)
                                                        .Select(input => input.Key)
                                                        .ToArray();
             }
@@ -442,16 +435,16 @@ using Sollador.DataSpider.Framework.Util;
             get {
                 return !HasOutput
                            ? false
-                           : outputValueConstraints.Any(output => output.IOType == IoType.XML);
+                           : outputValueConstraints.Any(output => output.IOType == IoType.Xml);
             }
         }
 
         public virtual bool HasMultipleXmlOutput {
-            get { return outputValueConstraints.Where(output => output.IOType == IoType.XML).Count() > 1; }
+            get { return outputValueConstraints.Where(output => output.IOType == IoType.Xml).Count() > 1; }
         }
 
         public string[] XmlOutputKeys {
-            get { return outputValueConstraints.Where(output => output.IOType == IoType.XML).Select(output => output.Key).ToArray(); }
+            get { return outputValueConstraints.Where(output => output.IOType == IoType.Xml).Select(output => output.Key).ToArray(); }
         }
 
         public string DefaultOutputSchema {
@@ -561,13 +554,13 @@ using Sollador.DataSpider.Framework.Util;
 
         public virtual IOValueConstraint DefaultXmlInput {
             get {
-                return inputValueConstraints.FirstOrDefault(input => input.IOType == IoType.XML);
+                return inputValueConstraints.FirstOrDefault(input => input.IOType == IoType.Xml);
             }
         }
 
         public virtual IOValueConstraint DefaultXmlOutput {
             get {
-                return outputValueConstraints.FirstOrDefault(output => output.IOType == IoType.XML);
+                return outputValueConstraints.FirstOrDefault(output => output.IOType == IoType.Xml);
             }
         }
 
@@ -611,9 +604,9 @@ using Sollador.DataSpider.Framework.Util;
                 // property field의 값을 이용해 Property 객체를 만들어 return해준다.
                 // 이 Property 객체를 PropertyEditor에서 읽어 표시할 수 있게 한다.
                 if (mappingList.Count == 0) {
-                    return propertyList.Convert(property =>
+                    return this.propertyList.Convert(property =>
                                         PropertyUtil.CreateProperty(
-                                            GetPropertyFields(property).Map(field => field.AttributeName)));
+                                            GetPropertyFields(property).Map(@field => @field.AttributeName)));
                 }
                 var propertyList = new List<Property>();
                 foreach (var mapping in mappingList) {

@@ -93,11 +93,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
                 return ((IntField)Fields[KeyBranchIndex]).TypedValue;
             }
             set {
-                var field = (IntField)Fields[KeyBranchIndex];
+                var @field = (IntField)Fields[KeyBranchIndex];
                 // Changes only on a real change, so repeated sets do not mark the model modified
                 // or raise the notification again.
-                if (field.TypedValue != value) {
-                    field.TypedValue = value;
+                if (@field.TypedValue != value) {
+                    @field.TypedValue = value;
                     IsModified = true;
                     NotifyControlLogicIndexChanged();
                 }

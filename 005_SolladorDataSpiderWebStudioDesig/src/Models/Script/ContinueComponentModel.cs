@@ -1,7 +1,5 @@
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.Schema;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.xml;
 
 
 

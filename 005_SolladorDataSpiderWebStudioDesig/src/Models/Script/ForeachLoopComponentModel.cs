@@ -73,10 +73,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 
             // The "main_data" key must stay in the output list, because OnInputRelationAdded looks
             // it up with First, which throws when it is missing.
-            InputValueConstraints = new List<IOValueConstraint> { new IOValueConstraint("main_data", IoType.XML) }.ToArray();
+            InputValueConstraints = new List<IOValueConstraint> { new IOValueConstraint("main_data", IoType.Xml) }.ToArray();
             OutputValueConstraints = new List<IOValueConstraint> {
-                new IOValueConstraint("main_data", IoType.XML), 
-                new IOValueConstraint("count", IoType.INTEGER) 
+                new IOValueConstraint("main_data", IoType.Xml), 
+                new IOValueConstraint("count", IoType.Integer) 
             }.ToArray();
         }
 

@@ -1,4 +1,3 @@
-using Sollador.DataSpider.WebStudio.Designer.Models.Config;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {

@@ -1,17 +1,9 @@
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Designer.Models.Config;
-using Sollador.DataSpider.WebStudio.Designer.Resources;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Controls.Designer;
-using Sollador.DataSpider.WebStudio.Designer.Models.Util;
-using Sollador.DataSpider.WebStudio.Designer.Cmd.Project;
-using Sollador.DataSpider.WebStudio.Models.Validation;
-using Sollador.DataSpider.WebStudio.Resources.Config.ComponentSettings;
-using Sollador.DataSpider.Framework.Debug;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Text;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.Framework.Debug;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     /// <summary>
@@ -16,6 +15,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
         /// Any class name not listed in ToIOType throws FormatException.
         /// </summary>
         public IOValueConstraint(string key, string className) : this(key, ToIOType(className)) { }
+        public IOValueConstraint(string key) : this(key, IoType.String) { }
         public IOValueConstraint(string key, IoType type) {
             Assert.NotNullNorBlank(key, "Key");
             Assert.NotNull(type, "Type");
@@ -42,16 +42,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
             switch(className) {
                 case "com.sollador.ds.common.spi.constraint.IntegerInput":
                 case "com.sollador.ds.common.spi.constraint.IntegerOutput":
-                    return IoType.INTEGER;
+                    return IoType.Integer;
                 case "com.sollador.ds.common.spi.constraint.StringInput":
                 case "com.sollador.ds.common.spi.constraint.StringOutput":
-                    return IoType.STRING;
+                    return IoType.String;
                 case "com.sollador.ds.common.spi.constraint.BooleanInput":
                 case "com.sollador.ds.common.spi.constraint.BooleanOutput":
-                    return IoType.BOOLEAN;
+                    return IoType.Boolean;
                 case "com.sollador.ds.common.spi.constraint.XMLInput":
                 case "com.sollador.ds.common.spi.constraint.XMLOutput":
-                    return IoType.XML;
+                    return IoType.Xml;
                 default:
                     throw new FormatException();
             }

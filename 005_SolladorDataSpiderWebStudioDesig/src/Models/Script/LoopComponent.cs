@@ -6,8 +6,6 @@ using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
-using Sollador.DataSpider.Common.Util;
-using Sollador.DataSpider.Framework.Adapter.Basic;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {

@@ -1,7 +1,6 @@
 using System;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Designer.Models.Config;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {

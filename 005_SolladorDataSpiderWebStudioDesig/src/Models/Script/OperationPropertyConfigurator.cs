@@ -6,7 +6,6 @@ using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.Conditions;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {
@@ -20,7 +19,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
         /// OperationPropertyConfiguratorの新しいインスタンスを作成します。
         /// </summary>
         /// <param name="context">StudioContext</param>
-        public OperationPropertyConfigurator(StudioContext context) : base(context)
+        public OperationPropertyConfigurator(StudioContext context) : base(context, new Property[0])
         {
             // Both a reset and an update of the constraints carry server operation info, so the
             // label, the IO lists and the schema flag are refreshed from either event.
@@ -61,7 +60,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
                 // constraints have come back from the server.
                 foreach (var io in inputList)
                 {
-                    if (io.IOType == IoType.IXml)
+                    if (io.IOType == IoType.Xml)
                     {
                         return true;
                     }
@@ -209,7 +208,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
                 foreach (var customValueConstraint in inputValueConstraints.GetParams("inputValueConstraint"))
                 {
                     var valueConstraint = new IOValueConstraint(customValueConstraint["key"], customValueConstraint["className"]);
-                    if (valueConstraint.IOType == IoType.IXml)
+                    if (valueConstraint.IOType == IoType.Xml)
                     {
                         // Only IXml constraints carry a schema; the schema param must then be
                         // present.
@@ -226,7 +225,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 				foreach (var customValueConstraint in outputValueConstraints.GetParams("outputValueConstraint"))
 				{
 					var valueConstraint = new IOValueConstraint(customValueConstraint["key"], customValueConstraint["className"]);
-					if (valueConstraint.IOType == IoType.IXml)
+					if (valueConstraint.IOType == IoType.Xml)
 					{
 						valueConstraint.Schema = customValueConstraint.GetParam("schema").Text;
 					}

@@ -46,7 +46,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             Script = script;
             // The sequence of setting to Script.
             IRelationConfiguratorService relationConfigurator = context.GetService<IRelationConfiguratorService>();
-            IRelationConfigurator configurator = relationConfigurator.GetRelationConfig(type);
+            RelationConfigurator configurator = relationConfigurator.GetRelationConfig(type);
             configurator.InitRelation(this);
             this.type = type; 
             

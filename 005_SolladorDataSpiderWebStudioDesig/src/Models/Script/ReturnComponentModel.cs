@@ -145,7 +145,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             Dictionary<string, string> schemaMap = new Dictionary<string, string>();
             foreach (IOValueConstraint constraint in InputValueConstraints)
             {
-                if (constraint.IOType == IoType.XML)
+                if (constraint.IOType == IoType.Xml)
                 {
                     schemaMap.Add(constraint.Key, constraint.Schema);
                 }
@@ -156,7 +156,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             {
                 // Only output parameters of XML type become inputs. Any other variable, including
                 // one that was an input before, is dropped, and its schema goes with it.
-                if (variable.OutputParam && variable.ValueType == IoType.XML)
+                if (variable.OutputParam && variable.ValueType == IoType.Xml)
                 {
                     IOValueConstraint constraint = new IOValueConstraint(variable.Name, variable.ValueType);
                     if (schemaMap.ContainsKey(constraint.Key))
@@ -191,7 +191,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 
             VariableModel variable = (VariableModel)sender;
             // Only the keys of XML variables are renamed, because only those appear as inputs.
-            if (variable.ValueType != IoType.XML) return;
+            if (variable.ValueType != IoType.Xml) return;
             foreach (IOValueConstraint inputValueConstraint in InputValueConstraints)
             {
                 if (inputValueConstraint.Key.Equals(e.OldName))

@@ -307,7 +307,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             var outputValueConstraints = new List<IOValueConstraint>();
 
             inputValueConstraints.AddRange(ComponentModelUtil.StandardInputConstraints);
-            outputValueConstraints.Add(new IOValueConstraint("exitStatus", WebStudio.Models.IO.IoType.INTEGER));
+            outputValueConstraints.Add(new IOValueConstraint("exitStatus", WebStudio.Models.IO.IoType.Integer));
             outputValueConstraints.AddRange(ComponentModelUtil.StandardOutputConstraints);
 
             if (tblInputVariables != null)

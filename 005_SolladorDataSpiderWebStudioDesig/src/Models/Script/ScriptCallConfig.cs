@@ -2,17 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Sollador.DataSpider.WebStudio.Common.IO;
-using Sollador.DataSpider.WebStudio.Designer.Services.WcfService;
-using Sollador.DataSpider.WebStudio.Common.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Infragistics.Controls.Interactions;
-using Sollador.DataSpider.WebStudio.Common.Controls.Buttons;
-using Sollador.DataSpider.WebStudio.Common.Controls.Grids;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Common.Models;
-using Sollador.DataSpider.WebStudio.Designer.Main.Garvetra.View.Contents;
-using Sollador.DataSpider.WebStudio.Designer.Control;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script

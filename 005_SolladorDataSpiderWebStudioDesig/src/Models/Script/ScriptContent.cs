@@ -5,7 +5,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 	using System.Linq;
 	using Sollador.DataSpider.Framework.Assertion;
 	using Sollador.DataSpider.Framework.DataObjects;
-	using Sollador.DataSpider.Framework.Interactions;
 	using Sollador.DataSpider.Framework.Util;
 	using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 	using Sollador.DataSpider.WebStudio.Designer.Services;
@@ -873,7 +872,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 				if (v.Name == excludeName) {
 					continue;
 				}
-				if (v.InputParam && v.ValueType == IoType.XML) {
+				if (v.InputParam && v.ValueType == IoType.Xml) {
 					list.Add(v.Name);
 				}
 			}

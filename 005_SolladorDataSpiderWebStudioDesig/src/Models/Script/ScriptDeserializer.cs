@@ -7,7 +7,6 @@ using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Designer.Resources.Script.Relations;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
@@ -139,7 +138,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
             }
 
             foreach (var output in model.OutputValueConstraints) {
-              if (output.IOType == Sollador.DataSpider.WebStudio.Models.IO.IoType.TableProcess && inputSchemaMap.ContainsKey(output.Key)) {
+              if (output.IOType == Sollador.DataSpider.WebStudio.Models.IO.IoType.Xml && inputSchemaMap.ContainsKey(output.Key)) {
                 output.Schema = inputSchemaMap[output.Key];
               }
             }
@@ -440,7 +439,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     private static void AdjustRelationConnectionPoint(DeserializerContext context, RelationModel relation) {
       // Line relations that start at a bracket are moved to start at the bracket's end model. This
       // matches the deferred end-line flows set up for brackets in DeserializeComponentModel.
-      if ((relation.RelationType == RelationType.Line) && (relation.FromModel is BracketComponentModel)) {
+      if ((relation.RelationType == RelationType.ProcessFlow) && (relation.FromModel is BracketComponentModel)) {
         BracketComponentModel bracket = (BracketComponentModel)relation.FromModel;
         BracketEndModel bracketEnd = bracket.EndModel;
         relation.FromID = bracketEnd.ID;
@@ -679,10 +678,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
           ((VariableProcessingComponentModel)variableComp).SynchronizeSchema();
         }
 
-        // Finished is always raised through the UI dispatcher, even when Run is called on the UI
-        // thread by DeserializeSync. Synchronous callers therefore get no Finished notification
-        // before Run returns.
-        Deployment.Current.Dispatcher.BeginInvoke(() => Finished(this, new EventArgs<ScriptDeserializeResult>(new ScriptDeserializeResult())));
+        // Finished is raised on the UI thread; DeserializeSync subscribes nothing to it.
+        ThreadUtil.InvokeInMainThread(() => Finished(this, new EventArgs<ScriptDeserializeResult>(new ScriptDeserializeResult())));
       }
 
       /// <summary>
@@ -692,7 +689,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
       public void HandleException(Exception e) {
         // Errors that escape Run are passed to the caller as a failed result on the UI thread,
         // instead of being thrown on the executor thread.
-        Deployment.Current.Dispatcher.BeginInvoke(() => Finished(this, new EventArgs<ScriptDeserializeResult>(new ScriptDeserializeResult(e))));
+        ThreadUtil.InvokeInMainThread(() => Finished(this, new EventArgs<ScriptDeserializeResult>(new ScriptDeserializeResult(e))));
       }
 
       /// <summary>

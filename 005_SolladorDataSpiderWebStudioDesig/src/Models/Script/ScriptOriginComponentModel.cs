@@ -187,7 +187,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             var currentValues = new Dictionary<string, string>();
             foreach (var constraint in OutputValueConstraints)
             {
-                if (constraint.IOType == IoType.XmlType)
+                if (constraint.IOType == IoType.Xml)
                 {
                     // Add throws on a duplicate key, so two outputs may not share a variable name.
                     currentValues.Add(constraint.Key, constraint.Schema);
@@ -197,7 +197,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             var outputs = new List<IOValueConstraint>();
             foreach (var var in Script.Variables)
             {
-                if (var.InputParam && var.ValueType == IoType.XmlType)
+                if (var.InputParam && var.ValueType == IoType.Xml)
                 {
                     var constraint = new IOValueConstraint(var.Name, var.ValueType);
                     if (currentValues.ContainsKey(constraint.Key))

@@ -374,7 +374,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 							
                                 // Parameters with an empty value or of XML type are left out of
                                 // scriptParam.
-                                if (!string.IsNullOrEmpty(varValue) && !IO.IoType.XmlType.ToTypeString().Equals(varType)) {
+                                if (!string.IsNullOrEmpty(varValue) && !IO.IoTypeHelper.ToTypeString(IO.IoType.Xml).Equals(varType)) {
 								    writer.WriteStartElement(ScriptXml.TagNameProperty);
 								    writer.WriteAttributeString("key", varName);
 								    writer.WriteCData(varValue);

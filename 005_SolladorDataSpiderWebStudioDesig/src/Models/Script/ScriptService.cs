@@ -15,7 +15,6 @@ using Sollador.DataSpider.Framework;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.Entity;
     
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.IO;
@@ -25,6 +24,7 @@ using Sollador.DataSpider.WebStudio.Services;
       
 using Sollador.DataSpider.WebStudio.Designer.Views;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
+using Condition = Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional.Condition;
 using Sollador.DataSpider.WebStudio.Designer.Models.Services;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;

@@ -17,7 +17,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
         { 
             // The extension attribute has an empty group type, while the model itself sets
             // "simple" in Initialize.
-            AddExtensionAttribute(new StringField(GroupType, ""));
+            AddExtensionAttribute(new StringField(GroupComponentModel.GroupType, ""));
             ComponentName = "SubprocedureComponent.simple";
             EndComponentName = "SubprocedureComponent.simple.end";
 

@@ -10,7 +10,6 @@ using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
-using Sollador.DataSpider.WebStudio.Util;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {

@@ -1,7 +1,6 @@
 using System;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Models.Properties;
-using Sollador.DataSpider.Framework.Debug;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
     /// <summary>
@@ -60,11 +59,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 
         public string[] FieldNames {
             get {
-                if(field == null) {
+                if(this.field == null) {
                     return new string[0];
                 }
 
-                return new[] { field.Name, };
+                return new[] { this.field.Name, };
             }
         }
 

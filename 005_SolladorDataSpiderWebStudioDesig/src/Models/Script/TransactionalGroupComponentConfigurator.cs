@@ -18,7 +18,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             // The same default is set in the model's Initialize. Both places have to change
             // together.
             AddBaseAttribute(new IntField(TransactionalGroupComponentModel.KeyTxAttr, 4));
-            AddExtensionAttribute(new StringField(GroupType, TransactionalGroupComponentModel.GroupTypeTransactional));
+            AddExtensionAttribute(new StringField(GroupComponentModel.GroupType, TransactionalGroupComponentModel.GroupTypeTransactional));
             ComponentName = "SubprocedureComponent.transaction";
             EndComponentName = "SubprocedureComponent.transaction.end";
 

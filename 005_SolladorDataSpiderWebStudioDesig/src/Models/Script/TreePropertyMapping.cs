@@ -81,7 +81,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             get
             {
                 List<string> fieldNames = new List<string>();
-                Array.ForEach(fields, field => fieldNames.Add(field.Name));
+                Array.ForEach(fields, @field => fieldNames.Add(@field.Name));
                 return fieldNames.ToArray();
             }
         }

@@ -77,7 +77,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             cloneTryCatchModel.TryModel = cloneTryModel;
             targetScript.Components.Add(cloneTryModel);
             RelationModel tryFlow = originalTryCatchModel.TryFlow;
-            RelationModel cloneTryFlow = tryFlow.Copy();
+            RelationModel cloneTryFlow = (RelationModel)tryFlow.Copy();
             cloneTryFlow.Script = targetScript;
             // The flow copy keeps the original IDs until they are pointed at the clones here.
             cloneTryFlow.FromID = cloneTryCatchModel.ID;
@@ -105,7 +105,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
                 // This goes through AddCatchModel, which refuses the same catch twice.
                 cloneTryCatchModel.AddCatchModel(cloneCatchModel);
                 targetScript.Components.Add(cloneCatchModel);
-                RelationModel cloneCatchFlow = catchFlow.Copy();
+                RelationModel cloneCatchFlow = (RelationModel)catchFlow.Copy();
                 cloneCatchFlow.Script = targetScript;
                 cloneCatchFlow.FromID = cloneTryCatchModel.ID;
                 cloneCatchFlow.ToID = cloneCatchModel.ID;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Designer.Models.IO;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Util;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 using Resources = Sollador.DataSpider.WebStudio.Resources;
@@ -140,8 +138,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 			List<IOValueConstraint> tryConstraints = new List<IOValueConstraint>();
             tryConstraints.AddRange(ComponentModelUtil.StandardInputConstraints);
             List<IOValueConstraint> catchConstraints = new List<IOValueConstraint>();
-            catchConstraints.Add(new IOValueConstraint("component_name", IoType.IN));
-            catchConstraints.Add(new IOValueConstraint("component_type", IoType.IN));
+            catchConstraints.Add(new IOValueConstraint("component_name", IoType.String));
+            catchConstraints.Add(new IOValueConstraint("component_type", IoType.String));
             catchConstraints.AddRange(ComponentModelUtil.StandardOutputConstraints);
 
 			this.InputValueConstraints = tryConstraints.ToArray();

@@ -5,9 +5,7 @@ using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Localization;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
-using Sollador.DataSpider.WebStudio.Common;
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {
 	/// <summary>

@@ -4,11 +4,8 @@ using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.Framework.Validation;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Properties;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.Framework.DataObjects.Reflection;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Common;
 using System.Xml.Linq;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;

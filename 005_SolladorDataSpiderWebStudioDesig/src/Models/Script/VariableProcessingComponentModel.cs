@@ -6,7 +6,6 @@ using System.Windows;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Designer.Models.IO;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script

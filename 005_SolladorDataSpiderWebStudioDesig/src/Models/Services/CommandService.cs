@@ -25,7 +25,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
     using Sollador.DataSpider.WebStudio.Services;
     using Sollador.DataSpider.WebStudio.Views.Controls;
     using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
-    using Sollador.DataSpider.WebStudio.Views.Core;
     using Sollador.DataSpider.WebStudio.Views.Util;
 
     using ISelectionService = WebStudio.Designer.Services.ISelectionService;
@@ -720,10 +719,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                                 ServicesStrings.SaveProjectToServerDialogTitle,
                                 null,
                                 string.Format(ServicesStrings.SaveProjectConfirmMessage, project.Name),
-                                Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.OkCancel,
+                                Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.YesCancel,
                                 arg =>
                                     {
-                                        if (arg.Option != ConfirmDialogOption.Ok)
+                                        if (arg.Option != ConfirmDialogOption.Yes)
                                         {
                                             return;
                                         }
@@ -1005,7 +1004,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                         ServicesStrings.ReplaceProjectWithLatestVersionConfirmMessage,
                         args =>
                         {
-                            if (args.Option == ConfirmDialogOption.Ok)
+                            if (args.Option == ConfirmDialogOption.Yes)
                             {
                                 // Replace project.
                                 this.workspaceService.RestoreProjectAsync(
@@ -1094,7 +1093,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                         ServicesStrings.ContinueLocalProjectEditingConfirmMessage,
                         args =>
                         {
-                            if (args.Option == ConfirmDialogOption.Ok)
+                            if (args.Option == ConfirmDialogOption.Yes)
                             {
                                 this.workspaceService.ResetProjectConflictStateAsync(
                                     project,
@@ -1134,7 +1133,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                         ServicesStrings.ContinueLocalScriptEditingConfirmMessage,
                         args =>
                         {
-                            if (args.Option == ConfirmDialogOption.Ok)
+                            if (args.Option == ConfirmDialogOption.Yes)
                             {
                                 this.scriptService.ResetScriptConflictState(
                                     selectedScriptModel.Project,
@@ -1246,7 +1245,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                                         string.Format(ServicesStrings.UnlockConfirmMessage, info.UserName),
                                         args =>
                                         {
-                                            if (args.Option != ConfirmDialogOption.Ok)
+                                            if (args.Option != ConfirmDialogOption.Yes)
                                             {
                                                 return;
                                             }
@@ -1294,7 +1293,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                             ServicesStrings.ReplaceScriptWithLatestVersionConfirmMessage,
                             args =>
                             {
-                                if (args.Option == ConfirmDialogOption.Ok)
+                                if (args.Option == ConfirmDialogOption.Yes)
                                 {
                                     // The empty version string is passed unchanged to
                                     // RestoreScript. The project is refreshed only when there is
@@ -1531,7 +1530,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                             enablesPspDataFlow ? ServicesStrings.EnablePspDataFlowConfirmMessage : ServicesStrings.DisablePspDataFlowConfirmMessage,
                             result =>
                             {
-                                if (result.Option != ConfirmDialogOption.Ok)
+                                if (result.Option != ConfirmDialogOption.Yes)
                                 {
                                     return;
                                 }
@@ -1598,7 +1597,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                     ServicesStrings.ExecuteScriptDialogTitle,
                     null,
                     string.Format(ServicesStrings.ExecuteScriptConfirmMessage, executionType),
-                    Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.OkCancel,
+                    Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.YesCancel,
                     true,
                     ServicesStrings.DonotShowDialogFutureLabel,
                     arg =>
@@ -1608,7 +1607,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                             // even when the user cancels.
                             DesignerConfigManager.Instance.ConfigModel.IsNonDefaultTypeChecked = !arg.HideNextTime;
 
-                            if (arg.Option != ConfirmDialogOption.Ok)
+                            if (arg.Option != ConfirmDialogOption.Yes)
                             {
                                 // Cancelling does not run the script, so the commands disabled by
                                 // Run and DebugRun must be enabled again here.
@@ -1674,7 +1673,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                     ServicesStrings.SaveProjectToServerDialogTitle,
                     null,
                     string.Format(ServicesStrings.SaveProjectToServerForDeployConfirmMessage, project.Name),
-                    Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.OkCancel,
+                    Sollador.DataSpider.WebStudio.Views.Controls.ConfirmDialogType.YesCancel,
                     true,
                     ServicesStrings.DonotShowDialogFutureLabel,
                     arg =>
@@ -1683,7 +1682,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                             // the choice is kept even when the dialog is cancelled.
                             DesignerConfigManager.Instance.ConfigModel.IsCommitConfirmDialogChecked = !arg.HideNextTime;
 
-                            if (arg.Option != ConfirmDialogOption.Ok)
+                            if (arg.Option != ConfirmDialogOption.Yes)
                             {
                                 return;
                             }
@@ -1705,7 +1704,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
         {
             this.DesignerUiService.ShowDeployWizard(project, (e, serviceName) =>
                 {
-                    if (e.Result != WizardDialogResult.Ok)
+                    if (e.Result != WizardDialogResult.Finish)
                     {
                         return;
                     }
@@ -1720,7 +1719,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                                     string.Format(ServicesStrings.OrverwriteServiceConfirmMessage, serviceName),
                                     arg =>
                                         {
-                                            if (arg.Option != ConfirmDialogOption.Ok)
+                                            if (arg.Option != ConfirmDialogOption.Yes)
                                             {
                                                 return;
                                             }
@@ -1832,7 +1831,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                     {
                         switch (arg.Option)
                         {
-                            case ConfirmDialogOption.Ok:
+                            case ConfirmDialogOption.Yes:
                                 // The UI is locked for the length of the asynchronous save and is
                                 // unlocked in the callback whether the save succeeded or failed.
                                 this.contextService.IsLocked = true;

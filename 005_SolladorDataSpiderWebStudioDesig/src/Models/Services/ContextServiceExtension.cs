@@ -1,8 +1,5 @@
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
-using Sollador.DataSpider.WebStudio.Designer.Models.Resource;
-using Sollador.DataSpider.WebStudio.Designer.Models.ExecutionView;
-using Sollador.DataSpider.WebStudio.Designer.Models.ContextMenu;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
 {

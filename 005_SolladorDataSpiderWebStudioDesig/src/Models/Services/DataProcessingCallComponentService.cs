@@ -5,9 +5,7 @@ using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Models.Common;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Util;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
 {

@@ -2,7 +2,6 @@ using System;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Designer.Services.Base;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
 {

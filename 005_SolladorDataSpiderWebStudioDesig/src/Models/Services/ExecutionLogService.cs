@@ -4,7 +4,6 @@ using System.Windows.Media;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Designer.Services.Base;
 using StudioResources = Sollador.DataSpider.WebStudio.Resources.StudioStrings;
 using DesignerResources = Sollador.DataSpider.WebStudio.Resources.Designer.ExecLog.ExecLogStrings;
 using DesignerStrings = Sollador.DataSpider.WebStudio.Resources.Designer.DesignerStrings;

@@ -459,12 +459,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 		/// </summary>
 		public void CreateProjectBackupSync(ProjectModel project)
 		{
+            // Captured before any save so that a project with unsaved edits stays marked
+            // modified after the backup; only an unmodified project is cleared again.
+            var modified = project.IsModified;
 			// 保存フォルダ情報
 			Request request = new Request();
 			{
-                // Captured before any save so that a project with unsaved edits stays marked
-                // modified after the backup; only an unmodified project is cleared again.
-                var modified = project.IsModified;
 
 				Command command1 = new Command("saveFolderInfo");
 				command1.AddParam(new Param("repositoryPath", project.RepositoryPath));

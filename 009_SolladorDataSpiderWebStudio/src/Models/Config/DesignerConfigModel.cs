@@ -8,13 +8,6 @@ using System.Windows.Media.Animation;
 
 namespace Sollador.DataSpider.WebStudio.Models.Config {
     /// <summary>
-    /// 로그 레벨을 나타내는 열거형.
-    /// </summary>
-    public enum LogLevel {
-        NOTICE, INFO, FINFO, FINEST, DEBUG
-    }
-
-    /// <summary>
     /// Designer 설정에 관한 데이터를 가지는 모델.
     /// </summary>
     public class DesignerConfigModel {

@@ -18,7 +18,6 @@ using Sollador.DataSpider.Framework.Util;
 using Infragistics.Controls.Lists;
 using Infragistics.Controls.Lists.Primitives;
 using Infragistics.Controls.Menus;
-using Infragistics.Data;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel
 {
@@ -216,6 +215,15 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel
             {
                 RestoreNormalBorder(tilePane);
             }
+        }
+
+        /// <summary>
+        /// Takes back the hover border, so the tile shows the border its style gives it.
+        /// </summary>
+        private static void RestoreNormalBorder(TilePane tilePane)
+        {
+            tilePane.ClearValue(Control.BorderThicknessProperty);
+            tilePane.ClearValue(Control.BorderBrushProperty);
         }
 
         private void OnMouseClickManagerClick(object sender, MouseButtonEventArgs e)

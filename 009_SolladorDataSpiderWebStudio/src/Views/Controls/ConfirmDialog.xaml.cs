@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 
 using strings = Sollador.DataSpider.WebStudio.Resources.Controls.ControlsStrings;
 

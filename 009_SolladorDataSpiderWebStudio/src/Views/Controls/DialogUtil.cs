@@ -7,8 +7,8 @@ using System.Windows.Media;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Resources.Controls;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Services.Facade;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls 
 {

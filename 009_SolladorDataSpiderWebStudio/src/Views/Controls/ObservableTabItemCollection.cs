@@ -23,6 +23,54 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
         public event NotifyCollectionChangedEventHandler CollectionChanged = (sender, e) => { };
 
         /// <summary>
+        /// Makes one tab per model with the converter and keeps the tabs in step with the models:
+        /// added and removed models add and remove their tabs at the same place; any other change
+        /// makes the tabs anew. A null model collection gives no tabs.
+        /// </summary>
+        public ObservableTabItemCollection(TModelCollection models, Func<TModel, TabItem> converter)
+        {
+            this.models = models;
+            this.converter = converter;
+            tabItems = new ObservableCollection<TabItem>();
+            if (models == null)
+            {
+                return;
+            }
+            foreach (var model in models)
+            {
+                tabItems.Add(converter(model));
+            }
+            models.CollectionChanged += OnModelCollectionChanged;
+            tabItems.CollectionChanged += OnTabItemCollectionChanged;
+        }
+
+        private void OnModelCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Add && e.NewStartingIndex >= 0)
+            {
+                for (int i = 0; i < e.NewItems.Count; i++)
+                {
+                    tabItems.Insert(e.NewStartingIndex + i, converter((TModel)e.NewItems[i]));
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldStartingIndex >= 0)
+            {
+                for (int i = 0; i < e.OldItems.Count; i++)
+                {
+                    tabItems.RemoveAt(e.OldStartingIndex);
+                }
+            }
+            else
+            {
+                tabItems.Clear();
+                foreach (var model in models)
+                {
+                    tabItems.Add(converter(model));
+                }
+            }
+        }
+
+        /// <summary>
         /// Re-raises changes of the inner TabItem collection with this wrapper as the sender.
         /// </summary>
         private void OnTabItemCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -18,7 +18,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            ProgressAnimation.Begin();
+            ((Storyboard)Resources["ProgressAnimation"]).Begin(this);
         }
     }
 }

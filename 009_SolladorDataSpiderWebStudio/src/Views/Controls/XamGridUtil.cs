@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Text;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Util;

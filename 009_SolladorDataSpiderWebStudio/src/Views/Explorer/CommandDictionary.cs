@@ -6,7 +6,6 @@ using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
 namespace Sollador.DataSpider.WebStudio.Views.Explorer
 {
     using System.Collections.Generic;
-    using Sollador.DataSpider.WebStudio.Views.Layout.Popup;
     using WebStudio.Resources.Explorer;
 
     /// <summary>

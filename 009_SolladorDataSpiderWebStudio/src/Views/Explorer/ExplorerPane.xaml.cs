@@ -174,7 +174,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer
         {
             if (selectionList.Count > 0)
             {
-                var filters = selectionList[selectionList.Count - 1].IsDirectory ? Filter.ZipFile : Filter.All;
+                var filters = selectionList[selectionList.Count - 1].IsDirectory ? Filter.ZipFiles : Filter.AllFiles;
                 DownloadUtil.Download(fileSystemService, selectionList[selectionList.Count - 1].Path, null, new[] { filters });
             }
         }
@@ -403,7 +403,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer
         /// </summary>
         private void OnDeleteConfDialogClosed(object sender, ConfirmDialogResult e)
         {
-            if (e.Option == ConfirmDialogOption.OK)
+            if (e.Option == ConfirmDialogOption.Yes)
             {
                 var deleteFiles = deleteList.ToArray();
                 viewModel.Delete(deleteFiles);
@@ -595,7 +595,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer
 
             string message = string.Format(ExplorerStrings.OverwriteConfDialogMessage, overwriteFile.Name);
             // The "to all" choice is only offered while more files are waiting in the queue.
-            var options = (overwriteFileQueue.Count == 0) ? ConfirmDialogType.OkCancel : ConfirmDialogType.YesYesToAllNo;
+            var options = (overwriteFileQueue.Count == 0) ? ConfirmDialogType.YesCancel : ConfirmDialogType.YesYesAllNoCancel;
 
             var d = new ConfirmDialog(ExplorerStrings.OverwriteConfDialogTitle, null, message, options);
             d.YesAllButton.Content = ExplorerStrings.OverwriteConfDialogYesAllText;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Controls;
 using System.ComponentModel;
 using System.Collections;
 using Sollador.DataSpider.Framework.Util;

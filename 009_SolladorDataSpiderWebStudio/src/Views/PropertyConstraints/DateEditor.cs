@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Controls;
 using System.Windows.Browser;
 using System.Windows.Controls.Primitives;
 using Sollador.DataSpider.WebStudio.Resources;
@@ -47,7 +46,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 ViewModel.IsPickerVisible = false;
                 ViewModel.IsUpDownVisible = true;
                 ViewModel.UpDownFormat = (bool)constraint["monthEnabled"]
-                    ? DateUpDownFormat.Month : DateUpDownFormat.Day;
+                    ? DateUpDownFormat.MonthAndDay : DateUpDownFormat.DayOnly;
             }
             // A null message clears the error display.
             ViewModel.ErrorMessage = constraint.HasError ? constraint.ErrorMessage : null;

@@ -1,7 +1,6 @@
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Resources;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Microsoft.Windows.Controls;
 using FieldConstraintEditor = Sollador.DataSpider.WebStudio.Views.PropertyConstraints.FieldConstraintEditor;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints

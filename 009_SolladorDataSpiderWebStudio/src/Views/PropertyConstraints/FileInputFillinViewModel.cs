@@ -26,7 +26,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints {
 				// immediately.
 				property.Value = value;
 				
-				PropertyChanged( this, new PropertyChangedEventArgs( "Path" ) );
+				PropertyChanged( this, new System.ComponentModel.PropertyChangedEventArgs( "Path" ) );
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints {
 
                                 // Cancelling or closing the dialog without OK sends nothing to the
                                 // field.
-                                if (args.Result == FileChooserResult.OK) {
+                                if (args.Result == FileChooserDialogResult.OK) {
                                     StringParam param = new StringParam(args.Path);
 
                                     // The response is ignored; the field is expected to refresh

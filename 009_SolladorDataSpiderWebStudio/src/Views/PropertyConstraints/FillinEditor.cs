@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Controls;
 
-using Sollador.DataSpider.Common.Resources;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.Authoring;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.FileChooser;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;

@@ -34,7 +34,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 				{
 					// Cancel or close leaves the property unchanged; only OK sends the chosen
 					// schema name.
-					if (args.Result != WizardDialogResult.OK)
+					if (args.Result != WizardDialogResult.Finish)
 					{
 						return;
 					}

@@ -281,7 +281,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
             private void NotifyPropertyChanged(string propertyName)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
     }

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.Resources.Views.Localization;
 using System.Windows;
 using System.Windows.Controls;
 using Infragistics.Controls.Menus;

@@ -4,7 +4,6 @@ using Sollador.DataSpider.WebStudio.Views.Controls;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.Framework.Validation;
 using System.Windows;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints

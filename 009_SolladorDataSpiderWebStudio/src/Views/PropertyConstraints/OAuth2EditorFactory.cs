@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Controls;
-using Sollador.DataSpider.Common;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.Repository;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.OAuth2;
 using Infragistics.Controls.Interactions;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.Repository;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints

@@ -106,7 +106,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                                                 dialog.Closed += 
                                                     (sender, eventArgs) =>
                                                     {
-                                                        if (eventArgs.Result == WizardDialogResult.Ok)
+                                                        if (eventArgs.Result == WizardDialogResult.Finish)
                                                         {
                                                             // Only an Ok result copies the generated statement
                                                             // into the field; cancelling leaves the text the

@@ -35,7 +35,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         public ConfigElementField ConfigField
         {
-            get { return field; }
+            get { return this.field; }
         }
 
         #endregion
@@ -84,7 +84,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
         /// </summary>
         protected void OnWizardClosed(object sender, WizardEventArgs e)
         {
-            if (e.Result == WizardDialogResult.Ok)
+            if (e.Result == WizardResult.Finish)
             {
                 var oldValue = TreeProperty;
                 var newValue = e.Property;

@@ -63,7 +63,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 			}
 			else if (typeof(TColumn).Equals(typeof(DataGridColumn)))
 			{
-				// The template is built once per provider, but XamlReader.Load runs each time
+				// The template is built once per provider, but XamlReader.Parse runs each time
 				// ColumnProvider is called, so every column gets its own DataTemplate instance.
 				var cellTemplate = new System.Text.StringBuilder();
 				cellTemplate.AppendLine("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">");
@@ -81,7 +81,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 						{
 							CellEditingTemplate = (
 								System.Windows.DataTemplate)
-								System.Windows.Markup.XamlReader.Load(cellTemplate.ToString()),
+								System.Windows.Markup.XamlReader.Parse(cellTemplate.ToString()),
 							ClipboardContentBinding = new Binding(string.Format("[{0}]", column.Key))
 						};
 					}
@@ -111,7 +111,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 				{
 					ColumnProvider = () =>
 					{
-						return new DataGridComboBoxColumn
+						return new Sollador.DataSpider.WebStudio.Views.Controls.DataGridComboBoxColumn
 						{
 							Binding = new Binding("[" + column.Key + "]")
 							{

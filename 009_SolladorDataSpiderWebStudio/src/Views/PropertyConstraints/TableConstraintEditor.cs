@@ -2,7 +2,6 @@ using System;
 using Infragistics.Controls.Grids;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Properties;
 using Sollador.DataSpider.WebStudio.Services;
 using Control = System.Windows.Controls.Control;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
@@ -10,12 +9,10 @@ using Sollador.DataSpider.WebStudio.Views.Controls.Variable;
 using Sollador.DataSpider.WebStudio.Models.Trigger;
 using System.Linq;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Models.PropertyEditor;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
-using Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 {

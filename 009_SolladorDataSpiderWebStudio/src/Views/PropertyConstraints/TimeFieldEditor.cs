@@ -211,7 +211,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         void NotifyPropertyChanged(string propertyName)
         {
-            this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            this.PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
 
         DateTime time;

@@ -4,13 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.EditorTools;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 using System.Collections;
 using System.Collections.Generic;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Validation;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 {
@@ -285,7 +283,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
 		private void NotifyPropertyChanged(string propertyName)
 		{
-			PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
 		}
 	}
 

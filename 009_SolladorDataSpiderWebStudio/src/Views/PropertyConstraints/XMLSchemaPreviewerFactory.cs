@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Models.Properties;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.EditorTools;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Explorer.Editor;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools;

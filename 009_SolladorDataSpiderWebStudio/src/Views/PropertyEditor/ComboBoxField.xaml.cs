@@ -5,7 +5,7 @@ using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Views.Converters;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.PropertyConstraints.MultiEditorFactory;
+using static Sollador.DataSpider.WebStudio.Views.PropertyConstraints.MultiEditorFactory;
 using Sollador.DataSpider.Framework.Assertion;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor

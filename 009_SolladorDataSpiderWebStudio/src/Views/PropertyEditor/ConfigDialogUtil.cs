@@ -4,7 +4,7 @@ using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Converters;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.PropertyConstraints.MultiEditorFactory;
+using static Sollador.DataSpider.WebStudio.Views.PropertyConstraints.MultiEditorFactory;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.WebStudio.Views.PropertyConfig;

@@ -39,7 +39,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 
                             var tab = new TabItem { Header = group.Label, Content = content };
                             // Hiding a group hides its tab instead of removing it.
-                            tab.SetBinding(UIElement.VisibilityProperty, new Binding("Visible") { Source = group, Converter = new BooleanToVisibilityConverter() });
+                            tab.SetBinding(UIElement.VisibilityProperty, new Binding("Visible") { Source = group, Converter = new Converters.BooleanToVisibilityConverter() });
 
                             return tab;
                         });

@@ -199,7 +199,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
                 }
             }
 
-            PropertyChanged(this, new PropertyChangedEventArgs("Groups"));
+            PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Groups"));
 
             // Unlocking comes after the groups are refreshed, so the user cannot edit groups still
             // tied to the old configurator.
@@ -241,7 +241,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
             // other threads; they therefore fire after the setter returns.
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             });
         }
 

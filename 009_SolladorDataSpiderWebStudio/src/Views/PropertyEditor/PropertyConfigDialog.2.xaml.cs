@@ -75,7 +75,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
         }
 
 				protected void NotifyPropertyChanged(string propertyName) {
-					PropertyChanged.Invoke(this, new PropertyChangedEventArgs(propertyName));
+					PropertyChanged.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
 				}
 
 

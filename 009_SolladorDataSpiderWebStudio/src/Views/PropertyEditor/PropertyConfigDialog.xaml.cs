@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyConfig;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 using System.Windows.Browser;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using System;

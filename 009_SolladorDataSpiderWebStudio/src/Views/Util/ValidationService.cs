@@ -304,7 +304,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
             ValidationContext context = new ValidationContext(instance, null, null);
             // Same checks as ValidateObject but returns false instead of throwing; the results
             // list is thrown away.
-            return Validator.TryValidateObject(instance, context, new List<ValidationResult>(), true);
+            return Validator.TryValidateObject(instance, context, new List<System.ComponentModel.DataAnnotations.ValidationResult>(), true);
         }
         /// <summary>
         /// Validates the specified element. This validation method relies on the convention

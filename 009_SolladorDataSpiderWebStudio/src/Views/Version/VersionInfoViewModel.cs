@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Sollador.DataSpider.WebStudio.Models.Version;
 using Sollador.DataSpider.WebStudio.Resources.Version;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.Version
 {

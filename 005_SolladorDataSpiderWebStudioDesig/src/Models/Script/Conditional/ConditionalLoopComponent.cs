@@ -5,14 +5,11 @@ using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Studio.Util;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Adapter.Basic;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
-using Sollador.DataSpider.Common.Util;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional {

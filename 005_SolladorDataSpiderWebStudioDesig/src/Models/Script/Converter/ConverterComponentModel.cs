@@ -95,7 +95,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter
                 return vcm.OutputSchema;
             }
             // Only the first DataTable output counts; any later DataTable outputs are ignored.
-            var constraint = component.OutputValueConstraints.FirstOrDefault(c => c.IOType == IoType.DataTable);
+            var constraint = component.OutputValueConstraints.FirstOrDefault(c => c.IOType == IoType.Xml);
             if (constraint == null)
             {
                 return null;

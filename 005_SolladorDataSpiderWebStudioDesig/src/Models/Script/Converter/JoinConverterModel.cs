@@ -1,6 +1,5 @@
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter;
-using Sollador.DataSpider.WebStudio.Models.Script;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,9 +50,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter
             var outputConstraint = new List<IOValueConstraint>(ComponentModelUtil.StandardOutputConstraints);
 
             // You can't change input and output keys when you apply PropertyConfigurator in Adapter Designer.
-            inputConstraint.Add(new IOValueConstraint("input_data_left", WebStudio.Models.IO.IoType.DataTable));
-            inputConstraint.Add(new IOValueConstraint("input_data_right", WebStudio.Models.IO.IoType.DataTable));
-            outputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.DataTable));
+            inputConstraint.Add(new IOValueConstraint("input_data_left", WebStudio.Models.IO.IoType.Xml));
+            inputConstraint.Add(new IOValueConstraint("input_data_right", WebStudio.Models.IO.IoType.Xml));
+            outputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.Xml));
 
             InputValueConstraints = inputConstraint.ToArray();
             OutputValueConstraints = outputConstraint.ToArray();
@@ -291,7 +290,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter
                 var columnNames = CreateOutputColumnNames(sources, LeftColumnNames, RightColumnNames);
                 var columnTypes = CreateOutputColumnTypes(sources, LeftColumnTypes, RightColumnTypes);
                 var schema = ConverterUtil.CreateOutputSchema(columnNames, columnTypes);
-                constraints.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.DataTable)
+                constraints.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.Xml)
                 {
                     Schema = schema
                 });

@@ -1,5 +1,4 @@
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Models.Script;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,8 +43,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter
             var outputConstraint = new List<IOValueConstraint>(ComponentModelUtil.StandardOutputConstraints);
 
             // You can't change input and output keys when you apply PropertyConfigurator in Adapter Designer.
-            inputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.DataTable));
-            outputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.DataTable));
+            inputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.Xml));
+            outputConstraint.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.Xml));
 
             InputValueConstraints = inputConstraint.ToArray();
             OutputValueConstraints = outputConstraint.ToArray();
@@ -204,7 +203,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter
                 var columnNames = CreateOutputColumnNames(sources, InputColumnNames);
                 var columnTypes = CreateOutputColumnTypes(sources, InputColumnTypes);
                 var schema = ConverterUtil.CreateOutputSchema(columnNames, columnTypes);
-                constraints.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.DataTable)
+                constraints.Add(new IOValueConstraint("main_data", WebStudio.Models.IO.IoType.Xml)
                 {
                     Schema = schema
                 });

@@ -1,5 +1,4 @@
 using System;
-using Sollador.DataSpider.WebStudio.Common.Models;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Models.Script.Event {
 	public class IOValueConstraintEventArgs : EventArgs {

@@ -8,6 +8,7 @@ using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls.Files;
 using Sollador.DataSpider.WebStudio.Views.Util;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.DirectoryChooser 
 {

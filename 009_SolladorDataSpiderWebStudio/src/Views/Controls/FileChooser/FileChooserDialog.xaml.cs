@@ -154,7 +154,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.FileChooser
         private void OnOverwriteConfDialogClosed(object sender, ConfirmDialogResult e)
         {
             // Any option other than OK leaves this dialog open with its previous result untouched.
-            if (e.Option == ConfirmDialogResultOption.OK)
+            if (e.Option == ConfirmDialogOption.Yes)
             {
                 ConfirmDialog dialog = (ConfirmDialog) sender;
                 ApproveEventArgs args = (ApproveEventArgs) dialog.Tag;

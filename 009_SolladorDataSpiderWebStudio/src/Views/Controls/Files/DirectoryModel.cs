@@ -7,7 +7,7 @@ using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
 using Sollador.DataSpider.WebStudio.Resources.Controls;
 
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.Files
 {

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
+using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
 using Sollador.DataSpider.WebStudio.Services;
 
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.Files
 {

@@ -9,12 +9,6 @@ using Sollador.DataSpider.WebStudio.Models;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.Files
 {
-  public interface IFileListItem : INamed
-  {
-    string SystemDescription { get; }
-    DateTime? Modified { get; }
-  }
-
   /// <summary>
   /// Base for list entries whose Name setter checks the format first, then duplicates, and raises
   /// Renamed before PropertyChanged("Name").
@@ -127,7 +121,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Files
         long time = this.entry.EntryInfo.Modified;
         // A stored value of 0 means no timestamp and gives null; any other value is converted with
         // FromJavaTime.
-        return time != 0 ? (DateTime?)time.FromJavaTime() : null;
+        return time != 0 ? (DateTime?)DateTimeUtil.FromJavaTime(time) : null;
       }
     }
 

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
 using Sollador.DataSpider.WebStudio.Services;
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.Previewer
 {

@@ -176,7 +176,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Variable {
 
         private bool HasAssistantElementGotFocus() {
             // Returns true when focus is inside the assistant button or panel.
-            DependencyObject obj = (DependencyObject)FocusManager.GetFocusedElement();
+            DependencyObject obj = (DependencyObject)Keyboard.FocusedElement;
             if (ControlUtil.FindParent<AssistantButton>(obj) != null || ControlUtil.FindParent<AssistantPanel>(obj) != null) {
                 return true;
             }

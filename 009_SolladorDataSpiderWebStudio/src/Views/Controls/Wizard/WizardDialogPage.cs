@@ -4,7 +4,6 @@ using System.Windows;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Auth;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.ViewModels;
 using System.Windows.Controls;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls.Wizard

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Sollador.DataSpider.WebStudio.Services;
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Resources.Explorer.Editor;
 using Sollador.DataSpider.Framework.Util;
 

@@ -13,7 +13,6 @@ using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
 using Sollador.DataSpider.WebStudio.Views.MyApps.Logs.Dialog;
 using Sollador.DataSpider.WebStudio.Views.Util;
-using Sollador.DataSpider.WebStudio.Layout;
 using Sollador.DataSpider.Framework.Util;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs
@@ -190,7 +189,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs
         /// </summary>
         void OnCreateSearchConditionDialogClosed(object sender, SearchConditionConfigDialogClosedEventArgs e)
         {
-            if (e.Result == ConfigDialogResult.Ok)
+            if (e.Result == SearchConditionConfigDialogResult.OK)
             {
                 viewModel.AddSearchCondition(e.Condition);
             }
@@ -198,7 +197,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs
 
         void OnEditSearchConditionDialogClosed(object sender, SearchConditionConfigDialogClosedEventArgs e)
         {
-            if (e.Result == ConfigDialogResult.Ok)
+            if (e.Result == SearchConditionConfigDialogResult.OK)
             {
                 // The initial name identifies the stored condition, because the user may have
                 // renamed it in the dialog.
@@ -464,7 +463,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs
                 .Args;
 
             SaveFileDialog saveDialog = new SaveFileDialog();
-            saveDialog.Filter = Filters.ToFilterString(Filters.AllFilter);
+            saveDialog.Filter = Filters.ToFilterString(Filter.AllFiles);
 
             // Silverlight only lets a SaveFileDialog open from a user-initiated action, so it is
             // shown here before the asynchronous request starts.

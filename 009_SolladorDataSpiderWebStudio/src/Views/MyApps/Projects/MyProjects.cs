@@ -45,10 +45,10 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
 
       this.CreateMenu();
 
-      this.ProjectListGrid.AddMouseButtonRowSelectionHandler();
+      XamGridUtil.AddMouseButtonRowSelectionHandler(this.ProjectListGrid);
       // The predicate returns true for server projects, which picks the first item set. Local-only
       // rows get the second set. The third set appears outside any row.
-      this.ProjectListGrid.SetContextMenu(
+      XamGridUtil.SetContextMenu(this.ProjectListGrid,
         this.CreateServerProjectRowMenuItems(), this.CreateLocalOnlyProjectRowMenuItems(), this.CreateOutRowMenuItems(),
         delegate(object rowData) { return !((ProjectItem)rowData).IsLocalOnlyProject; });
     }
@@ -222,7 +222,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
         "\n\n" + MyProjectsStrings.DeleteNotPermittedMessage;
 
       var dialog = new ErrorDialog(MyProjectsStrings.DeleteDialogTitle, message);
-      dialog.Show();
+      dialog.ShowError();
     }
 
     private void OnSelectedRowsCollectionChanged(object sender, SelectionCollectionChangedEventArgs<SelectedRowsCollection> e)
@@ -271,7 +271,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
 
     private void OnDeleteConfDialogClosed(object sender, ConfirmDialogResult e)
     {
-      if (e.Option == ConfirmDialogOptions.Yes)
+      if (e.Option == ConfirmDialogOption.Yes)
       {
         // The list is copied to an array before the view model sees it, because the next line
         // after this block clears the list.
@@ -286,7 +286,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
 
     private void OnPspDataFlowConfDialogClosed(object sender, ConfirmDialogResult e)
     {
-      if (e.Option != ConfirmDialogOptions.Yes)
+      if (e.Option != ConfirmDialogOption.Yes)
       {
         return;
       }
@@ -310,7 +310,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
     {
       // A resync happens only when the dialog was confirmed with OK and actually changed
       // something. Cancel, or OK with no edit, leaves the list as is.
-      if (e.Result == PropertyDialogResult.OK && e.IsUpdated)
+      if (e.Result == ProjectPropertyDialogResult.OK && e.IsUpdated)
       {
         this.viewModel.SynchronizeWithManager();
       }
@@ -319,7 +319,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
     private void OnTagConfigDialogClosed(object sender, WizardDialogEventArgs e)
     {
       // Only a committed tag wizard triggers a resync.
-      if (e.Result == WizardDialogResult.Commit)
+      if (e.Result == WizardDialogResult.Finish)
       {
         this.viewModel.SynchronizeWithManager();
       }
@@ -327,7 +327,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects
 
     private void OnUploadConfDialogClosed(object sender, ConfirmDialogResult e)
     {
-      if (e.Option == ConfirmDialogOptions.Yes)
+      if (e.Option == ConfirmDialogOption.Yes)
       {
         var dialog = (ConfirmDialog)sender;
         var project = (ProjectItem)dialog.Tag;

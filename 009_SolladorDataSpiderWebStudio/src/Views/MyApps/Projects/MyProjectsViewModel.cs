@@ -3,16 +3,12 @@ using System;
 using System.Collections.Generic;
 
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.Framework.Enumeration;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.Auth;
 using Sollador.DataSpider.WebStudio.Models.FileSystem;
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Utils;
-using Sollador.DataSpider.WebStudio.Utils.Cordys;
-using Sollador.DataSpider.WebStudio.Utils.Json;
 using Sollador.DataSpider.WebStudio.Views.Explorer;
 #endregion
 

@@ -2,7 +2,7 @@
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Resources.MyApps.Projects;
 using Infragistics.Controls.Grids;
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 #endregion
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects

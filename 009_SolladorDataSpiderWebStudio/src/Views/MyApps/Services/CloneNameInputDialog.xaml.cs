@@ -181,7 +181,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services
             private void CheckFileName(string name)
             {
                 var result = FileNameValidator.ValidateFileName(name);
-                if (result == ValidationResult.Success)
+                if (result == System.ComponentModel.DataAnnotations.ValidationResult.Success)
                 {
                     return;
                 }

@@ -133,7 +133,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services {
     }
 
     private void OnDeleteConfDialogClosed(object sender, ConfirmDialogResult e) {
-      if (e.Option == ConfirmDialogOption.Ok) {
+      if (e.Option == ConfirmDialogOption.Yes) {
         ServiceItem[] services = deleteList.ToArray();
         viewModel.Delete(services);
       }

@@ -18,6 +18,7 @@ using Infragistics.Controls.Grids;
 using Infragistics.Controls.Menus;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Triggers {
+	using PropertyConstraints = Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 	public partial class MyTriggers : UserControl, IMyTriggers {
 		private const string ColumnLastExecutionResult = "LastExecutionResult";
 

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sollador.DataSpider.Common.Trigger;
-using Sollador.DataSpider.Framework.SysUtil;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.Properties;
-using Sollador.DataSpider.WebStudio.Models.Properties.Editors;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Models.Trigger;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.Controls.Messages;
-using Sollador.DataSpider.WebStudio.Views.Controls.Messages.Models;
 using Sollador.DataSpider.WebStudio.Views.Explorer;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Triggers

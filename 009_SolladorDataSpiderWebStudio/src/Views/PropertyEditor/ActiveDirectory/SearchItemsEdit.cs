@@ -156,7 +156,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.ActiveDirectory
         {
             if (this.PropertyChanged != null)
             {
-                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                this.PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
 

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.Framework.Commands;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.OAuth2;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.OAuth2.AuthzCodeEditor;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.OAuth2

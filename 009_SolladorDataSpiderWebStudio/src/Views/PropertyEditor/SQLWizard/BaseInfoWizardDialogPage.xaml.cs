@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common.DSModel;
 using Sollador.DataSpider.WebStudio.Models.DBCommon;
 using Sollador.DataSpider.WebStudio.Models.SQLWizard;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.SQLWizard;
@@ -54,10 +53,10 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
         public override void InitButtons()
         {
             IsBackEnabled = false;
-            // Forward buttons open only once the wizard has reached BaseInfoRunning or a later
+            // Forward buttons open only once the wizard has reached BaseInfoDone or a later
             // status, which relies on the ordering of SQLWizardStatus values.
-            IsNextEnabled = ( ViewModel.SqlWizardStatus >= SQLWizardStatus.BaseInfoRunning );
-            IsFinishEnabled = ( ViewModel.SqlWizardStatus >= SQLWizardStatus.BaseInfoRunning );
+            IsNextEnabled = ( ViewModel.SqlWizardStatus >= SQLWizardStatus.BaseInfoDone );
+            IsFinishEnabled = ( ViewModel.SqlWizardStatus >= SQLWizardStatus.BaseInfoDone );
             IsCancelEnabled = true;
 
             wizardDialog.NextButton.Content = SQLWizardStrings.NextButton;

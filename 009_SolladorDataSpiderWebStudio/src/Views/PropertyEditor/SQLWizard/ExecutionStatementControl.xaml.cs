@@ -77,7 +77,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
       }));
     }
 
-    private void OnContentChanged(object sender, ContentChangedEventArgs e)
+    private void OnContentChanged(object sender, TextChangedEventArgs e)
     {
       // Content changes during initial load, before a statement exists, are ignored.
       if (this.SQLStatement == null || this.ViewModel.SqlStatement == null)

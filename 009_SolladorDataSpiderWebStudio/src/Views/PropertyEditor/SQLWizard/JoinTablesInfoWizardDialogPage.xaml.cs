@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Core;
-using Sollador.DataSpider.WebStudio.UserControls;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel;
@@ -196,7 +194,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
             e.Cancel = true;
             dialog.Closed += (s, result) =>
             {
-                if (result.Option == ConfirmDialogOptions.OK)
+                if (result.Option == ConfirmDialogOption.Yes)
                 {
                     this.JoinInfoViewModel.DeleteCurrentItem();
                 }

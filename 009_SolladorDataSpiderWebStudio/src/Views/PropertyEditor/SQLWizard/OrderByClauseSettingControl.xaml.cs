@@ -2,10 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Sollador.DataSpider.WebStudio.UserControls;
-using Sollador.DataSpider.WebStudio.Core;
-using Sollador.DataSpider.WebStudio.Core.Util;
-using Sollador.DataSpider.WebStudio.Util;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.SQLWizard;
@@ -75,7 +71,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
             e.Cancel = true;
             dialog.Closed += (s, result) =>
             {
-                if (result.Option == ConfirmDialogOptions.OK)
+                if (result.Option == ConfirmDialogOption.Yes)
                 {
                     this.ViewModel.DeleteCurrentItem();
                 }

@@ -88,7 +88,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
                 confirmDialog.Closed +=
                     new ConfirmDialogClosedEventHandler(delegate(object s, ConfirmDialogResult e)
                     {
-                        if (e.Option == ConfirmOption.OK)
+                        if (e.Option == ConfirmDialogOption.Yes)
                         {
                             ClearColumn();
                             this.AddColumn(tableInfo, columnName);

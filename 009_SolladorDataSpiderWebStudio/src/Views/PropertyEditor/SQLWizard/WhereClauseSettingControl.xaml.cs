@@ -98,7 +98,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
             e.Cancel = true;
             confirmDialog.Closed += (s, result) =>
             {
-                if (result.Option == ConfirmDialogOption.Ok)
+                if (result.Option == ConfirmDialogOption.Yes)
                 {
                     ViewModel.DeleteCurrentItem();
                 }
@@ -124,7 +124,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
                 if (e.EditAction == DataFormEditAction.Commit)
                 {
                     // 조건값 체크
-                    if (current.ConditionType == ConditionType.Constant && string.IsNullOrEmpty(current.ConditionValue))
+                    if (current.ConditionType == Models.SQLWizard.ConditionMode.None && string.IsNullOrEmpty(current.ConditionValue))
                     {
                         e.Cancel = true;
 

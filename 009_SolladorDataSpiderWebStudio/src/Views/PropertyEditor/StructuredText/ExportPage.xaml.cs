@@ -5,6 +5,7 @@ using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.StructuredText;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.FileChooser;
+using Sollador.DataSpider.WebStudio.Views.Explorer.Editor;
 using System;
 using Sollador.DataSpider.Framework.Util;
 

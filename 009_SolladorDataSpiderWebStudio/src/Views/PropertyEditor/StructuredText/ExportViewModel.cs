@@ -10,7 +10,6 @@ using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.StructuredText;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using Sollador.DataSpider.WebStudio.Views.Util;
-using Studio = Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 {
@@ -102,7 +101,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
                 // value rather than the old one.
                 ValidationUtil.ValidateProperty(this, value, "Path");
                 path = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("Path"));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Path"));
             }
         }
 
@@ -130,7 +129,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             set
             {
                 previewEnabled = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("IsPreviewEnabled"));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsPreviewEnabled"));
             }
         }
 

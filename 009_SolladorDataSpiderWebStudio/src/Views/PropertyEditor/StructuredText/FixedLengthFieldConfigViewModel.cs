@@ -10,7 +10,6 @@ using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText;
 using Sollador.DataSpider.WebStudio.Views.Util;
-using Studio = Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 {
@@ -156,7 +155,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
             // A new field is added to its parent only on Finish, so cancelling the dialog leaves
             // the container unchanged.
-            if (configType == ConfigType.AddField)
+            if (configType == ConfigType.Add)
             {
                 // Assumes the new field's Parent is already set and implements IFieldContainer.
                 // Otherwise the cast throws.
@@ -177,7 +176,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             get
             {
                 // The banner differs between fields created as patterns and all other fields.
-                if (field.CreatedAs == CreatedAs.Pattern)
+                if (this.field.CreatedAs == CreatedAs.Structured)
                 {
                     return "/WebStudio.Studio;component/Images/StructuredField_large.png";
                 }
@@ -202,7 +201,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
                 ValidationUtil.ValidateProperty(this, value, "Name");
                 // Runs after the attribute check, so an empty name reports its required error
                 // first.
-                StructuredTextUtil.ValidateNoDuplicateSiblingName(field, value);
+                StructuredTextUtil.ValidateNoDuplicateSiblingName(this.field, value);
 
                 name = value;
                 OnPropertyChanged("Name");

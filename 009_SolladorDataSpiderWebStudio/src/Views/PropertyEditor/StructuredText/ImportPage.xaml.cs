@@ -64,7 +64,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             // Only a confirmed choice replaces the path; cancelling the chooser leaves the typed
             // path as it was.
-            if (e.Result == DialogResult.Ok)
+            if (e.Result == FileChooserDialogResult.OK)
                 ViewModel.Path = e.Path;
         }
 
@@ -95,7 +95,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
                 warningDialog.Closed += delegate(object o, WarningDialogClosedEventArgs args)
                 {
-                    if (args.Result == DialogResult.Ok)
+                    if (args.Result == WarningDialogResult.OK)
                         DoFinish();
                 };
                 warningDialog.Show(Studio.MainContentPanel);

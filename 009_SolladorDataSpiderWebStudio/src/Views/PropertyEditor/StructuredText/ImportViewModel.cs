@@ -64,7 +64,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
                 ValidationUtil.ValidateProperty(this, value, "Path");
 
                 path = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("Path"));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Path"));
             }
         }
 
@@ -86,7 +86,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             set
             {
                 previewEnabled = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("IsPreviewEnabled"));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsPreviewEnabled"));
             }
         }
 

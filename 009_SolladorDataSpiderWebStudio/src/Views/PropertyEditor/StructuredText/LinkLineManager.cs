@@ -219,7 +219,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             // Only added children need handlers; the subtree under the sender is subscribed again,
             // which the removal before adding keeps free of duplicates.
-            if (e.Action == ChildrenChangedAction.Added)
+            if (e.Action == ChildrenChangedAction.Add)
             {
                 var node = (ITreeNode)sender;
                 AddNodeEventHandlers(node);

@@ -306,6 +306,14 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 			StructureTreeView self = (StructureTreeView)d;
 			InitTreeView(self, isOutput);
 		}
+
+		/// <summary>
+		/// Gives the tree the node template of the input or the output side.
+		/// </summary>
+		private static void InitTreeView(StructureTreeView treeView, bool isOutput)
+		{
+			treeView.Tree.ItemTemplate = (DataTemplate)treeView.Resources[isOutput ? "OutputNodeTemplate" : "InputNodeTemplate"];
+		}
 	}
 
 	public class NodeClickEventArgs : EventArgs

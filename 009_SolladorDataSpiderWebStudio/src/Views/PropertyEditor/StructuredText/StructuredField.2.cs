@@ -56,7 +56,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
                 DataType = DataType.String,
                 Justification = Justification.Right,
                 PaddingMode = PaddingMode.List,
-                Padding = Sollador.DataSpider.WebStudio.Models.StructuredText.Padding.Space.DisplayString,
+                Padding = Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText.Padding.Space.DisplayString,
                 DateFormat = DateFormatOption.Options[ 0 ],
                 SignType = SignType.None,
             };

@@ -19,32 +19,32 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
         public string Name
         {
-            get { return field.Name; }
+            get { return this.field.Name; }
         }
 
         public ITreeNode Node
         {
-            get { return field; }
+            get { return this.field; }
         }
 
         public string DataTypeName
         {
-            get { return field.DataType.DisplayString; }
+            get { return this.field.DataType.DisplayString; }
         }
 
         public int StartPoint
         {
-            get { return field.StartPoint; }
+            get { return this.field.StartPoint; }
         }
         
         public int Length
         {
-            get { return field.Length; }
+            get { return this.field.Length; }
         }
 
         public string Justification
         {
-            get { return field.Justification.DisplayString; }
+            get { return this.field.Justification.DisplayString; }
         }
 
         /// <summary>
@@ -56,13 +56,13 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             get
             {
-                var index = Padding.IndexOf(field.Padding);
+                var index = Padding.IndexOf(this.field.Padding);
                 if (index != -1)
                 {
                     return new System.Collections.Generic.List<Padding>(Padding.Paddings)[index].DisplayString;
                 }
 
-                return field.Padding;
+                return this.field.Padding;
             }
         }
     }

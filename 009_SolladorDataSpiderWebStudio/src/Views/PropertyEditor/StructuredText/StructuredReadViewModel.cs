@@ -511,7 +511,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
 

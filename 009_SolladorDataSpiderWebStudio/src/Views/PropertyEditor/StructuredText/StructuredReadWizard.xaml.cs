@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.StructuredText;
@@ -81,17 +82,17 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             if (node is StructuredGroup)
             {
                 var g = (StructuredGroup)node;
-                this.ShowGroupConfigDialog(g.Parent, g);
+                this.ShowGroupConfigDialog((IRootNode)g.Parent, g);
             }
             else if (node is StructuredRecord)
             {
                 var r = (StructuredRecord)node;
-                this.ShowRecordConfigDialog(r.Parent, r);
+                this.ShowRecordConfigDialog((IRecordContainer)r.Parent, r);
             }
             else if (node is StructuredField)
             {
                 var f = (StructuredField)node;
-                this.ShowFieldConfigDialog(f.Parent, f);
+                this.ShowFieldConfigDialog((IFieldContainer)f.Parent, f);
             }
         }
 
@@ -99,7 +100,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             // A null group means "create". The new group is built up front so the page edits a
             // real object, and it is handled only when the dialog closes with Ok.
-            var type = group == null ? ConfigType.New : ConfigType.Edit;
+            var type = group == null ? ConfigType.Add : ConfigType.Edit;
             group = group == null ? StructuredGroup.NewGroup(viewModel.StructuredTextType, parent) : group;
 
             var w = new WizardDialog()
@@ -112,7 +113,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             w.Append(new GroupConfigPage(type, group, w.ButtonModel));
             w.Closed += (o, e) =>
             {
-                if (e.Result == DialogResult.Ok)
+                if (e.Result == WizardDialogResult.Finish)
                 {
                     this.OnPropertyDialogClosed(group);
                 }
@@ -122,7 +123,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
         private void ShowRecordConfigDialog(IRecordContainer parent, StructuredRecord record)
         {
-            var type = record == null ? ConfigType.New : ConfigType.Edit;
+            var type = record == null ? ConfigType.Add : ConfigType.Edit;
             record = record == null ? StructuredRecord.NewRecord(viewModel.StructuredTextType, parent, this.viewModel.OperationMode) : record;
 
             var w = new WizardDialog()
@@ -135,7 +136,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             w.Append(new RecordConfigPage(type, record, w.ButtonModel));
             w.Closed += (o, e) =>
             {
-                if (e.Result == DialogResult.Ok)
+                if (e.Result == WizardDialogResult.Finish)
                 {
                     this.OnPropertyDialogClosed(record);
                 }
@@ -145,7 +146,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
         private void ShowFieldConfigDialog(IFieldContainer parent, StructuredField field)
         {
-            var type = field == null ? ConfigType.New : ConfigType.Edit;
+            var type = field == null ? ConfigType.Add : ConfigType.Edit;
             field = field == null ? StructuredField.NewField(viewModel.StructuredTextType, parent, this.viewModel.OperationMode) : field;
 
             // Height is left unset here because it depends on the text type. Fixed-length fields
@@ -171,7 +172,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             }
             w.Closed += (o, e) =>
             {
-                if (e.Result == DialogResult.Ok)
+                if (e.Result == WizardDialogResult.Finish)
                 {
                     this.OnPropertyDialogClosed(field);
                 }
@@ -198,7 +199,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
         private void DeleteConfDialog_Closed(object sender, ConfirmDialogResult e)
         {
-            if (e.Option == DialogResult.Ok)
+            if (e.Option == ConfirmDialogOption.Yes)
             {
                 var d = (ConfirmDialog)sender;
                 var node = (ITreeNode)d.Tag;

@@ -303,7 +303,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             // AssertChild has already checked the type, so this cast does not fail.
             StructuredField f = (StructuredField)child;
 
-            if (f.CreatedAs == NodeCreateType.NewCreate)
+            if (f.CreatedAs == CreatedAs.Constant)
             {
                 return true;
             }

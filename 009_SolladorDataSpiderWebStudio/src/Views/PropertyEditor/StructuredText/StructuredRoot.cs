@@ -12,7 +12,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
     /// The single top node of a structured tree; it holds groups and records, and has a fixed path,
     /// name and no parent.
     /// </summary>
-    public class StructuredRoot : IRootNode
+    public class StructuredRoot : IRootNode, IRecordContainer
     {
         public event EventHandler<ChildrenChangedEventArgs> ChildrenChanged;
 

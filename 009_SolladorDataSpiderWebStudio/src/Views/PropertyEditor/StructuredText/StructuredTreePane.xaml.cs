@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Sollador.DataSpider.Framework.Util;
 
 using Sollador.DataSpider.WebStudio.Models.StructuredText;
-using Sollador.DataSpider.WebStudio.Models.StructuredText.NodeObjects;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.StructuredText;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
 using System.Collections.Generic;
@@ -215,7 +214,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 		{
 			// Paste stays enabled only while the clipboard holds a node of this pane's own layout
 			// type; a null node or one from another layout type disables it.
-			commands[CommandKey.Paste].IsEnabled = (e.Arg != null && e.Arg.TreeType == this.structuredTextType);
+			commands[CommandKey.Paste].IsEnabled = (e.Arg != null && e.Arg.TreeType == TreeType.Structured);
 		}
 
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Common.Logging;
-using Sollador.DataSpider.WebStudio.Common.Util;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.StructuredText;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.StructuredText;
@@ -172,7 +170,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 				{
 					if (structuredField.CreatedAs != CreatedAs.Constant)
 					{
-						FormatField formatField = StructuredTextUtil.GetField(FormatRoot, structuredField.LinkId);
+						StructuredField formatField = StructuredTextUtil.GetField(FormatRoot, structuredField.LinkId);
 						if (formatField != null)
 						{
 							formatField.Path = structuredField.Path;
@@ -523,7 +521,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 		{
 			if (PropertyChanged != null)
 			{
-				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+				PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
 			}
 		}
 

@@ -93,7 +93,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 		{
 			// A null node means "add new": a fresh node is built under the given parent and the
 			// page opens in New mode; otherwise the existing node is edited in place.
-			ConfigType type = (group == null) ? ConfigType.New : ConfigType.Modify;
+			ConfigType type = (group == null) ? ConfigType.Add : ConfigType.Edit;
 			group = (group == null) ? StructuredGroup.NewGroup(viewModel.StructuredTextType, parent) : group;
 
 			WizardDialog dialog = new WizardDialog()
@@ -107,7 +107,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 			{
 				// Only Finish expands, selects and relinks the node; any other close leaves the
 				// tree as it was.
-				if (e.Result == WizardResult.Finish)
+				if (e.Result == WizardDialogResult.Finish)
 				{
 					OnPropertyDialogClosed(group);
 				}
@@ -117,7 +117,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
 		private void ShowRecordConfigDialog(IRecordContainer parent, StructuredRecord record)
 		{
-			ConfigType type = (record == null) ? ConfigType.New : ConfigType.Modify;
+			ConfigType type = (record == null) ? ConfigType.Add : ConfigType.Edit;
 			record = (record == null) ? StructuredRecord.NewRecord(viewModel.StructuredTextType, parent, viewModel.OperationMode) : record;
 
 			WizardDialog dialog = new WizardDialog()
@@ -129,7 +129,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 			dialog.Append(new RecordConfigPage(type, record, dialog.ButtonModel));
 			dialog.Closed += (o, e) =>
 			{
-				if (e.Result == WizardResult.Finish)
+				if (e.Result == WizardDialogResult.Finish)
 				{
 					OnPropertyDialogClosed(record);
 				}
@@ -139,7 +139,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
 		private void ShowFieldConfigDialog(IFieldContainer parent, StructuredField field)
 		{
-			ConfigType type = (field == null) ? ConfigType.New : ConfigType.Modify;
+			ConfigType type = (field == null) ? ConfigType.Add : ConfigType.Edit;
 			field = (field == null) ? StructuredField.NewField(viewModel.StructuredTextType, parent, viewModel.OperationMode) : field;
 
 			WizardDialog dialog = new WizardDialog()
@@ -164,7 +164,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 			}
 			dialog.Closed += (o, e) =>
 			{
-				if (e.Result == WizardResult.Finish)
+				if (e.Result == WizardDialogResult.Finish)
 				{
 					OnPropertyDialogClosed(field);
 				}
@@ -276,7 +276,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
 		private void DeleteConfDialog_Closed(object sender, ConfirmDialogResult e)
 		{
-			if (e.Option == ConfirmOption.Yes)
+			if (e.Option == ConfirmDialogOption.Yes)
 			{
 				ConfirmDialog dialog = (ConfirmDialog)sender;
 				ITreeNode node = (ITreeNode)dialog.Tag;

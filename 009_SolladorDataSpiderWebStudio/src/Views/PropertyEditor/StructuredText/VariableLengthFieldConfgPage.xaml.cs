@@ -151,7 +151,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 		{
 			get
 			{
-				if (this.field.CreatedAs == FieldCreatedAs.Field)
+				if (this.field.CreatedAs == CreatedAs.Structured)
 				{
 					return "/WebStudio.Studio;component/Images/StructuredField_large.png";
 				}

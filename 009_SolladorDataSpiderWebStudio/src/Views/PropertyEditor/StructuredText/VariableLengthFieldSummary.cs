@@ -18,17 +18,17 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 
         public string Name
         {
-            get { return field.Name; }
+            get { return this.field.Name; }
         }
 
         public ITreeNode Node
         {
-            get { return field; }
+            get { return this.field; }
         }
 
         public string DataTypeName
         {
-            get { return field.DataType.DisplayString; }
+            get { return this.field.DataType.DisplayString; }
         }
 
         /// <summary>
@@ -39,13 +39,13 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
         {
             get
             {
-                if (field.DataType == DataType.Tag)
+                if (this.field.DataType == DataType.Tag)
                 {
-                    return field.Tag;
+                    return this.field.Tag;
                 }
-                if (field.DataType == DataType.Date)
+                if (this.field.DataType == DataType.Date)
                 {
-                    return field.DateFormat;
+                    return this.field.DateFormat;
                 }
 
                 return string.Empty;

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System;
-using TableViewModel = Sollador.DataSpider.WebStudio.Models.DBCommon.TableViewModel;
-using DataBaseColumn = Sollador.DataSpider.WebStudio.Models.DBCommon.DataBaseColumn;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser
 {

@@ -1,4 +1,3 @@
-using Sollador.DataSpider.WebStudio.Resources.Common;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser.ViewModel;
 using Infragistics.Controls.Interactions;
 using System.Windows;

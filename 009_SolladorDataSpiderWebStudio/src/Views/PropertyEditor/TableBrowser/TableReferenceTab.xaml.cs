@@ -52,7 +52,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser
                     {
                         // Results are applied only while the dialog is still Running, so a load
                         // that has already ended adds nothing.
-                        if (statusInfo.ProgressDialogStatus == ProgressDialogStatus.Running)
+                        if (statusInfo.ProgressDialogStatus == ProgressDialogStatus.InProgress)
                         {
                             if (errorInfo != null)
                             {

@@ -7,12 +7,9 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Models.AppStudio;
 using Sollador.DataSpider.WebStudio.Models.Calendar;
-using Sollador.DataSpider.WebStudio.Views.Collections;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
-using Sollador.DataSpider.WebStudio.Views.Widgets;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.Calendar;
 
 using Infragistics.Controls.Grids;
@@ -146,7 +143,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Calendar
 
         private void OnDeleteConfDialogClosed(object sender, ConfirmDialogResult e)
         {
-            if (e.Option == ConfirmDialogOption.OK) {
+            if (e.Option == ConfirmDialogOption.Yes) {
                 ViewModel.Delete(deleteList.ToArray());
             }
             // Cleared on OK and on Cancel alike, so the next delete starts from an empty list.

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
-using Sollador.DataSpider.WebStudio.Models.Calendar.HolidayPattern;
+using Sollador.DataSpider.WebStudio.Models.Calendar;
+using static Sollador.DataSpider.WebStudio.Models.Calendar.HolidayPattern;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Calendar {
 	public class YearlyPatternViewModel : INotifyPropertyChanged {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Server;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.DSServer;
 using Sollador.DataSpider.WebStudio.Views.Util;
-using Sollador.DataSpider.Framework.Validation;
 
 #endregion
 

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using Sollador.DataSpider.WebStudio.Models.Logging;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.DSServer;
-using Sollador.DataSpider.WebStudio.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {

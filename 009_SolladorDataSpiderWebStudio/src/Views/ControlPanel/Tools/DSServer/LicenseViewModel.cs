@@ -24,7 +24,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 
         public LicenseViewModel()
         {
-            var licenseManager = LicenseManager.Instance;
+            var licenseManager = Models.License.LicenseManager.Instance;
 
             // The two component lists load on their own asynchronous callbacks, each appending to
             // a collection the grids are already bound to.

@@ -3,7 +3,7 @@ using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.DSServer;
 using Sollador.DataSpider.WebStudio.Views.Util;
 using System.Windows;
 using System.Windows.Controls;
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {

@@ -45,9 +45,9 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
         private void InitButtons()
         {
             // 중복 실행 방지 핸들러 추가
-            ExportWizardButton.AddDoubleClickPreventer();
+            ControlUtil.AddDoubleClickPreventer(ExportWizardButton);
             // Keeps a fast double click from opening two wizard dialogs.
-            ImportWizardButton.AddDoubleClickPreventer();
+            ControlUtil.AddDoubleClickPreventer(ImportWizardButton);
 
             // Non-root users see the buttons but cannot start either wizard.
             if (Studio.StudioContext.LoginUser.IsRoot == false)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Sollador.DataSpider.WebStudio.Models.Server;
 using Sollador.DataSpider.WebStudio.Services;
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {

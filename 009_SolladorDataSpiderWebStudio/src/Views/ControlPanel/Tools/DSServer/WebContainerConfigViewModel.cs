@@ -4,8 +4,7 @@ using System.Text;
 
 using Sollador.DataSpider.WebStudio.Models.Server;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Studio;
-using Sollador.DataSpider.WebStudio.Models.Account;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer
 {

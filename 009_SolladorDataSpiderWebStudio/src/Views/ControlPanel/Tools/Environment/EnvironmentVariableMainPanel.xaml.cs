@@ -307,8 +307,8 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Environment
             // matching the editing rights set in SetUpEnvGrid.
             if (ViewModel.IsLoginUserRoot)
             {
-                EnvGrid.AddMouseButtonRowSelectionHandler();
-                EnvGrid.SetContextMenu(CreateInRowMenuItems(), CreateOutRowMenuItems());
+                XamGridUtil.AddMouseButtonRowSelectionHandler(EnvGrid);
+                XamGridUtil.SetContextMenu(EnvGrid, CreateInRowMenuItems(), CreateOutRowMenuItems());
             }
 
             initialized = true;

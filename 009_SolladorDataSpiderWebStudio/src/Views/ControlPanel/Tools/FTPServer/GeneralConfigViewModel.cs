@@ -9,9 +9,7 @@ using System.Windows.Input;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Util;
-using Sollador.DataSpider.WebStudio.Views.Util.Validators;
 using Sollador.DataSpider.WebStudio.Models.FTPServer;
-using Sollador.DataSpider.WebStudio.Models.Account;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.FTPServer;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer

@@ -14,7 +14,6 @@ using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Models.Communication.Exec;
 using Sollador.DataSpider.WebStudio.Models.FTPServer;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.FTPServer;
 using Sollador.DataSpider.WebStudio.Services;
@@ -22,7 +21,6 @@ using Sollador.DataSpider.WebStudio.Services;
 using System.ServiceModel;
 using System.ComponentModel.Composition;
 using Sollador.DataSpider.WebStudio.Resources;
-using Sollador.DataSpider.WebStudio.Models.Repository;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer
 {

@@ -169,7 +169,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource 
                 var dialog = new WizardDialog( GlobalResourceStrings.EditConfigDialogHeader );
                 dialog.Height = GlobalResourceUtil.DialogHeight;
                 dialog.Width = GlobalResourceUtil.DialogWidth;
-                ConfigMode configMode = addingType ? ConfigMode.AddType : ConfigMode.Update;
+                ConfigMode configMode = addingType ? ConfigMode.AddType : ConfigMode.Edit;
                 resourceConfigPage = new ResourceConfigPage(
                     this.GetStudioContext(),
                     configMode,
@@ -217,7 +217,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource 
             foreach ( Row row in GlobalResourceListGrid.SelectionSettings.SelectedRows )
             {
                 var model = (GlobalResourceModel)row.Data;
-                if ( model.PoolType != PoolType.DISABLED )
+                if ( model.PoolType != Models.GlobalResource.PoolType.Disabled )
                 {
                     return true;
                 }
@@ -304,7 +304,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource 
         /// </summary>
         private void OnDeleteConfDialogClosed( object sender, ConfirmDialogResult e )
         {
-            if ( e.Option == ConfirmDialogOption.YES )
+            if ( e.Option == ConfirmDialogOption.Yes )
             {
                 ViewModel.Delete( deleteList.ToArray() );
             }

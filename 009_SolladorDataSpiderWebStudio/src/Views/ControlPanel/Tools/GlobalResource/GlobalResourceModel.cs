@@ -5,6 +5,7 @@ using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.GlobalResource;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource
 {
+	using GlobalResource = Sollador.DataSpider.WebStudio.Models.GlobalResource.GlobalResource;
 	/// <summary>
 	/// Presents one global resource for display in the list.
 	/// </summary>

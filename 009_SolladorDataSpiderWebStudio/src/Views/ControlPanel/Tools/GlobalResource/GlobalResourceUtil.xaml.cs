@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.GlobalResource;
-using Sollador.DataSpider.WebStudio.Service.ControlPanel;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource

@@ -92,7 +92,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource
 		/// </summary>
 		private void OnWarningDialogClosed(object sender, WarningDialogClosedEventArgs e)
 		{
-			if (e.Result != WarningDialog.Result.Yes)
+			if (e.Result != WarningDialogResult.OK)
 			{
 				return;
 			}

@@ -59,27 +59,6 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount {
 namespace Sollador.DataSpider.WebStudio.Views.Controls {
     public delegate void ConfirmDialogClosedEventHandler(object sender, ConfirmDialogResult e);
     
-    /// <summary>
-    /// YesAll lets one answer cover every remaining item in a batch, so callers looping over items
-    /// have to remember it and stop asking.
-    /// </summary>
-    public enum ConfirmDialogOption {
-        Yes, 
-        YesAll, 
-        No, 
-        Cancel, 
-    }
-    
-    /// <summary>
-    /// Each dialog type lists which of the ConfirmDialogOption buttons are offered.
-    /// </summary>
-    public enum ConfirmDialogType {
-        YesNo, 
-        YesNoCancel, 
-        YesCancel, 
-        YesYesAllNoCancel, 
-    }
-    
     public enum DateUpDownFormat {
         MonthAndDay, 
         DayOnly, 

@@ -3,13 +3,9 @@ using System.Linq;
 using System.Windows.Controls;
 using Sollador.DataSpider.Framework;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.Data;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.GlobalResource;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.GlobalSchema;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.Controls.Data;
-using Sollador.DataSpider.WebStudio.Views.Controls.GlobalResource;
-using Sollador.DataSpider.WebStudio.Views.Controls.GlobalResource.Function;
 using Sollador.DataSpider.WebStudio.Views.Controls.GlobalSchema;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
@@ -213,7 +209,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalSchema
         {
             switch (e.Option)
             {
-                case ConfirmDialogResultOption.Yes:
+                case ConfirmDialogOption.Yes:
                     ViewModel.Delete(itemsToBeDeleted);
                     break;
             }

@@ -1,6 +1,5 @@
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.GlobalSchema;
-using Sollador.DataSpider.WebStudio.Views.Controls.GlobalResource;
 using Sollador.DataSpider.WebStudio.Views.Controls.GlobalSchema;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalSchema

@@ -1,7 +1,6 @@
 using System;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.ViewModels;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using System.ComponentModel.DataAnnotations;
 using Sollador.DataSpider.WebStudio.Models.GlobalSchema;

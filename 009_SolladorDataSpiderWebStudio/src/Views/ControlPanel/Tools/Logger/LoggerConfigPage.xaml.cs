@@ -80,7 +80,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Logger
         void OnWarningDialogClosed(object sender, WarningDialogClosedEventArgs e)
         {
             // Any result other than OK leaves the wizard open with nothing saved.
-            if (e.Result == DialogResult.OK)
+            if (e.Result == WarningDialogResult.OK)
             {
                 viewModel.SaveLogger();
                 Finish();

@@ -133,7 +133,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Logger
 
 		private void OnDeleteConfDialogClosed (object sender, ConfirmDialogResult e)
 		{
-			if (e.Option == ConfirmResult.Ok)
+			if (e.Option == ConfirmDialogOption.Yes)
 			{
 				LoggerModel[] notDeleted = ViewModel.Remove(deleteList.ToArray());
 				// Remove returns the loggers it did remove, so a shorter result means some were

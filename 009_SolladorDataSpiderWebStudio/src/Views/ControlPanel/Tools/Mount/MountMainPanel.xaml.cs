@@ -164,7 +164,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount
 
         private void UnmountConfirmDialogClosed(object sender, ConfirmDialogResult e)
         {
-            if (e.Option == DialogOption.OK)
+            if (e.Option == ConfirmDialogOption.Yes)
             {
                 // The queue is copied to an array before being passed on, since it is cleared
                 // right afterwards.

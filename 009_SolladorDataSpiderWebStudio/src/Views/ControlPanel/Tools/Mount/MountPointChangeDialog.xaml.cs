@@ -100,7 +100,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount
             DirectoryChooserDialog dialog = new DirectoryChooserDialog(this.NewPathTextBox.Text.Trim());
             dialog.Closed += delegate(object s, DirectoryChooserDialogClosedEventArgs ev)
             {
-                if (ev.Result == DirectoryChooserDialogClosedEventArgs.DialogResult.OK)
+                if (ev.Result == DirectoryChooserDialogResult.OK)
                 {
                     this.NewPathTextBox.Text = ev.Path;
                 }

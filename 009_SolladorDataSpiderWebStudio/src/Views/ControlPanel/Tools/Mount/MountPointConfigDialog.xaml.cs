@@ -156,7 +156,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount
             DirectoryChooserDialog dialog = new DirectoryChooserDialog(this.DeviceTextBox.Text.Trim(), FileSystemType.ServerLocal);
             dialog.Closed += delegate(object s, DirectoryChooserDialogClosedEventArgs ev)
             {
-                if (ev.Result == DirectoryChooserDialogClosedEventArgs.DialogResult.OK)
+                if (ev.Result == DirectoryChooserDialogResult.OK)
                 {
                     DeviceTextBox.Text = ev.Path;
                 }
@@ -171,7 +171,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount
             DirectoryChooserDialog dialog = new DirectoryChooserDialog(this.PathTextBox.Text.Trim(), FileSystemType.DataSpider);
             dialog.Closed += delegate(object s, DirectoryChooserDialogClosedEventArgs ev)
             {
-                if (ev.Result == DirectoryChooserDialogClosedEventArgs.DialogResult.OK)
+                if (ev.Result == DirectoryChooserDialogResult.OK)
                 {
                     PathTextBox.Text = ev.Path;
                 }

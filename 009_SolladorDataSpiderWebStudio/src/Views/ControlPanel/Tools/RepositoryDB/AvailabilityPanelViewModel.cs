@@ -1,5 +1,4 @@
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Resources.Bindings;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Util;
 

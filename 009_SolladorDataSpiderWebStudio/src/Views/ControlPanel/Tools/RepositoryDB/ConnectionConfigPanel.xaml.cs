@@ -110,7 +110,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
         {
             // Only OK copies the wizard's values into the view model; any other result leaves the
             // configuration unchanged.
-            if (e.Result == WizardDialogEventArgs.DialogResult.OK)
+            if (e.Result == WizardDialogResult.Finish)
             {
                 // Updates input from the wizard page
                 ConnectionConfigWizardPage page = (ConnectionConfigWizardPage)e.Page;

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.Framework.ComponentModel;
-using Sollador.DataSpider.WebStudio.Models.ControlPanel.Tools.RepositoryDB;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Infragistics.Controls.Grids;
-using Sollador.DataSpider.WebStudio.ServerProxies;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.RepositoryDB;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Models.RepositoryDB;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.RepositoryDB;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;

@@ -1,20 +1,14 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.Framework.ComponentModel;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Resources;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.TaskManager;
-using Sollador.DataSpider.WebStudio.Models.Message;
 using Sollador.DataSpider.WebStudio.Models.Server;
-using Sollador.DataSpider.WebStudio.ServerProxies;
-using Sollador.DataSpider.WebStudio.Util;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Infragistics;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Grids.Primitives;
-using Sollador.DataSpider.WebStudio.Views.ContextMenu;
-using Sollador.DataSpider.WebStudio.Models.Log;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
 {
@@ -91,7 +85,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
 		{
 			// Kills the remembered execution, which may differ from the current grid row if the
 			// selection changed while the dialog was open.
-			if (e.Result == DialogResult.OK && Selected != null)
+			if (e.Result == WarningDialogResult.OK && Selected != null)
 				ViewModel.KillExecution(Selected.Id);
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Data;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Models.Server;
 using Sollador.DataSpider.WebStudio.Resources.ControlPanel.Tools.TaskManager;

@@ -155,7 +155,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 
 		private void OnDeleteConfDialogClosed( object sender, ConfirmDialogResult e )
 		{
-			if (e.Option == ConfirmDialogOption.ButtonYes)
+			if (e.Option == ConfirmDialogOption.Yes)
 			{
 				this.ViewModel.DeleteGroup();
 			}

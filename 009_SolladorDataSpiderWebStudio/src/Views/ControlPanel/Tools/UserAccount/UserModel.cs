@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Sollador.DataSpider.WebStudio.Models.Auth;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Views.ControlPanel.Accounts;
 using Sollador.DataSpider.WebStudio.Views.Converters;
 using Sollador.DataSpider.WebStudio.Views.Explorer.Property;
 using Sollador.DataSpider.WebStudio.Views.Util;

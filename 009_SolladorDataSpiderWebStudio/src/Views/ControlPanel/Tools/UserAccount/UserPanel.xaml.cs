@@ -140,7 +140,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 
 		private void OnDeleteConfDialogClosed(object sender, ConfirmDialogResult e)
 		{
-			if (e.Option == ConfirmDialogOptions.Yes)
+			if (e.Option == ConfirmDialogOption.Yes)
 			{
 				this.ViewModel.DeleteUser();
 			}

@@ -14,6 +14,7 @@ using Sollador.DataSpider.WebStudio.Views.Util;
 using Infragistics.Controls.Interactions;
 
 using WindowState = Infragistics.Controls.Interactions.WindowState;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs.Dialog {
     // you can choose whether to create a new condition or to edit an existing one

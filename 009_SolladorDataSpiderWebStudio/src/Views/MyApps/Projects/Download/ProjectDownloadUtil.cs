@@ -36,7 +36,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Download
             // Runs after the wizard closes; on Cancel nothing is downloaded.
             dialog.Closed += (sender, e) =>
             {
-                if (e.Result == WizardCloseResult.Cancel)
+                if (e.Result == WizardDialogResult.Cancel)
                 {
                     return;
                 }
@@ -64,7 +64,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Download
             // The save dialog is opened before the server is called, so nothing is requested if
             // the user cancels it; the OpenFile stream is used later in the download callback.
             var saveDialog = new SaveFileDialog();
-            saveDialog.Filter = new[] { Filter.ZipFiles }.ToFilterString();
+            saveDialog.Filter = Filters.ToFilterString(Filter.ZipFiles);
             bool? isSaveDialogOk = saveDialog.ShowDialog();
             if (isSaveDialogOk == true)
             {

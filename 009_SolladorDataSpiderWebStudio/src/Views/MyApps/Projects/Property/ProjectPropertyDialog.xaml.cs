@@ -8,8 +8,6 @@ using Sollador.DataSpider.WebStudio.Resources.MyApps.Projects.Property;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
-using Cordys.Platform.Common.Controls;
-using Cordys.Platform.Common.Controls.Notification;
 
 using Infragistics.Controls.Interactions;
 #endregion

@@ -185,8 +185,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
                 // unchanged and the ValidationException reaches the binding.
                 this.ValidateNewName(value);
                 this.repositoryName = value;
-                // The change notification is raised under "NewName", not "RepositoryName".
-                NotifyPropertyChanged("NewName");
+                NotifyPropertyChanged("RepositoryName");
             }
         }
 

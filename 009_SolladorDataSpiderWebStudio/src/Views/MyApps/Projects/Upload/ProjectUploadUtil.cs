@@ -10,7 +10,7 @@ using Sollador.DataSpider.WebStudio.Resources.MyApps.Projects.Upload;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
-using Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Upload
 {
@@ -185,7 +185,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Upload
             if (string.IsNullOrEmpty(name)) throw new ValidationException(ProjectUploadStrings.NameRequiredErrorMessage);
 
             var result = FileNameValidator.ValidateFileName(name);
-            if (result != ValidationResult.Success)
+            if (result != System.ComponentModel.DataAnnotations.ValidationResult.Success)
             {
                 throw new ValidationException(result.ErrorMessage);
             }

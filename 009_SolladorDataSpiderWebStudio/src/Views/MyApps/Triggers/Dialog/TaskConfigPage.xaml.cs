@@ -1,6 +1,5 @@
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Models.Trigger;
-using Sollador.DataSpider.WebStudio.Views.Controls.ExpandPanels;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 
 namespace Sollador.DataSpider.WebStudio.Views.MyApps.Triggers.Dialog

@@ -1,5 +1,4 @@
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Common.ServiceConnect;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Models.SQLWizard;
 using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.TableBrowser;

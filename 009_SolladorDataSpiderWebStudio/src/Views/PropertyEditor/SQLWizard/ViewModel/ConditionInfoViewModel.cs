@@ -196,7 +196,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
 				}
 				// Direct entry is shown as typed; other comparisons get quotes when the model says
 				// the column type needs them.
-				if ((int)this.model.ConditionType != (int)ConditionMode.EnterDirectly && this.model.IsQuoteRequired()) {
+				if ((int)this.model.ConditionType != (int)ConditionMode.None && this.model.IsQuoteRequired()) {
 					return SQLWizardUtil.QuoteString(this.model.ConditionValue);
 				}
 				return this.model.ConditionValue;

@@ -1,6 +1,5 @@
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
 {
-    using Sollador.DataSpider.Framework.Runtime;
     using Sollador.DataSpider.WebStudio.Models;
     using Sollador.DataSpider.WebStudio.Models.DBCommon;
     using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
@@ -112,7 +111,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
                                     SQLWizardStrings.SqlModifiedDialogMessage,
                                     (result) =>
                                 {
-                                    if (result.Option == ConfirmDialogOption.Ok)
+                                    if (result.Option == ConfirmDialogOption.Yes)
                                     {
                                         status = SQLWizardStatus.Start;
                                         InitStatementType(mode);

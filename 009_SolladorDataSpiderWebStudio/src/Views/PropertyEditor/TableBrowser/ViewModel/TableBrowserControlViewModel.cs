@@ -6,7 +6,6 @@ using Sollador.DataSpider.WebStudio.Resources.PropertyEditor.TableBrowser;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using System;
-using TableViewModel = Sollador.DataSpider.WebStudio.Models.DBCommon.TableViewModel;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser.ViewModel
 {

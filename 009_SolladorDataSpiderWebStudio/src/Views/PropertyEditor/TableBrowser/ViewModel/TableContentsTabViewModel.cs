@@ -7,7 +7,6 @@ using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using System.Collections;
 using System.Collections.Generic;
-using TableViewModel = Sollador.DataSpider.WebStudio.Models.DBCommon.TableViewModel;
 
 namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser.ViewModel
 {

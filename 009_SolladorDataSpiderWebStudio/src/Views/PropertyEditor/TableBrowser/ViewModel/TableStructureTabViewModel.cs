@@ -45,7 +45,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser.ViewMo
                 {
                     // Results are applied only if the dialog is still Running, so a load that has
                     // already ended does not add rows.
-                    if (statusInfo.ProgressDialogStatus == ProgressDialogStatus.Running)
+                    if (statusInfo.ProgressDialogStatus == ProgressDialogStatus.InProgress)
                     {
                         if (errorInfo != null)
                         {

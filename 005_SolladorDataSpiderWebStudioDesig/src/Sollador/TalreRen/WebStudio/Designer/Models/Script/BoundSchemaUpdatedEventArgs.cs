@@ -1,6 +1,6 @@
 using System;
 
-namespace Sollador.TalreRen.WebStudio.Designer.Models.Script
+namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {
     /// <summary>
     /// Carries the old and new value of a bound schema entry together with its key; the values are

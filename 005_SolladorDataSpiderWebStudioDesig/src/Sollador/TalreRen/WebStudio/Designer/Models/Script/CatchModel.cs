@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sollador.TalreRen.Framework.DataObjects;
-using Sollador.TalreRen.Framework.Util;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script.Event;
+using Sollador.DataSpider.Framework.DataObjects;
+using Sollador.DataSpider.Framework.Util;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 
-namespace Sollador.TalreRen.WebStudio.Designer.Models.Script
+namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {
     /// <summary>
     /// Models the catch branch of a try/catch bracket. It is never written to the document itself;
@@ -187,7 +187,7 @@ namespace Sollador.TalreRen.WebStudio.Designer.Models.Script
             set
             {
                 StringListField f = (StringListField)this.Fields[KeyCatchTargets];
-                f.TypedValue = value.AsList();
+                f.TypedValue = ArrayUtil.AsList(value);
             }
         }
 

@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Text.RegularExpressions;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script.Conditional;
-using Sollador.TalreRen.WebStudio.Designer.Services;
-using Sollador.TalreRen.WebStudio.Models.PropertyConstraints;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
+using Condition = Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional.Condition;
+using Sollador.DataSpider.WebStudio.Designer.Services;
+using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 
-namespace Sollador.TalreRen.WebStudio.Designer.Models.Script
+namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 {
     /// <summary>
     /// Helpers to walk the script graph, collect and link components, set field defaults and

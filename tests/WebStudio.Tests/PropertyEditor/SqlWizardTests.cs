@@ -1,0 +1,32 @@
+using System.Linq;
+using Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel;
+using Xunit;
+
+namespace WebStudio.Tests.PropertyEditor
+{
+    public class SqlWizardTests
+    {
+        /// <summary>
+        /// The statement page lists the statement's ${...} variables for a test run; a value
+        /// already entered stays with its name while that name is still used.
+        /// </summary>
+        [Fact]
+        public void TestRunListsTheStatementsVariablesAndKeepsEnteredValues()
+        {
+            var viewModel = new ExecutionStatementControlViewModel(null, null);
+            viewModel.SqlStatement = "SELECT * FROM T WHERE A = ${a} AND B = ${b}";
+            viewModel.UpdateOptionList();
+            Assert.Equal(new[] { "${a}", "${b}" }, viewModel.ExecOptionList.Select(o => o.VarName));
+            viewModel.ExecOptionList[0].VarValue = "1";
+
+            viewModel.SqlStatement = "SELECT * FROM T WHERE A = ${a} AND A <> ${a}";
+            viewModel.UpdateOptionList();
+            Assert.Equal(new[] { "${a}" }, viewModel.ExecOptionList.Select(o => o.VarName));
+            Assert.Equal("1", viewModel.ExecOptionList[0].VarValue);
+
+            viewModel.SqlStatement = "SELECT * FROM T";
+            viewModel.UpdateOptionList();
+            Assert.Empty(viewModel.ExecOptionList);
+        }
+    }
+}
