@@ -124,7 +124,7 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
         /// </summary>
         public ConfigElementField ConfigElementField
         {
-            get { return field; }
+            get { return this.field; }
         }
         
         /// <summary>
