@@ -1,19 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Sollador.DataSpider.WebStudio.Constraints.Container;
-using Sollador.DataSpider.WebStudio.Constraints.Services;
-using Sollador.DataSpider.WebStudio.Frameworks;
-using Sollador.DataSpider.WebStudio.Frameworks.Logging;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Services.Container;
-using Sollador.DataSpider.WebStudio.Services.Models;
-using Sollador.DataSpider.WebStudio.Services.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.Shell;
-using Sollador.DataSpider.WebStudio.Views.Shell.Constraints;
 using ZalleNor.SalesforceWebAssistant.Ui;
-using ZalleNor.SalesforceWebAssistant.Debug;
 using ZalleNor.SalesforceWebAssistant.Constant;
 using ZalleNor.SalesforceWebAssistant.Common;
 

@@ -6,6 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using System.Windows.Media;
 using ZalleNor.SalesforceWebAssistant.Common;
 using System.Collections.ObjectModel;
 using ZalleNor.SalesforceWebAssistant.Ui.Parts;
@@ -157,18 +158,20 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             searchConditionItemsDataGrid.CellEditEnded += new System.EventHandler<DataGridCellEditEndedEventArgs>(searchConditionItemsDataGrid_CellEditEnded);
 
             // データグリッド内のコンボボックスが選択変更された場合の イベント
-            searchConditionItemsDataGrid.LoadingRow += (s, e) =>
+            // A WPF row has its cells once it is loaded, and a template column's cell holds a
+            // ContentPresenter whose child is the template's combo box.
+            searchConditionItemsDataGrid.LoadingRow += (s, e) => e.Row.Loaded += (s2, e2) =>
             {
                 // コンボボックス
-                (searchConditionItemsDataGrid.Columns[3].GetCellContent(e.Row) as ComboBox).SelectionChanged -=
+                (VisualTreeHelper.GetChild(searchConditionItemsDataGrid.Columns[3].GetCellContent(e.Row), 0) as ComboBox).SelectionChanged -=
                     new SelectionChangedEventHandler(comoboBox_SelectionChanged);
-                (searchConditionItemsDataGrid.Columns[3].GetCellContent(e.Row) as ComboBox).SelectionChanged +=
+                (VisualTreeHelper.GetChild(searchConditionItemsDataGrid.Columns[3].GetCellContent(e.Row), 0) as ComboBox).SelectionChanged +=
                     new SelectionChangedEventHandler(comoboBox_SelectionChanged);
 
                 // コンボボックス
-                (searchConditionItemsDataGrid.Columns[5].GetCellContent(e.Row) as ComboBox).SelectionChanged -=
+                (VisualTreeHelper.GetChild(searchConditionItemsDataGrid.Columns[5].GetCellContent(e.Row), 0) as ComboBox).SelectionChanged -=
                     new SelectionChangedEventHandler(comoboBox_SelectionChanged);
-                (searchConditionItemsDataGrid.Columns[5].GetCellContent(e.Row) as ComboBox).SelectionChanged +=
+                (VisualTreeHelper.GetChild(searchConditionItemsDataGrid.Columns[5].GetCellContent(e.Row), 0) as ComboBox).SelectionChanged +=
                     new SelectionChangedEventHandler(comoboBox_SelectionChanged);
             };
 
