@@ -12,10 +12,7 @@ using Sollador.DataSpider.WebStudio.Models.Config;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using System.Threading;
 using System.Globalization;
-using Sollador.DataSpider.Resources;
 using System.Windows.Resources;
-using Sollador.DataSpider.WebStudio.Helpers;
-using Sollador.DataSpider.WebStudio.Models.Connector;
 
 
 namespace Sollador.DataSpider.WebStudio
@@ -38,11 +35,13 @@ namespace Sollador.DataSpider.WebStudio
            InitCultures(e.InitParams);
 
            ApplicationContext.Application = App.Current;
+           // The models' relative command addresses resolve against the server address given at the start.
+           Models.Communication.CommandUtil.BaseAddress = this.Host.Source?.AbsoluteUri;
            //초기화 - ApplicationSetting8 및 ServiceConnector 에서 사용되는 Resource 을 시작한다
            ApplicationContext.AppendResources();
 
               // RootVisual must be set before the callbacks below, which cast it to MainPanel.
-              RootVisual = new MainPanel();
+              this.RootVisual = new MainPanel();
 
           ExecutorFactory.CleanUp();
 
