@@ -15,6 +15,8 @@ namespace Sollador.DataSpider.WebStudio.Models.IO
         Boolean  = 4,
         Bytes    = 5,
         Xml      = 6,
-        None     = 7
+        None     = 7,
+        Invalid  = 8,
+        Incoming = 9
     }
 }
