@@ -1,4 +1,5 @@
 using Sollador.DataSpider.WebStudio.Designer.Models;
+using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Views.Project;
 using Sollador.DataSpider.WebStudio.Models;

@@ -58,7 +58,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         /// </summary>
         public IVariableInputAssistant CreateVariableInputAssistant()
         {
-            var assistant = new VariableInputAssistant() { Type = AssistantType.Complex };
+            var assistant = new VariableInputAssistant() { Type = AssistantType.Designer };
 
             SetVariables(assistant, this.currentScript);
 
@@ -67,7 +67,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 
         public IVariableInputAssistant CreateTableVariableInputAssistant()
         {
-            var assistant = new TableVariableInputAssistant() { Type = AssistantType.Complex };
+            var assistant = new TableVariableInputAssistant() { Type = AssistantType.Designer };
 
             SetVariables(assistant, this.currentScript);
 

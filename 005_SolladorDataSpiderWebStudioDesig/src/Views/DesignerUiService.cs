@@ -8,15 +8,12 @@ using Sollador.DataSpider.Framework;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common.Resources;
 using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Models.Util;
 using Sollador.DataSpider.WebStudio.Resources.Designer;
-using Sollador.DataSpider.WebStudio.Resources.Studio;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.WebStudio.Designer.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Services;
@@ -325,7 +322,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                                                                                         var serverScripts = infos.Select(scriptInfo => new ScriptViewModel(scriptInfo)).ToArray();
                                                                                                         foreach (var source in serverScripts)
                                                                                                         {
-                                                                                                            source.Status = Status.REMOVED;
+                                                                                                            source.Status = Status.Deleted;
                                                                                                         }
                                                                                                         var scriptExecutionService = DesignerContext.GetService<IScriptExecutionService>();
                                                                                                         scriptExecutionService.BuildProject(project, response =>
@@ -345,22 +342,22 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                                                                                                                                                                            var lastModified = DateTimeUtil.ToJavaTime(scriptModel.LastModified).ToString();
                                                                                                                                                                                            // A local script starts as CREATED, meaning it has
                                                                                                                                                                                            // no server counterpart yet.
-                                                                                                                                                                                           ScriptViewModel localScript = new ScriptViewModel(ScriptInfo.Create().Name(scriptModel.Name).Version(scriptModel.Version).Modified(lastModified).Info) { Status = Status.CREATED };
+                                                                                                                                                                                           ScriptViewModel localScript = new ScriptViewModel(ScriptInfo.Create().Name(scriptModel.Name).Version(scriptModel.Version).Modified(lastModified).Info) { Status = Status.Added };
                                                                                                                                                                                            foreach (var serverScript in serverScripts)
                                                                                                                                                                                            {
                                                                                                                                                                                                if (serverScript.Name == localScript.Name)
                                                                                                                                                                                                {
-                                                                                                                                                                                                   serverScript.Status = Status.CONSISTENT;
+                                                                                                                                                                                                   serverScript.Status = Status.Normal;
                                                                                                                                                                                                    // A name match is CONSISTENT only when both version
                                                                                                                                                                                                    // and modified time agree; a match that differs in
                                                                                                                                                                                                    // either is INCONSISTENT.
                                                                                                                                                                                                    if (serverScript.Version == localScript.Version && serverScript.Modified.Value.Equals(localScript.Modified.Value))
                                                                                                                                                                                                    {
-                                                                                                                                                                                                       localScript.Status = Status.CONSISTENT;
+                                                                                                                                                                                                       localScript.Status = Status.Normal;
                                                                                                                                                                                                    }
                                                                                                                                                                                                    else
                                                                                                                                                                                                    {
-                                                                                                                                                                                                       localScript.Status = Status.INCONSISTENT;
+                                                                                                                                                                                                       localScript.Status = Status.Updated;
                                                                                                                                                                                                    }
                                                                                                                                                                                                }
                                                                                                                                                                                            }
@@ -372,17 +369,17 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                                                                                                                                                                                // A failed local script that matched a server script
                                                                                                                                                                                                // puts that server script back to REMOVED, since the
                                                                                                                                                                                                // failed build will not deploy over it.
-                                                                                                                                                                                               if (localScript.Status != Status.CREATED)
+                                                                                                                                                                                               if (localScript.Status != Status.Added)
                                                                                                                                                                                                {
                                                                                                                                                                                                    var item = serverScripts.FirstOrDefault(i => i.Name == localScript.Name);
                                                                                                                                                                                                    if(null != item)
                                                                                                                                                                                                     {
-                                                                                                                                                                                                       item.Status = Status.REMOVED;
+                                                                                                                                                                                                       item.Status = Status.Deleted;
                                                                                                                                                                                                    }
                                                                                                                                                                                                }
                                                                                                                                                                                                // A failed build overrides any status worked out
                                                                                                                                                                                                // above.
-                                                                                                                                                                                               localScript.Status = Status.EXPECTED_FAILED;
+                                                                                                                                                                                               localScript.Status = Status.Warning;
                                                                                                                                                                                            }
                                                                                                                                                                                            localScripts.Add(localScript);
                                                                                                                                                                                        }
@@ -431,7 +428,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                           {
                                               var saveFileDialog = new System.Windows.Controls.SaveFileDialog
                                                                    {
-                                                                       Filter = Filters.ToFilterString(Filter.ALLFILES, Filter.XOML)
+                                                                       Filter = Filters.ToFilterString(Filter.AllFiles, Filter.XmlFiles)
                                                                    };
                                               var result = saveFileDialog.ShowDialog();
 
@@ -775,7 +772,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                           {
                                               var dialog = new ErrorDialog(DesignerStrings.ScriptConflictTitle, DesignerStrings.ScriptConflictMessage1 + "\n\n" + DesignerStrings.ScriptConflictMessage2 + "\n" + DesignerStrings.ScriptConflictMessage3 + "\n\n" + detail);
                                               dialog.MinWidth = 600;
-                                              dialog.Show();
+                                              dialog.ShowError();
                                           });
 
         }
@@ -1032,7 +1029,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                                                                                                                 {
                                                                                                                                     // Only Ok registers the schema; Cancel or any other
                                                                                                                                     // result leaves the component unchanged.
-                                                                                                                                    if (e.Result != WizardDialogResult.Ok)
+                                                                                                                                    if (e.Result != WizardDialogResult.Finish)
                                                                                                                                     {
                                                                                                                                         return;
                                                                                                                                     }

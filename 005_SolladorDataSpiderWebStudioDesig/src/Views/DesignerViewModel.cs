@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.Dependency;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
@@ -444,7 +443,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             get
             {
-                return commandService.GetCommand(CommandKey.DeployProject);
+                return commandService.GetCommand(CommandKey.ExportScriptExecutionXmlCommand);
             }
         }
         public SimpleCommand RestoreProjectCommand

@@ -10,7 +10,6 @@ using Sollador.DataSpider.WebStudio.Designer.Views.ExecLog;
 using Sollador.DataSpider.WebStudio.Designer.Views.History;
 using Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer;
 using Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector;
-using Sollador.DataSpider.WebStudio.Designer.Views.TabItems;
 using Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette;
 using Sollador.DataSpider.WebStudio.Resources.Designer;
 using Infragistics.Controls.Layouts;
@@ -22,7 +21,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         private readonly Grid xamDockManagerGrid;
         private readonly ExplorerTreeView explorerTree;
         private readonly PropertyInspectorPane propertyInspector;
-        private readonly ToolPalette toolPalette;
+        private readonly ToolPalette.ToolPalette toolPalette;
         private readonly HistoryTreeView historyTreeView;
         private readonly ExecutionLog executionLog;
         private readonly DebugInfo debugInfo;
@@ -37,7 +36,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
             Grid xamDockManagerGrid,
             ExplorerTreeView explorerTree,
             PropertyInspectorPane propertyInspector,
-            ToolPalette toolPalette,
+            ToolPalette.ToolPalette toolPalette,
             HistoryTreeView historyTreeView,
             ExecutionLog executionLog,
             DebugInfo debugInfo,

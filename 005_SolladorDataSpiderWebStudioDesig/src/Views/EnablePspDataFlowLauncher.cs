@@ -1,5 +1,4 @@
 using System;
-using Sollador.DataSpider.Framework.DiContainer;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Services;

@@ -11,6 +11,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 		EditorCanvas Canvas { get; }
 		IEditorViewModel ViewModel { get; }
 		/// <summary>
+		/// The editor view model it shows; every editor is an element, whose DataContext this is.
+		/// </summary>
+		object DataContext { get; set; }
+		/// <summary>
 		/// Brings this editor to the front as the active one.
 		/// </summary>
 		void Activate();

@@ -2,8 +2,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 {
 	using Sollador.DataSpider.WebStudio.Designer.Models;
 
-	using Controls;
-	using Controls.TreeView;
 
 	using DataSpider.Framework.DataObjects;
 

@@ -1,5 +1,6 @@
 // Stands in for Infragistics' ObservableCollectionExtended<T>: an observable collection whose
 // changes between BeginUpdate and EndUpdate are reported once, as a reset, at EndUpdate.
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -24,6 +25,35 @@ namespace Infragistics.Collections
             base.OnPropertyChanged(new PropertyChangedEventArgs("Count"));
             base.OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             base.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        public void AddRange(IEnumerable<T> items)
+        {
+            this.BeginUpdate();
+            try
+            {
+                foreach (T item in items)
+                    this.Add(item);
+            }
+            finally
+            {
+                this.EndUpdate();
+            }
+        }
+
+        public void ReInitialize(IEnumerable<T> items)
+        {
+            this.BeginUpdate();
+            try
+            {
+                this.Clear();
+                foreach (T item in items)
+                    this.Add(item);
+            }
+            finally
+            {
+                this.EndUpdate();
+            }
         }
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)

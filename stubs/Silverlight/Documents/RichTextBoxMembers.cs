@@ -1,4 +1,4 @@
-// Stands in for the Silverlight runtime: RichTextBox.Blocks, which WPF keeps in RichTextBox.Document.Blocks.
+// Stands in for the Silverlight runtime: RichTextBox.Blocks and ContentEnd, which WPF keeps in RichTextBox.Document.
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -56,6 +56,12 @@ public static class SilverlightRichTextBoxMembers
         public RichTextBoxBlocks Blocks
         {
             get { return new RichTextBoxBlocks(richTextBox.Document.Blocks); }
+        }
+
+        /// <summary>The end of the box's content.</summary>
+        public TextPointer ContentEnd
+        {
+            get { return richTextBox.Document.ContentEnd; }
         }
     }
 }

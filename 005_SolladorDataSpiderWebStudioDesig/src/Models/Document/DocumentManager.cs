@@ -15,6 +15,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Document
   public class DocumentManager
   {
     private static readonly string TypeScript = "script";
+    private static readonly string TypeMessage = "message";
     private static readonly DocumentManager instance = new DocumentManager ();
 
     private DocumentManager ()
@@ -74,6 +75,23 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Document
           }
         },
       true, true);
+    }
+
+    /// <summary>
+    /// The help page of a server message, keyed by its message code. The callback gets a path
+    /// only when the server knows one, so the caller keeps its own default otherwise.
+    /// </summary>
+    public void GetHelpPathFromMessageCode (StudioContext studioContext, string messageCode, Action<string> callback)
+    {
+      Request request = Request.CreateCommand ("getHelpPath").Param ("help").Attr ("type", TypeMessage).Attr ("contentId", messageCode).Request;
+      studioContext.PostCommandAsync ("designerService", request, response =>
+      {
+        Param help = response.Results [0].GetParam ("help");
+        if (help != null && help ["path"] != null)
+        {
+          callback (help ["path"]);
+        }
+      });
     }
 
     private Request CreateGetComponentHelpPathRequest (ComponentModel component)

@@ -73,6 +73,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 		private readonly Dictionary<string, ComponentModel> componentTable = new Dictionary<string, ComponentModel>();
 		private readonly Dictionary<string, RelationModel> relationTable = new Dictionary<string, RelationModel>();
 		private readonly List<ComponentModel> selectedComponents = new List<ComponentModel>();
+		private readonly UndoManager undoManager;
 
 		#endregion
 
@@ -126,6 +127,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 			Assert.NotNull(context, "DesignerContext");
 			this.context = context;
 			this.scriptModel = scriptModel;
+			this.undoManager = new UndoManager(this);
 		}
 
 		#region IDisposable member
@@ -307,6 +309,13 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 		}
 
 		/// <summary>
+		/// The edits of the script's components, for the editor's undo and redo.
+		/// </summary>
+		public UndoManager UndoManager {
+			get { return undoManager; }
+		}
+
+		/// <summary>
 		/// 選択状態にあるComponentの一覧を取得します。
 		/// </summary>
 		public List<ComponentModel> SelectedComponents {
@@ -479,6 +488,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 				UpdateErrorStatus();
 			}
 			target.HasErrorChanged += OnComponentHasErrorChanged;
+			target.FieldValueChanged += OnComponentFieldValueChanged;
 			target.OnAdded(this);
 		}
 
@@ -492,6 +502,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 			component.OnRemoving(this);
 			componentTable.Remove(component.ID);
 			component.HasErrorChanged -= OnComponentHasErrorChanged;
+			component.FieldValueChanged -= OnComponentFieldValueChanged;
 
 			var relations = Relations.Children.Where(relation => relation.FromID == component.ID || relation.ToID == component.ID).ToArray();
 			foreach (var relation in relations) {
@@ -503,6 +514,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
 			}
 
 			component.OnRemoved(this);
+		}
+
+		/// <summary>
+		/// Each field change of a component becomes one undo entry, except those made while the
+		/// script loads.
+		/// </summary>
+		private void OnComponentFieldValueChanged(IField field, FieldValueChangedEventArgs args) {
+			if (!IsLoading) {
+				undoManager.Put(new FieldValueChangedHistory(field, args));
+			}
 		}
 
 		/// <summary>

@@ -1747,7 +1747,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 								var dialog = new ErrorDialog(ServicesStrings.WorkspaceServiceScriptConflictDialogTitle,
 									ServicesStrings.WorkspaceServiceScriptConflictMessage1 + "\n\n" + ServicesStrings.WorkspaceServiceScriptConflictMessage2 + "\n" + ServicesStrings.WorkspaceServiceScriptConflictMessage3 + "\n\n" + scriptNameList);
 								dialog.MinWidth = 600;
-								dialog.Show();
+								dialog.ShowError();
 							}
 							#endregion
 

@@ -1,7 +1,6 @@
 using System;
 using Sollador.DataSpider.Framework.ExtensionObject;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Models.Script.Parameters;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Adapter
 {

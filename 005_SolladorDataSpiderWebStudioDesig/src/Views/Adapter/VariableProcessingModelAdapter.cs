@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Sollador.DataSpider.Framework.ExtensionObject;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Views.Script.sfImport;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Adapter
 {

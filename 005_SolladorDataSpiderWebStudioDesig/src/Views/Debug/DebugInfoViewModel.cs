@@ -10,7 +10,6 @@ using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Designer.Views.Controls;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Debug;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;

@@ -73,7 +73,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Debug
 				{
 					return "";
 				}
-				else if (this.type == IoType.DATE)
+				else if (this.type == IoType.Date)
 				{
 					string result;
 					long time;
@@ -88,7 +88,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Debug
 					}
 					return result;
 				}
-				else if (this.type == IoType.XML)
+				else if (this.type == IoType.Xml)
 				{
 					return DebugStrings.DebugInfoXmlVariableValue;
 				}

@@ -674,7 +674,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 					case Key.Down:
 						this.OnArrowKeyDown(e.Key);
 						break;
-					case Key.Shift:
+					case Key.LeftShift: case Key.RightShift:
 					case Key.Insert:
 						break;
 				}
@@ -714,7 +714,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 			// Hit testing here also catches icons and expanded memos whose own handler did not
 			// run. Pressing on one of them never starts a rubber-band selection.
 			UIElement[] hitTestElements =
-				ControlUtil.HitTest(e.GetPosition(null), this.IconLayer);
+				ControlUtil.HitTest(e.GetPosition(null), this.IconLayer).ToArray();
 			foreach (UIElement ui in hitTestElements)
 			{
 				foreach (var icon in Icons.Values)

@@ -125,7 +125,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor {
 		}
 
 		private static WriteableBitmap CreateWriteableBitmap(int width, int height, int gridSize) {
-			var bitmap = new WriteableBitmap(width, height);
+			var bitmap = new WriteableBitmap(width, height, 96, 96, PixelFormats.Pbgra32, null);
 			// Sets one pixel at each grid intersection, which draws dots rather than lines. Pixels
 			// is row-major, so the index is y * width + x.
 			for (var y = 0; y < height; y += gridSize) {

@@ -471,8 +471,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
         {
             if (newValue)
             {
-                ImageBorder.Background = SelectedColor;
-                ImageBorder.BorderBrush = SelectedBorder;
+                ImageBorder.Background = (Brush)Resources["SelectedColor"];
+                ImageBorder.BorderBrush = (Brush)Resources["SelectedBorder"];
                 ImageBorder.BorderThickness = new Thickness(1);
             }
             else
@@ -679,7 +679,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
         /// </summary>
         private void ShowHighlight(ImageIcon imageIcon)
         {
-            imageIcon.ImageBorder.BorderBrush = DragOverHilight;
+            imageIcon.ImageBorder.BorderBrush = (Brush)Resources["DragOverHilight"];
             imageIcon.ImageBorder.BorderThickness = new Thickness(1);
         }
 

@@ -1,4 +1,3 @@
-using Sollador.DataSpider.Common.Messages;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Resources.Designer.History;
 

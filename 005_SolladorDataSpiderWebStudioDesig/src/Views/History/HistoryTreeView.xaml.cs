@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Infragistics.Controls.Menus;
 
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Views.User.Panes;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.History
 {

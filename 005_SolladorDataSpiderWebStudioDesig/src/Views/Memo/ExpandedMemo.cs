@@ -147,7 +147,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Memo
         {
             // Only Ok applies the colours. The setters write them through to the memo model, so
             // Cancel leaves the model untouched.
-            if (e.Result == ColorConfigResult.Ok)
+            if (e.Result == ColorConfigDialogResult.OK)
             {
                 this.viewModel.Foreground = e.Foreground;
                 this.viewModel.Background = e.Background;

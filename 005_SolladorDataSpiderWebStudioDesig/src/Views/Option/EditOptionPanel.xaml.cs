@@ -20,7 +20,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Option {
             ConfirmDialog dialog = new ConfirmDialog(DesignerOptionStrings.EditOptionPanelResetProjectHitoryConfirmationDialogTitle,
                 DesignerOptionStrings.EditOptionPanelResetProjectHitoryConfirmationDialogMessage);
             dialog.Closed += delegate(object s, ConfirmDialogResult a) {
-                if (a.Option == ConfirmDialogOption.YES) {
+                if (a.Option == ConfirmDialogOption.Yes) {
                     // The response callback does nothing, so the panel shows no result of the
                     // clear.
                     DesignerConfigManager.Instance.ClearRecentProject(delegate(Response resopnse) { });

@@ -2,6 +2,7 @@ using Sollador.DataSpider.WebStudio.Models.Config;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using System.Collections;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

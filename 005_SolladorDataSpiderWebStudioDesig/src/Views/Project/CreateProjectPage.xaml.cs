@@ -35,10 +35,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// </summary>
         private void InitializeLocalizeValue()
         {
-            WhatIsPlojectInfomationPane.Header = Resources.Designer.Project.ProjectStrings.WhatIsProjectHeader;
-            WhatIsPlojectInfomationPane.Message = Resources.Designer.Project.ProjectStrings.WhatIsProjectDescription;
-            WhatIsScriptInfomationPane.Header = Resources.Designer.Project.ProjectStrings.WhatIsScriptHeader;
-            WhatIsScriptInfomationPane.Message = Resources.Designer.Project.ProjectStrings.WhatIsScriptDescription;
+            WhatIsPlojectInfomationPane.Header = WebStudio.Resources.Designer.Project.ProjectStrings.WhatIsProjectHeader;
+            WhatIsPlojectInfomationPane.Message = WebStudio.Resources.Designer.Project.ProjectStrings.WhatIsProjectDescription;
+            WhatIsScriptInfomationPane.Header = WebStudio.Resources.Designer.Project.ProjectStrings.WhatIsScriptHeader;
+            WhatIsScriptInfomationPane.Message = WebStudio.Resources.Designer.Project.ProjectStrings.WhatIsScriptDescription;
         }
 
         #endregion

@@ -9,16 +9,13 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Models.Log;
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Models.License;
-using Sollador.DataSpider.WebStudio.Resources.Designer.Admin;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Utility.Json;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
@@ -210,8 +207,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             get
             {
                 // The repository can be used only when the studio reports it as available and the
-                // license is not the Server package.
-                return StudioContext.IsRepositoryAvailable && LicenseInfo.Type != LicensePackageType.Server;
+                // license is not the Standalone package.
+                return StudioContext.IsRepositoryAvailable && LicenseInfo.Type != LicensePackageType.Standalone;
             }
         }
         #endregion

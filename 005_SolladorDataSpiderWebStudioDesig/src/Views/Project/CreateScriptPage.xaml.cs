@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Models.Admin;
 using Sollador.DataSpider.WebStudio.Models.License;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project

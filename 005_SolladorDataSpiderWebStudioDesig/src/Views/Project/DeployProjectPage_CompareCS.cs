@@ -1,7 +1,6 @@
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
-using Sollador.DataSpider.WebStudio.Services.Provider;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using Sollador.DataSpider.WebStudio.Views.MyApps.Services;
 using Sollador.DataSpider.WebStudio.Views.MyApps.Services.Property;

@@ -7,6 +7,7 @@ using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Models.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 {
     /// <summary>

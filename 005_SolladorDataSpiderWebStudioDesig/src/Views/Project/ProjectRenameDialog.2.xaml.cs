@@ -8,11 +8,12 @@ using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Views.Util;
 using Infragistics.Controls.Interactions;
 using System.Windows.Input;
 using System.ComponentModel.DataAnnotations;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 {

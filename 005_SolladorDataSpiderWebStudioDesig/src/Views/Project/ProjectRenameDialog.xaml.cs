@@ -1,6 +1,5 @@
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.WebStudio.Designer.Models.Commands;
 using Sollador.DataSpider.WebStudio.Views.Util;
 using Infragistics.Controls.Interactions;
 

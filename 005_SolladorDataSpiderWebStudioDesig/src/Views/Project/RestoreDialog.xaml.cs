@@ -1,25 +1,15 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Common.Logging;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
-using Sollador.DataSpider.WebStudio.Resources.Project;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.WebServices;
-using Sollador.DataSpider.WebStudio.WebServices.Project.Version;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Interactions;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.WebStudio.Services.Project.Version;
-using Sollador.DataSpider.WebStudio.Designer.Views.File;
-using Sollador.DataSpider.WebStudio.Designer.Views.File.Versioning;
-using Sollador.DataSpider.WebStudio.Designer.ViewModels;
-using Sollador.DataSpider.WebStudio.Designer.ViewModels.Explorer;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 {
@@ -72,6 +62,18 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             {
                 viewModel.SelectedVersion = null;
                 viewModel.CompleteCommand.IsEnabled = false;
+            }
+        }
+
+        /// <summary>
+        /// The caller assigns CompleteCommand after this dialog is built, so the OK button runs the
+        /// command the view model holds when clicked, and only while a version is selected.
+        /// </summary>
+        void OnCompleteButtonClick(object sender, RoutedEventArgs e)
+        {
+            if (viewModel.CompleteCommand.CanExecute(null))
+            {
+                viewModel.CompleteCommand.Execute(null);
             }
         }
     }

@@ -1,21 +1,9 @@
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.WebServices.Project.Version;
-using Sollador.DataSpider.WebStudio.WebServices;
-using Sollador.DataSpider.WebStudio.Common.Logging;
-using Sollador.DataSpider.WebStudio.Services.Project.Version;
-using Sollador.DataSpider.WebStudio.Specifications.Commands;
-using Sollador.DataSpider.WebStudio.ViewModels;
-using Sollador.DataSpider.WebStudio.Designer.Views.File.Versioning;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.WebStudio.Designer.ViewModels;
-using Sollador.DataSpider.WebStudio.Resources.File;
-using Sollador.DataSpider.WebStudio.Designer.ViewModels.Explorer;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Resources.Project;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 {

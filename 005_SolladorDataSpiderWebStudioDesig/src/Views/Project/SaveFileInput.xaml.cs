@@ -21,7 +21,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// </summary>
         private readonly SaveFileDialog saveFileDialog = new SaveFileDialog()
         {
-            Filter = Filters.ToFilterString(Filter.Download)
+            Filter = Filters.ToFilterString(Filter.AllFiles)
         };
 
         #endregion

@@ -5,23 +5,15 @@ using System.ComponentModel.DataAnnotations;
 
 using Sollador.DataSpider.Framework;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.Framework.Core;
-using Sollador.DataSpider.Lib.Core;
 
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Common.Tasks;
-using Sollador.DataSpider.WebStudio.Common.Util;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Models.Project;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.ProjectServices;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Views.Project;
-using Sollador.DataSpider.WebStudio.Views.Project.Editors.TableEditor.DataGridViewColumns;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
@@ -181,13 +173,13 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 			// A variable flagged as both input and output appears in both tables.
 			foreach (var variable in variables) {
 				if (variable.InputParam) {
-					this.inputVariables.AddRow(variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue);
+					this.inputVariables.AddRow(new[] { variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue });
 				}
 				if (variable.OutputParam) {
-					this.outputVariables.AddRow(variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue);
+					this.outputVariables.AddRow(new[] { variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue });
 				}
 			}
-			var group = new SimpleConfigElementGroup("ioTable", Res.ScriptPropertyIOGroup, new ConfigElementField(inputTableField, this.inputVariables), new ConfigElementField(outputTableField, this.outputVariables));
+			var group = new SimpleConfigElementGroup("ioTable", Res.ScriptPropertyIOGroup, new[] { new ConfigElementField(inputTableField, this.inputVariables), new ConfigElementField(outputTableField, this.outputVariables) });
 			return group;
 		}
 
@@ -228,7 +220,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 			items.Add(new Item {Value = 4.ToString(), DisplayString="REQUIRES_NEW"});
 			items.Add(new Item {Value = 5.ToString(), DisplayString="MANDATORY"});
 			var transactionLabel = FieldConstraintUtil.CreateVirtilacalRadiobuttonMulti("transactionMulti", "transaction", Res.ScriptPropertyTransactionLabel, items.ToArray());
-			return new SimpleConfigElementGroup("transaction", Res.ScriptPropertyTransactionGroup, new ConfigElementField(transactionLabel, transaction));
+			return new SimpleConfigElementGroup("transaction", Res.ScriptPropertyTransactionGroup, new[] { new ConfigElementField(transactionLabel, transaction) });
 		}
 		
 		
@@ -286,7 +278,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 			// here.
 			foreach (var variable in variables) {
 				if (variable.InputParam) {
-					testExecutionArgs.AddRow(variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue, variable.TestArgValue);
+					testExecutionArgs.AddRow(new[] { variable.Name, IoTypeHelper.ToDisplayString(variable.ValueType), variable.InitialValue, variable.TestArgValue });
 				}
 			}
 
@@ -294,7 +286,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 			// This value is set before the handler is attached, so the initial value does not fire
 			// it, and the columns keep their starting state.
 			this.testExecution.Value = hasTestArgumentValues.ToString();
-			var group = new SimpleConfigElementGroup("testExecution", Res.ScriptPropertyTestExecGroup, new ConfigElementField(testExecEnable, this.testExecution), new ConfigElementField(testExecTableColumn, this.testExecutionArgs));
+			var group = new SimpleConfigElementGroup("testExecution", Res.ScriptPropertyTestExecGroup, new[] { new ConfigElementField(testExecEnable, this.testExecution), new ConfigElementField(testExecTableColumn, this.testExecutionArgs) });
 
 
 			// 체인지 이벤트가 발생할때.
@@ -317,7 +309,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 		{
 			comment.Value = commentStr;
 			var commentLabel = FieldConstraintUtil.CreateMultipleLineFillin("comment", "comment", Res.ScriptPropertyCommentLabel);
-			var group = new SimpleConfigElementGroup("comment", Res.ScriptPropertyCommentGroup, new ConfigElementField(commentLabel, comment));
+			var group = new SimpleConfigElementGroup("comment", Res.ScriptPropertyCommentGroup, new[] { new ConfigElementField(commentLabel, comment) });
 			return group;
 		}
 

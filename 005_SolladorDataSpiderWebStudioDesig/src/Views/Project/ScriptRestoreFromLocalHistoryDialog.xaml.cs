@@ -3,13 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Sollador.DataSpider.WebStudio.Views.Controls.ListView;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using System.ComponentModel;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Designer;
-using Sollador.DataSpider.WebStudio.Models.Designer;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property;
 

@@ -7,7 +7,7 @@ using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 
@@ -56,7 +56,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 				ConfirmDialog restoreConfirm = new ConfirmDialog(ProjectStrings.RestoreScriptTitle, ProjectStrings.RestoreScriptConfirmMessage);
 				restoreConfirm.Closed += (s, e) =>
 				{
-					if (e.Option == ConfirmDialogOption.YES)
+					if (e.Option == ConfirmDialogOption.Yes)
 					{
 						var scriptService = context.GetService<IScriptService>();
 						// If another user holds the lock, the message shows that user's name and
@@ -68,7 +68,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 							{
 								string msg = string.Format(ProjectStrings.ScriptLockedAndCannotRestoreMessage, info.UserName, info.LockedDate);
 								MessageDialog errorDialog = new MessageDialog(ProjectStrings.ScriptRestoreErrorDialogTitle, msg);
-								errorDialog.Show(StudioContext.MainContentPanel);
+								errorDialog.Show(MainContentPanel);
 								return;
 							}
 
@@ -95,7 +95,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 						});
 					}
 				};
-				restoreConfirm.Show(StudioContext.MainContentPanel);
+				restoreConfirm.Show(MainContentPanel);
 			};
 
 			this.cancelCommand = new SimpleCommand();

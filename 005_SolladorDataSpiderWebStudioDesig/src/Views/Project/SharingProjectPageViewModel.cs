@@ -1,10 +1,9 @@
 using System.ComponentModel;
 using System.Windows;
 using Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Models.Project;
-using Sollador.DataSpider.WebStudio.Services.Models.Acl;
 using Sollador.DataSpider.WebStudio.Models.Auth;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project

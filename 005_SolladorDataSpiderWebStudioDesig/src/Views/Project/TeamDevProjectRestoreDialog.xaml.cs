@@ -8,10 +8,6 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
     using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
     using Sollador.DataSpider.WebStudio.Services;
     using Sollador.DataSpider.WebStudio.Views.Controls;
-    using Sollador.DataSpider.WebStudio.WebServices.Project.Version;
-    using Sollador.DataSpider.WebStudio.WebServices;
-    using Sollador.DataSpider.WebStudio.Common.Logging;
-    using Sollador.DataSpider.WebStudio.Resources.Project;
 
     using Infragistics.Controls.Interactions;
     using System.Windows.Markup;
@@ -84,6 +80,18 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
                     this.viewModel.CompleteCommand.IsEnabled = false;
                 }
             };
+        }
+
+        /// <summary>
+        /// The caller assigns CompleteCommand after this dialog is built, so the OK button runs the
+        /// command the view model holds when clicked, and only while a version is selected.
+        /// </summary>
+        private void OnCompleteButtonClick(object sender, RoutedEventArgs e)
+        {
+            if (this.viewModel.CompleteCommand.CanExecute(null))
+            {
+                this.viewModel.CompleteCommand.Execute(null);
+            }
         }
     }
 }

@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Models.Project.Procedure;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
-using Sollador.DataSpider.WebStudio.Models.Project.Data;
 using Sollador.DataSpider.WebStudio.Models.Project;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project

@@ -7,13 +7,13 @@ using System.Windows.Controls;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Project;
-using Sollador.DataSpider.WebStudio.Models.DesignerControls;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.Util;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 {
@@ -209,9 +209,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 		{
 			List<ConfigElementField> result = new List<ConfigElementField>();
 			List<Item> itemList = new List<Item>();
-			// Any offers all seven types including Xml; Xml offers only Xml; every other type
+			// None (a new variable has no type yet) offers all seven types including Xml; Xml offers only Xml; every other type
 			// offers the six non-Xml types.
-			if (model.ValueType == IoType.Any)
+			if (model.ValueType == IoType.None)
 			{
 				itemList.AddRange(new Item[] {
 						new Item { Value = IoTypeHelper.String, DisplayString = IoTypeHelper.ToDisplayString(IoType.String) },
@@ -340,8 +340,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 				// Order is name, then the four default fields, then the comment; each read builds
 				// a new array.
 				properties.Add(new SimpleProperty("name", this.Name));
-				properties.AddRange(ArrayUtil.Convert(defaultFields, (field) => field.Property));
-				properties.AddRange(ArrayUtil.Convert(commentFields, (field) => field.Property));
+				properties.AddRange(ArrayUtil.Convert(defaultFields, (@field) => @field.Property));
+				properties.AddRange(ArrayUtil.Convert(commentFields, (@field) => @field.Property));
 
 				return properties.ToArray();
 			}
@@ -368,12 +368,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 						throw new System.InvalidOperationException("Field not found in VariableModel. key=" + key);
 					}
 
-					var field = mapFields[key];
+					var @field = mapFields[key];
 					// Only string and boolean fields are compared; a field of any other type never
 					// counts as a change.
-					if (field is Framework.DataObjects.StringField)
+					if (@field is Framework.DataObjects.StringField)
 					{
-						var stringField = (Framework.DataObjects.StringField)field;
+						var stringField = (Framework.DataObjects.StringField)@field;
 						// Static string.Equals treats two nulls as equal but null and an empty
 						// string as different.
 						if (string.Equals(stringField.TypedValue, ((SimpleProperty)prop).Value))
@@ -385,9 +385,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 							return true;
 						}
 					}
-					else if (field is Framework.DataObjects.BooleanField)
+					else if (@field is Framework.DataObjects.BooleanField)
 					{
-						var boolField = (Framework.DataObjects.BooleanField)field;
+						var boolField = (Framework.DataObjects.BooleanField)@field;
 						bool valueBool;
 						// A checkbox value that does not parse as a bool, such as null or empty
 						// text, is reported as a change.

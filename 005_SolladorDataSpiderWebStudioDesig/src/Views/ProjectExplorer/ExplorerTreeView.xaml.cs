@@ -228,7 +228,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
                     case DropPosition.Before:
                         this.ViewModel.MoveBefore(sourceItem, targetItem);
                         break;
-                    case DropPosition.Inside:
+                    case DropPosition.Into:
                         this.ViewModel.MoveInto(sourceItem, targetItem, false);
                         break;
                     case DropPosition.After:
@@ -291,7 +291,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
                 {
                     if (targetItem.CanMoveInto(sourceItem))
                     {
-                        targetItem.DropPosition = DropPosition.Inside;
+                        targetItem.DropPosition = DropPosition.Into;
                     }
                 }
                 else

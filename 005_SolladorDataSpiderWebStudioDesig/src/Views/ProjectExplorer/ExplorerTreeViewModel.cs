@@ -10,14 +10,12 @@ using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.License;
-using Sollador.DataSpider.WebStudio.Models.Schema.Syntax;
 using Sollador.DataSpider.WebStudio.Resources.Controls;
 using Sollador.DataSpider.WebStudio.Resources.Designer;
 using Sollador.DataSpider.WebStudio.Resources.Designer.ProjectExplorer;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
 {
@@ -1639,7 +1637,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
             StudioUiService.ShowConfirmDialog(ProjectExplorerStrings.DeleteConfirmDialogTitle, string.Format(ProjectExplorerStrings.DeleteConfirmMessage, name),
                                               args =>
                                                   {
-                                                      if (args.Option != ConfirmDialogOption.OK)
+                                                      if (args.Option != ConfirmDialogOption.Yes)
                                                       {
                                                           return;
                                                       }

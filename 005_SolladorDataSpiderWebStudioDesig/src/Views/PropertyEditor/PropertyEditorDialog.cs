@@ -3,6 +3,7 @@ using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Resources.Designer.PropertyEditor;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Infragistics.Controls.Interactions;
+using WindowState = Infragistics.Controls.Interactions.WindowState;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyEditor
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector;
 using Sollador.DataSpider.WebStudio.Designer.Views.Script;
-using Sollador.DataSpider.WebStudio.Models.Resources;
 using Sollador.DataSpider.WebStudio.Views;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;

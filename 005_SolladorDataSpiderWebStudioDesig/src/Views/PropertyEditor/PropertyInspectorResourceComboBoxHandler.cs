@@ -1,16 +1,9 @@
 using System.Windows;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.Util;
 using Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector;
 using Sollador.DataSpider.WebStudio.Designer.Views.Script;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.Schema.Tree;
-using Sollador.DataSpider.WebStudio.Module;
-using Sollador.DataSpider.WebStudio.Views.DataTree;
-using Sollador.DataSpider.WebStudio.Views.DesignTime;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.WebStudio.Models.Resources;
-using Sollador.DataSpider.WebStudio.Views.Script;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyEditor
 {

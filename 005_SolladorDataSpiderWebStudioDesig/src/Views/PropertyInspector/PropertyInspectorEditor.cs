@@ -1,22 +1,14 @@
 using System.ComponentModel.DataAnnotations;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using System.Windows;
 using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Views.PropertyEditor;
 using Sollador.DataSpider.WebStudio.Designer.Views.Script;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
-using Sollador.DataSpider.WebStudio.Models.Resources;
-using Sollador.DataSpider.WebStudio.Models.Resources.Dom;
-using Sollador.DataSpider.WebStudio.Models.Schema;
-using Sollador.DataSpider.WebStudio.Models.Schema.Tree;
-using Sollador.DataSpider.WebStudio.Models.Scripts;
-using Sollador.DataSpider.WebStudio.Module;
 using Sollador.DataSpider.WebStudio.Views;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.WebStudio.Views.Script;
-using Sollador.DataSpider.Util;
-using Sollador.DataSpider.WebStudio.Models.Environments;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector
 {

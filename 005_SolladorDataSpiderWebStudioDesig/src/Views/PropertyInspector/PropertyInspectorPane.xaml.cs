@@ -11,7 +11,6 @@ using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Services;
-using Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector.Tools;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Resources.Designer.PropertyInspector;
@@ -207,7 +206,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector
         public class PropertyFieldValue
         {
             private ConfigElementField field;
-            public ConfigElementField Field => field;
+            public ConfigElementField Field => this.field;
 
             public PropertyFieldValue(ConfigElementField field)
             {

@@ -6,8 +6,6 @@ using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Views.Facets;
-using Sollador.DataSpider.WebStudio.Designer.Models.Facets;
 
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector

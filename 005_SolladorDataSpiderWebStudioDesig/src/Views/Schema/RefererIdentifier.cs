@@ -47,8 +47,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Schema
                 return false;
             }
 
-            // Both and NotRef never match.
-            if (category == RefererUtil.Category.Both || category == RefererUtil.Category.NotRef)
+            // Both and None never match.
+            if (category == RefererUtil.Category.Both || category == RefererUtil.Category.None)
             {
                 return false;
             }

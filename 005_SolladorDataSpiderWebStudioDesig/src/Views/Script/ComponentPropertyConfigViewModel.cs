@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows;
-using Sollador.DataSpider.WebStudio.Common.ExtensionMethods;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter;
 using Sollador.DataSpider.Framework.Assertion;
@@ -168,7 +167,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
             var commentConstraint = FieldConstraintUtil.CreateMultipleLineFillin("comment", "comment", ScriptStrings.ComponentComment);
             var commentProperty = new SimpleProperty("comment", Component.Comment);
             commentField = new ConfigElementField(commentConstraint, commentProperty);
-            commentGroup = new SimpleConfigElementGroup("comment", ScriptStrings.CommentGroup, commentField);
+            commentGroup = new SimpleConfigElementGroup("comment", ScriptStrings.CommentGroup, new[] { commentField });
             ConfigureComment();
         }
 

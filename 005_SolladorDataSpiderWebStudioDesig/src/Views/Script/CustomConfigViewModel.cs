@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Designer.Models.CustomScript;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using ComponentModel = Sollador.DataSpider.WebStudio.Designer.Models.Script.ComponentModel;
 

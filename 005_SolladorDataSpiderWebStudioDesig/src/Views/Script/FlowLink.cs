@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Sollador.DataSpider.WebStudio.Designer.Controllers;
 using Sollador.DataSpider.WebStudio.Designer.Views.Editor;
 using System.Windows.Media.Animation;
 

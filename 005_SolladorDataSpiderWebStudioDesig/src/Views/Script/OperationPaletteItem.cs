@@ -1,8 +1,6 @@
 using Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette;
 using Sollador.DataSpider.WebStudio.Designer.Models;
-using Sollador.DataSpider.Framework.Asset;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Models.Script.Operation;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 {

@@ -290,7 +290,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
             {
                 // A hidden component hands its link end to another component; when it names none,
                 // the whole link is hidden rather than left pointing at the hidden icon.
-                var alternativeLinkPoint = componentModel.GetAlternativeLinkPoint();
+                var alternativeLinkPoint = ComponentModelUtil.GetAlternativeLinkPoint(componentModel);
 
                 if (alternativeLinkPoint == null)
                 {

@@ -17,7 +17,7 @@ using Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette;
 using Sollador.DataSpider.WebStudio.Resources.Designer.ExecLog;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Infragistics.Controls.Interactions;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
@@ -1053,7 +1053,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
             var dialog = new ConfirmDialog(header, message);
             dialog.Closed += (s, e) =>
                 {
-                    if (e.Option == ConfirmDialogOption.OK)
+                    if (e.Option == ConfirmDialogOption.Yes)
                     {
                         if (deleteAction != null)
                         {
@@ -1072,7 +1072,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
             dialog.CustomArea.Children.Add(optionPanel);
             dialog.Closed += (s, e) =>
                 {
-                    if (e.Option == ConfirmDialogOption.OK)
+                    if (e.Option == ConfirmDialogOption.Yes)
                     {
                         if (optionPanel.Option == DeleteOption.ProcessAndDataFlow || optionPanel.Option == DeleteOption.ProcessFlow)
                         {

@@ -15,7 +15,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script {
         /// <summary>
         /// Used when the caller passes a null, empty or whitespace-only message.
         /// </summary>
-        private static readonly string DefaultMessage = ScriptStrings.ErrorWindowDefaultMessage;
+        private static readonly string DefaultMessage = WebStudio.Resources.StudioStrings.ErrorWindowDefaultMessage;
 
         private const double InitialWidth = 400;
         private static readonly Size InitialExpandedSize = new Size(400, 300);
@@ -36,7 +36,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script {
         }
 
         public void Show(Panel owner) {
-            DialogUtil.ShowModalDialog(owner, this, DialogType.Information, Infragistics.Controls.Interactions.StartupPosition.Manual, GetDetailsExpanderToggleButton);
+            DialogUtil.ShowModalDialog(owner, this, DialogType.Standard, Infragistics.Controls.Interactions.StartupPosition.Manual, GetDetailsExpanderToggleButton);
         }
 
         private void Init(string header, string message, string messageCode, string details) {

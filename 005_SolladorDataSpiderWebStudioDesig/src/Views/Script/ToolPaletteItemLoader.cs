@@ -4,7 +4,6 @@ using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script {
     public class ToolPaletteItemLoader : ToolPaletteItemLoaderBase {

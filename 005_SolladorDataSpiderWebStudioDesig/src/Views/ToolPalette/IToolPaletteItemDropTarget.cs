@@ -1,5 +1,4 @@
 using System.Windows;
-using Sollador.DataSpider.WebStudio.Designer.Views.DataGridView;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette
 {

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Sollador.DataSpider.WebStudio.Designer.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Views.Script;
-using WebStudio.Designer.Src;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {
 	public partial class ToolPalette : UserControl {

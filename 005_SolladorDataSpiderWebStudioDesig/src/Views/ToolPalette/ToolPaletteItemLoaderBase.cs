@@ -4,7 +4,7 @@ using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Models.Communication;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using Sollador.DataSpider.WebStudio.Models;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {
     /// <summary>

@@ -1,8 +1,4 @@
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Command;
-using Sollador.DataSpider.WebStudio.Command.CustomizedMenu;
-using Sollador.DataSpider.WebStudio.Designer.Commands;
-using Sollador.DataSpider.WebStudio.Designer.Commands.Palette;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {

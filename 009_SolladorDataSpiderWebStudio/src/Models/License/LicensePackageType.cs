@@ -11,6 +11,7 @@ namespace Sollador.DataSpider.WebStudio.Models.License
         Standalone = 2,
         Standard = 3,
         BasicServer = 4,
-        AdvancedServer = 5
+        AdvancedServer = 5,
+        SCHEDULED_BATCH = 6
     }
 }

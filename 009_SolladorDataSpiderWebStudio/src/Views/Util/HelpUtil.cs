@@ -14,6 +14,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
         public static readonly string HelpIndexPath = @"/index_{0}.html";
         public static readonly string WebStudioPath = HelpUtilStrings.LanguagePath + @"/webstudio";
         public static readonly string WebStudioIndexPath = @"/webstudio.html";
+        public static readonly string MessageAllPath = HelpUtilStrings.LanguagePath + @"/message/message_all.html";
         public static readonly string DesignerPath = HelpUtilStrings.LanguagePath + @"/designer/designer.html";
         public static readonly string MapperPath = HelpUtilStrings.LanguagePath + @"/mapper/mapper.html";
         public static readonly string MergePath = HelpUtilStrings.LanguagePath + @"/mapper/merge/merge.html";

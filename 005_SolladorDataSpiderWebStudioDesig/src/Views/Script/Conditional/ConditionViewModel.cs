@@ -8,17 +8,12 @@ using System.Windows.Documents;
 
 using Sollador.DataSpider.Framework;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.Properties;
 using Sollador.DataSpider.Framework.Util;
 
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Designer;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
-using Sollador.DataSpider.WebStudio.Designer.ViewModels;
-using Sollador.DataSpider.WebStudio.Models.Common;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional {
 	public class ConditionViewModel {
@@ -67,10 +62,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional {
 				// Variables may be string, integer, number or boolean, while output constraints
 				// below leave out number.
 				VariableModel[] variables =
-					GetVariablesOf(IoType.STRING, IoType.INTEGER, IoType.NUMBER, IoType.BOOLEAN);
+					GetVariablesOf(IoType.String, IoType.Integer, IoType.Decimal, IoType.Boolean);
 
 				Dictionary<ComponentModel, IOValueConstraint[]> outputConstraints =
-					GetOutputValueConstraintsOf(IoType.STRING, IoType.INTEGER, IoType.BOOLEAN);
+					GetOutputValueConstraintsOf(IoType.String, IoType.Integer, IoType.Boolean);
 
 				// Only the first new item is set up, so adding several at once leaves the rest
 				// uninitialised.

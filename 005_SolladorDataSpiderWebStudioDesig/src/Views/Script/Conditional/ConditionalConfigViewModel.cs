@@ -131,10 +131,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional
 
 		public void ConfigureViewModel(Condition condition)
 		{
-			// Targets may come from all four IO types, but the output value constraints leave out
-			// Input.
-			var variables = viewModel.GetVariablesOf(IoType.Output, IoType.InOutput, IoType.Input, IoType.Local);
-			var outputValueConstaints = viewModel.GetOutputValueConstraintsOf(IoType.Output, IoType.InOutput, IoType.Local);
+			// Targets may be string, integer, decimal or boolean; the output value constraints leave out
+			// decimal.
+			var variables = viewModel.GetVariablesOf(IoType.String, IoType.Integer, IoType.Decimal, IoType.Boolean);
+			var outputValueConstaints = viewModel.GetOutputValueConstraintsOf(IoType.String, IoType.Integer, IoType.Boolean);
 
 			viewModel.SubConditions.Clear();
 			foreach (var subCondition in condition.SubConditions)

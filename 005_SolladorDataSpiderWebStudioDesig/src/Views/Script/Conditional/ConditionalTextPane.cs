@@ -11,9 +11,7 @@ using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
-using Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional {
 	/// <summary>

@@ -1,9 +1,6 @@
 using System;
-using Sollador.DataSpider.WebStudio.Common.Messages;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using System.Windows;
-using Sollador.DataSpider.WebStudio.Designer.Properties;
-using Sollador.DataSpider.WebStudio.Studio;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Sollador.DataSpider.Framework.Util;

@@ -8,7 +8,6 @@ using Sollador.DataSpider.Framework.Util;
 
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Conditional;
-using Sollador.DataSpider.WebStudio.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional {
 	public partial class SubConditionPopupPanel : UserControl {

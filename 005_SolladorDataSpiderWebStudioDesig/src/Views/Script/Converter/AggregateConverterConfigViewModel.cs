@@ -6,7 +6,6 @@ using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter;
-using Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter.Aggregates;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Converter;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter

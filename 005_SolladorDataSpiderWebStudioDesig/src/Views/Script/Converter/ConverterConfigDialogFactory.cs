@@ -40,7 +40,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
             // component's named input is removed.
             if (string.IsNullOrEmpty(fromComponentName))
             {
-                var dataFlows = script.Relations
+                var dataFlows = script.Relations.Children
                                     .Where(r => r.RelationType == RelationType.DataFlow && r.ToID == model.ID && r.ToName == toName)
                                     .ToList();
 

@@ -44,7 +44,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
 
         /// <summary>
         /// Candidates come in two groups: other components that output XML, then the script's input
-        /// variables of LIST type. Names are added as they are, so a component and a variable with
+        /// variables of Xml type. Names are added as they are, so a component and a variable with
         /// the same name both appear.
         /// </summary>
         private void ConfigureInputData()
@@ -66,7 +66,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
             // Scriptに定義された入力用のList型のVariableを列挙してリストアップ
             foreach (var var in this.componentModel.Script.Variables)
             {
-                if (var.InputParam && var.ValueType == IoType.LIST)
+                if (var.InputParam && var.ValueType == IoType.Xml)
                 {
                     this.inputDataList.Add(var.Name);
                 }
@@ -154,7 +154,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
 
         /// <summary>
         /// Clear and refill run between BeginUpdate and EndUpdate, and the finally block closes the
-        /// update on every early return. Only the first LIST constraint's schema is used. An
+        /// update on every early return. Only the first Xml constraint's schema is used. An
         /// unselected or unsupported source leaves the list empty.
         /// </summary>
         protected static void ResetInputColumnInfos(ObservableSettingCollection<ColumnInfo> inputColumns, ComponentModel selected)
@@ -182,7 +182,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
 
                 foreach (IOValueConstraint constraint in selected.OutputValueConstraints)
                 {
-                    if (constraint.IOType == IoType.LIST)
+                    if (constraint.IOType == IoType.Xml)
                     {
                         inputColumns.AddRange(CreateInputColumnInfo(constraint.Schema));
                         return;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Resources.Designer.Components;
 using Infragistics.Controls.Editors;
 using Infragistics.Controls.Grids;
 

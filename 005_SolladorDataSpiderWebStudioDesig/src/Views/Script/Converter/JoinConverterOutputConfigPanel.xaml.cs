@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.WebStudio.Designer.Views.Editors;
-using Sollador.DataSpider.WebStudio.Resources.Designer.Components;
 using Infragistics.Controls.Editors;
 using Infragistics.Controls.Grids;
 

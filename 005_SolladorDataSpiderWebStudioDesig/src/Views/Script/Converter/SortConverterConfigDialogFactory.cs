@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter;
-using Sollador.DataSpider.WebStudio.Designer.Views.Properties;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Converter;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;

@@ -329,7 +329,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Converter
             /// </summary>
             public void UpdateDataType()
             {
-                var type = TableDataTypeUtil.ToString(TableDataType.StringType);
+                var type = TableDataTypeUtil.ToString(TableDataType.TypeString);
                 if (Source == null || Source.Type != type)
                 {
                     DataType = null;

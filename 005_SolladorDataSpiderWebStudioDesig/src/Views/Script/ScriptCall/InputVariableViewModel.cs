@@ -14,7 +14,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
         public InputVariableViewModel(IEnumerable<string> inputData)
         {
             // inputData must not be null. It feeds the value combo box that replaces the text box
-            // on VariableInList rows.
+            // on Xml rows.
             Assert.NotNull(inputData, "InputData");
             this.inputData = inputData;
         }
@@ -71,12 +71,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
             }
             set
             {
-                // An empty value on a VariableInList row is stored as
+                // An empty value on a Xml row is stored as
                 // ComponentModel.NoInputDataString, and other types keep the value as given. Type
                 // is checked for empty first because FromDisplayString is called on it, so the
                 // rule only applies once Type is set.
                 if (!string.IsNullOrEmpty(Type) &&
-                    Type.FromDisplayString() == IoType.VariableInList &&
+                    IoTypeHelper.FromDisplayString(Type) == IoType.Xml &&
                     string.IsNullOrEmpty(value))
                 {
                     this.value = ComponentModel.NoInputDataString;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Sollador.DataSpider.Economist.Infrastructure.Util;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common.Models.Project;
 using Infragistics.Controls.Editors;
 using Sollador.DataSpider.WebStudio.Views.Controls.Variable;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;

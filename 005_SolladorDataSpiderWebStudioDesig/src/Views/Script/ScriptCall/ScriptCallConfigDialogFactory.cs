@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Resources.Designer.Script;
-using Sollador.DataSpider.WebStudio.Views.Controls.Filter;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall

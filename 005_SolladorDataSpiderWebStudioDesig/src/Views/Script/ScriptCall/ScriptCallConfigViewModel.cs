@@ -280,7 +280,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
                 if (comp is ScriptOriginComponentModel)
                 {
                     IEnumerable<IOValueConstraint> constraints =
-                        comp.OutputValueConstraints.Where(constraint => constraint.IOType == IoType.XmlElement);
+                        comp.OutputValueConstraints.Where(constraint => constraint.IOType == IoType.Xml);
                     foreach (IOValueConstraint constraint in constraints)
                     {
                         this.inputData.Add(constraint.Key);
@@ -431,7 +431,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
                 string value = values[i];
                 // XML element inputs are stored with an empty value, as ConfigureModelIo shows, so
                 // their source is recovered from the data flow instead.
-                if (type == IoType.XmlElement && valueMap.ContainsKey(key))
+                if (type == IoType.Xml && valueMap.ContainsKey(key))
                 {
                     value = valueMap[key];
                 }
@@ -715,7 +715,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
             {
                 // Only XML element inputs are carried by data flows. Other types keep their
                 // literal value in the fields.
-                if (constraint.IOType != IoType.XmlElement) { continue; }
+                if (constraint.IOType != IoType.Xml) { continue; }
 
                 string key = constraint.Key;
                 InputVariableViewModel variable = this.inputVariables.FirstOrDefault(variable_ => variable_.VariableName == key);
@@ -764,7 +764,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
                 IoType type = IoTypeHelper.FromDisplayString(this.inputVariables[i].Type);
                 string typeString = IoTypeHelper.ToTypeString(type);
                 string value = "";
-                if (type != IoType.XmlElement)
+                if (type != IoType.Xml)
                 {
                     value = this.inputVariables[i].Value;
                 }

@@ -74,10 +74,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
             var xmlCombobox = (ComboBox)e.Editor.FindName("InputValueXmlComboBox");
 
             var viewModel = (InputVariableViewModel) e.Cell.Row.Data;
-            // Only one control is bound at a time. VariableInList rows pick from InputData in the
+            // Only one control is bound at a time. Xml rows pick from InputData in the
             // combo box, and other rows take free text. Clearing the hidden control's DataContext
             // keeps its TwoWay binding from writing Value.
-            if (viewModel.Type == IoType.VariableInList.ToDisplayString())
+            if (viewModel.Type == IoType.Xml.ToDisplayString())
             {
                 textbox.DataContext = null;
                 xmlCombobox.DataContext = viewModel;

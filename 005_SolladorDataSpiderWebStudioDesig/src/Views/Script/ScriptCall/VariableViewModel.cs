@@ -19,10 +19,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
 
         public VariableViewModel()
         {
-            // XMLList is left out here, so it never appears as a choice in the type combo boxes of
-            // either grid.
+            // None, Invalid and Incoming are left out here, so they never appear as a choice in the
+            // type combo boxes of either grid.
             ioTypes = EnumUtil.GetValues<IoType>()
-                              .Where(ioType => ioType != IoType.XMLList)
+                              .Where(ioType => ioType != IoType.None && ioType != IoType.Invalid && ioType != IoType.Incoming)
                               .Select(ioType => ioType.ToDisplayString())
                               .ToArray();
         }

@@ -9,6 +9,8 @@ using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
 
 namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent
 {
+    using Designer = global::Sollador.DataSpider.WebStudio.Designer;
+
     /// <summary>
     /// Builds the log settings tab for a loop step. The form edits copies of the model's
     /// properties, not the model itself.
@@ -177,7 +179,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent
 
         private void NotifyFieldsPropertyChanged()
         {
-            PropertyChanged(this, new PropertyChangedEventArgs("Fields"));
+            PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Fields"));
         }
     }
 }

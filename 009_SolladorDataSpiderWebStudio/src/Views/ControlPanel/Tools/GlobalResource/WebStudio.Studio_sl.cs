@@ -68,6 +68,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls {
         Standard, 
         Warning, 
         Error, 
+        Question, 
     }
     
     /// <summary>
