@@ -53,6 +53,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 
         public override SimpleCommand ToggleBreakpointCommand { get { return toggleBreakpointCommand; } }
         public override SimpleCommand DeleteAllBreakpointsCommand { get { return deleteAllBreakpointsCommand; } }
+        public ICommand UndoCommand { get { return new SimpleCommand { ExecuteAction = param => Script.UndoManager.Undo() }; } }
+        public ICommand RedoCommand { get { return new SimpleCommand { ExecuteAction = param => Script.UndoManager.Redo() }; } }
         public ScriptModel ScriptModel { get { return Script.ScriptModel; } }
         public ScriptContent Script { get { return (ScriptContent)RelatedModel; } }
 
