@@ -1243,10 +1243,10 @@ namespace Infragistics.Controls.Layouts
                 if (this._indicatorSupporter != null && this.EnsureDockingAllowed(this._indicatorSupporter))
                 {
                     var transformObject = this._indicatorSupporter.ElementToCenterIndicatorTo;
-                    // Both offsets are in host coordinates. thisOffset is the target's top-left
+                    // Both offsets are in screen coordinates. thisOffset is the target's top-left
                     // corner and xdmOffset is the manager's, which is used for clamping.
-                    Point thisOffset = transformObject.TransformToVisual(null).Transform(new Point(0, 0));
-                    Point xdmOffset = this.XamDockManager.TransformToVisual(null).Transform(new Point(0, 0));
+                    Point thisOffset = transformObject.PointToScreen(new Point(0, 0));
+                    Point xdmOffset = this.XamDockManager.PointToScreen(new Point(0, 0));
                     double zoomFactor = PlatformProxy.GetZoomFactor();
                     if (this._indicator.FlowDirection != this.FlowDirection)
                     {
@@ -1916,7 +1916,7 @@ namespace Infragistics.Controls.Layouts
                     break;
                 case DockType.Tab:
                 case DockType.TabInsert:
-                    rect = new Rect(this.TransformToVisual(null).Transform(new Point(0, 0)), new Size(this.ActualWidth, this.ActualHeight));
+                    rect = new Rect(this.PointToScreen(new Point(0, 0)), new Size(this.ActualWidth, this.ActualHeight));
                     break;
                 case DockType.TabTop:
                     rect = this.InsertAsNewTabbedGroupPreview(draggedPane, Orientation.Vertical, true);
@@ -3663,18 +3663,18 @@ namespace Infragistics.Controls.Layouts
                         _startFloatTop = this.FloatTop;
                     }
                 }
-                this.OnDragging(e.GetPosition(null));
+                this.OnDragging(this.PointToScreen(e.GetPosition(this)));
             }
         }
 
         private void Header_LostMouseCapture(object sender, MouseEventArgs e)
         {
-            this.EndDrag(e.GetPosition(null), false);
+            this.EndDrag(this.PointToScreen(e.GetPosition(this)), false);
         }
 
         private void Header_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            this.EndDrag(e.GetPosition(null), false);
+            this.EndDrag(this.PointToScreen(e.GetPosition(this)), false);
         }
 
         /// <summary>

@@ -223,7 +223,7 @@ namespace Infragistics.Controls.Layouts.Primitives
 						double width = XamDock.Panel.ActualWidth * zoom;
 						double height = XamDock.Panel.ActualHeight * zoom;
 
-						Point controlBaseCoords = XamDock.Panel.TransformToVisual(null).Transform(new Point(0, 0));
+						Point controlBaseCoords = XamDock.Panel.PointToScreen(new Point(0, 0));
 
 						// position the insert/left popup
 						if (_insertLeft != null)

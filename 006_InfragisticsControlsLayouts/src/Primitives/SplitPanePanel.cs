@@ -130,11 +130,11 @@ namespace Infragistics.Controls.Layouts.Primitives
             {
                 // The location of the preview indicator is taken from the parents on each axis
                 // so it doesn't overlap the resize grip.
-                Point xPoint = xParent.TransformToVisual(null).Transform(new Point(result.X, result.Y));
+                Point xPoint = xParent.PointToScreen(new Point(result.X, result.Y));
                 // X comes from the parent that spans the split direction and Y from the other, so
-                // each axis is mapped to root coordinates against the element that actually sets
+                // each axis is mapped to screen coordinates against the element that actually sets
                 // that edge.
-                Point yPoint = yParent.TransformToVisual(null).Transform(new Point(result.X, result.Y));
+                Point yPoint = yParent.PointToScreen(new Point(result.X, result.Y));
                 result.X = xPoint.X;
                 result.Y = yPoint.Y;
             }

@@ -396,8 +396,8 @@ namespace Infragistics.Controls.Layouts.Primitives
 
 							bool moveIt = false;
 
-							Point paneOrigin = header.TransformToVisual(null).Transform(new Point(0, 0));
-							Point mousePos = e.GetPosition(null);
+							Point paneOrigin = header.PointToScreen(new Point(0, 0));
+							Point mousePos = this.PointToScreen(e.GetPosition(this));
 							double cutOff = 0;
 							// The swap threshold is the target header's midpoint. For a header at
 							// X=100 with width 80, the cutoff is 140. Dragging toward a later tab
