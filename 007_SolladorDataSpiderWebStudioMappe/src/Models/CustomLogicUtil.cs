@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic;
 using Sollador.DataSpider.WebStudio.Models.GlobalCustomLogic;

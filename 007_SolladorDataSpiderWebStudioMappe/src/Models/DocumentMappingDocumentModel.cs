@@ -2,7 +2,6 @@ using System;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
-using Sollador.DataSpider.WebStudio.Mapper.Models.Util;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models

@@ -21,7 +21,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         {
             this.mapperContext = mapperContext;
 
-            // Expression and Script tables start with a CustomLogicConfigurator already present,
+            // Document and variable tables start with a CustomLogicConfigurator already present,
             // so custom logic is never loaded through DefaultLogicConfig for those kinds.
             var expr = new Dictionary<string, LogicConfigurator>();
             expr.Add(CustomLogicConfigurator.CustomLogicClassName, new CustomLogicConfigurator());
@@ -34,10 +34,10 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
             // Only these four mapping kinds exist as keys; any other mappingType makes the
             // indexers below throw KeyNotFoundException.
-            configTable.Add(Designer.Models.Script.MappingType.Expression.Expression(), expr);
-            configTable.Add(Designer.Models.Script.MappingType.Script.Expression(), script);
-            configTable.Add(Designer.Models.Script.MappingType.Option.Expression(), option);
-            configTable.Add(Designer.Models.Script.MappingType.Persist.Expression(), persist);
+            configTable.Add(Designer.Models.Script.MappingType.Document.Expression(), expr);
+            configTable.Add(Designer.Models.Script.MappingType.Variable.Expression(), script);
+            configTable.Add(Designer.Models.Script.MappingType.Merge.Expression(), option);
+            configTable.Add(Designer.Models.Script.MappingType.CustomLogic.Expression(), persist);
         }
 
         /// <summary>

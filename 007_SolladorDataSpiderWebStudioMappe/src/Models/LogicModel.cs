@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
@@ -223,6 +222,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 				StateChanged(this, EventArgs.Empty);
 			}
 		}
+
+		/// <summary>
+		/// Whether the shared definition a global custom logic block names was found.
+		/// </summary>
+		public bool GlobalCustomLogicDefinitionExists { get; set; }
 
 		/// <summary>
 		/// Requires Parent to be a ContainerModel of LogicModel; any other parent makes the cast
@@ -463,7 +467,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 				}
 
 				// For table-to-table mappings a loop must be driven by the row element.
-				if (mappingDocumentModel.MappingType == MappingType.Table2Table && mappingDocumentModel.IsTable2TableModel()
+				if (mappingDocumentModel.MappingType == MappingType.Document && mappingDocumentModel.IsTable2TableModel()
 					&& ((SchemaElementModel)input).QName != "row")
 				{
 					message = MapperStrings.LoopLogicMustLinkFromRowElement;

@@ -95,7 +95,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
             var param = new Param("help")
                 .Attr("type", TypeMapper);
             param.AddParam(new Param("logicIcon")
-                .Attr("mapperType", type != MappingType.CustomLogic ? MappingTypeUtil.Expression(type) : MappingTypeUtil.Expression(MappingType.Mapping))
+                .Attr("mapperType", type != MappingType.CustomLogic ? MappingTypeUtil.Expression(type) : MappingTypeUtil.Expression(MappingType.Document))
                 .Attr("className", logic.ClassName));
             return new Request().Command(new Command("getHelpPath").Param(param));
         }

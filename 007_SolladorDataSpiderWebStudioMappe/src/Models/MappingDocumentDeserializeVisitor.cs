@@ -5,8 +5,6 @@ using System.Xml.Linq;
 using System.Text;
 using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common.Utilities;
-using Sollador.DataSpider.WebStudio.Designer.Utilities;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Services;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Sollador.DataSpider.Framework.ComponentModel;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Services;
 using Sollador.DataSpider.Framework.Assertion;
@@ -99,16 +98,16 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 				switch (mappingDocumentModel.MappingType)
 				{
-					case MappingType.Mapper:
+					case MappingType.Document:
 						visitor = new MappingDocumentDeserializeVisitor(mappingDocumentModel);
 						break;
-					case MappingType.VariableMapper:
+					case MappingType.Variable:
 						visitor = new VariableMappingDocumentDeserializeVisitor((VariableMappingDocumentModel)mappingDocumentModel);
 						break;
-					case MappingType.Mapper2023:
+					case MappingType.Merge:
 						visitor = new MappingDocument2023DeserializeVisitor(mappingDocumentModel);
 						break;
-					case MappingType.VirtualMapper:
+					case MappingType.CustomLogic:
 						visitor = new MappingDocumentDeserializeVisitor(mappingDocumentModel);
 						break;
 				}

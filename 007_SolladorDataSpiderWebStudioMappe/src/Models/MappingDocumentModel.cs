@@ -5,13 +5,10 @@ using System.Text;
 using System.Windows;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Services;
-using Sollador.DataSpider.WebStudio.Mapper.ViewModels;
-using Sollador.DataSpider.WebStudio.Mapper.ViewModels.Logics.MapperLogicIcon;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 using Sollador.DataSpider.Framework.Assertion;
 

@@ -4,7 +4,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
     using System.Collections.Generic;
     using System.Linq;
     using Sollador.DataSpider.Framework.DataObjects;
-    using Sollador.DataSpider.Framework.Serialization;
     using Sollador.DataSpider.WebStudio.Models.IO;
 
     public class MappingIOModel : ContainerModel, InputSource, OutputTarget
@@ -219,19 +218,19 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
             {
                 // These string matches are case-sensitive, so "Int" does not match TypeInt.
                 case TypeString:
-                    return IoType.STRING;
+                    return IoType.String;
                 case TypeInt:
-                    return IoType.INTEGER;
+                    return IoType.Integer;
                 case TypeBigDecimal:
-                    return IoType.BIGDECIMAL;
+                    return IoType.Decimal;
                 case TypeDate:
-                    return IoType.DATE;
+                    return IoType.Date;
                 case TypeBoolean:
-                    return IoType.BOOLEAN;
+                    return IoType.Boolean;
                 case TypeBytes:
-                    return IoType.BYTES;
+                    return IoType.Bytes;
                 default:
-                    return IoType.STRING;
+                    return IoType.String;
             }
         }
 
@@ -242,17 +241,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         {
             switch (ioType)
             {
-                case IoType.STRING:
+                case IoType.String:
                     return TypeString;
-                case IoType.INTEGER:
+                case IoType.Integer:
                     return TypeInt;
-                case IoType.BIGDECIMAL:
+                case IoType.Decimal:
                     return TypeBigDecimal;
-                case IoType.DATE:
+                case IoType.Date:
                     return TypeDate;
-                case IoType.BOOLEAN:
+                case IoType.Boolean:
                     return TypeBoolean;
-                case IoType.BYTES:
+                case IoType.Bytes:
                     return TypeBytes;
                 default:
                     return TypeString;

@@ -7,7 +7,6 @@ using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 
-using Sollador.DataSpider.WebStudio.Studio.Models.Xml;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
@@ -68,11 +67,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			{
 				switch (this.type)
 				{
-					case MappingType.DataMapper:
+					case MappingType.Document:
 						return TypeDataMapper;
-					case MappingType.VariableMapper:
+					case MappingType.Variable:
 						return TypeVariableMapper;
-					case MappingType.MergeMapper:
+					case MappingType.Merge:
 						return TypeMergeMapper;
 					default:
 						throw new InvalidOperationException();
@@ -257,7 +256,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 		{
 			if (this.SupportsMultipleInput)
 			{
-				using (IEnumerator<InputSchemaModel> em = this.MappingDocument.InputSchemata.GetEnumerator())
+				using (IEnumerator<InputSchemaModel> em = ((IEnumerable<InputSchemaModel>)this.MappingDocument.InputSchemata).GetEnumerator())
 				{
 					while (em.MoveNext())
 					{
@@ -358,11 +357,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			switch (type)
 			{
 				// VariableProcessingComponent의 기본 Mapping Type
-				case MappingType.DataMapper:
+				case MappingType.Document:
 					this.mappingDocument = new DocumentMappingDocumentModel(this);
 					this.mappingDocument.Version = "2.3";
 					break;
-				case MappingType.VariableMapper:
+				case MappingType.Variable:
 					this.mappingDocument = new VariableMappingDocumentModel(this);
 					// While the script is loading, input components are initialized later in
 					// Deserialize.
@@ -372,7 +371,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 					}
 					this.mappingDocument.Version = "2.3";
 					break;
-				case MappingType.MergeMapper:
+				case MappingType.Merge:
 					this.mappingDocument = new MergeMappingDocumentModel(this);
 					this.mappingDocument.Version = "2.0.2.3";
 					break;
@@ -526,7 +525,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			foreach (IOValueConstraint outputConstraint in component.OutputValueConstraints)
 			{
 				// Constraints of Unknown type get no mapping property.
-				if (outputConstraint.IOType != IoType.Unknown)
+				if (outputConstraint.IOType != IoType.None)
 				{
 					MappingPropertyModel property = currentProperties.FirstOrDefault(prop => prop.PropertyName == outputConstraint.Key);
 					if (property != null)
@@ -600,7 +599,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 		private void AddScriptVariable(VariableModel variable)
 		{
-			if (variable.ValueType == IoType.Unknown)
+			if (variable.ValueType == IoType.None)
 			{
 				return;
 			}
@@ -668,7 +667,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
             {
                 // The constructor skips this step while the script is loading, so a VariableMapper
                 // gets its input components here, before the stored entries are applied.
-                if (this.mappingDocument.MappingType == MappingType.VariableMapper)
+                if (this.mappingDocument.MappingType == MappingType.Variable)
                 {
                     ((VariableMappingDocumentModel)this.mappingDocument).InitializeInputComponents();
                 }
@@ -702,7 +701,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                                         ComponentModel component = this.Script.LookupComponentByName(v);
                                         if (component != null)
                                         {
-                                            RelationModel rel = this.Script.Relations.Children.FirstOrDefault(rel2 => rel2.RelationType == RelationType.Dataflow && rel2.FromModel == component && rel2.ToModel == this.VariableProcessingComponent);
+                                            RelationModel rel = this.Script.Relations.Children.FirstOrDefault(rel2 => rel2.RelationType == RelationType.DataFlow && rel2.FromModel == component && rel2.ToModel == this.VariableProcessingComponent);
                                             if (rel != null)
                                             {
                                                 this.MappingDocument.InputSchema.SetSchemaComponent(rel.FromModel, rel.FromName);
@@ -717,7 +716,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                                                 // a ScriptOriginComponent into this step. The
                                                 // variable name itself is not compared with the
                                                 // relation.
-                                                RelationModel rel = this.Script.Relations.Children.FirstOrDefault(rel2 => rel2.RelationType == RelationType.Dataflow && rel2.FromModel.ComponentName == "ScriptOriginComponent" && rel2.ToModel == this.VariableProcessingComponent);
+                                                RelationModel rel = this.Script.Relations.Children.FirstOrDefault(rel2 => rel2.RelationType == RelationType.DataFlow && rel2.FromModel.ComponentName == "ScriptOriginComponent" && rel2.ToModel == this.VariableProcessingComponent);
                                                 if (rel != null)
                                                 {
                                                     this.MappingDocument.InputSchema.SetSchemaComponent(rel.FromModel, rel.FromName);
@@ -755,7 +754,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 }
 
                 // To preserve backward compatibility for old mapper streams.
-                if (this.Type == MappingType.MergeMapper && inputAdapterNames != null && inputAdapterDocumentPropertyNames != null)
+                if (this.Type == MappingType.Merge && inputAdapterNames != null && inputAdapterDocumentPropertyNames != null)
                 {
                     List<RelationModel> inputsToAdd = new List<RelationModel>();
 
@@ -847,7 +846,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 				switch (this.Type)
 				{
-					case MappingType.DataMapper:
+					case MappingType.Document:
 						{
 							// A script variable input is written under its variable name with an
 							// empty document; a component input is written under the component
@@ -865,7 +864,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 						}
 						break;
 
-					case MappingType.MergeMapper:
+					case MappingType.Merge:
 						{
 							schemaRootPath.Add(
 								new XAttribute("key", "INPUT_ADAPTER_NAMES"),
@@ -886,7 +885,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 			// WORKAROUND: WVPA DataMapper accepts input schema only.
 			// If we're serializing without input schema, still we need to serialize a dummy input schema.
-			else if ((this.Type == MappingType.DataMapper) && (this.MappingDocument.InputSchema.RootElement != null))
+			else if ((this.Type == MappingType.Document) && (this.MappingDocument.InputSchema.RootElement != null))
 			{
 				XElement tempInputAdapter = new XElement("entry");
 				XElement tempInputAdapterDocument = new XElement("entry");
@@ -895,7 +894,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 				properties.Add(tempInputAdapter);
 				properties.Add(tempInputAdapterDocument);
 			}
-			else if (this.Type == MappingType.MergeMapper)
+			else if (this.Type == MappingType.Merge)
 			{
 				XElement tempInputAdapterNames = new XElement("entry");
 				XElement tempInputAdapterDocumentPropertyNames = new XElement("entry");

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
-using Sollador.DataSpider.WebStudio.Resources.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models
 {

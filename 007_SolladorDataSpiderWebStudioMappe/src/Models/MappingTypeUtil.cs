@@ -25,7 +25,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 					return "variable";
 				case MappingType.Merge:
 					return "merge";
-				case MappingType.Logic:
+				case MappingType.CustomLogic:
 					return "logic";
 				default:
 					throw new InvalidOperationException();

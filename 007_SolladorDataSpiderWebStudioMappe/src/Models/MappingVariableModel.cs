@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;

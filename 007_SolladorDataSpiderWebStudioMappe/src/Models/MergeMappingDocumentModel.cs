@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Common.Errors;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
-using Sollador.DataSpider.WebStudio.Resources.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models
 {
@@ -200,7 +198,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 		public override InputSchemaModel GetInputSchema(string componentId, string documentName)
 		{
-			return this.inputSchemata.Children.Find(schema => schema.InputComponent.ID == componentId &&
+			return this.inputSchemata.Children.FirstOrDefault(schema => schema.InputComponent.ID == componentId &&
 				schema.KeyName == documentName);
 		}
 	}

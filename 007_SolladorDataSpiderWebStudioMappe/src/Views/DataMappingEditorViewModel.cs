@@ -11,7 +11,6 @@ using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Mapper;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
-using Sollador.DataSpider.WebStudio.Mapper.Models.Link;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
@@ -20,7 +19,6 @@ using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 using Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette;
-using Sollador.DataSpider.WebStudio.Designer.Views.Layer;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
@@ -150,9 +148,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 			// input schema is offered.
 			if (this.MappingDocumentModel.SupportOutput)
 			{
-				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByName, this.AddLinksByName));
-				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByOrder, this.AddLinksByOrder));
-				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByFile, this.AddLinksByFile));
+				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByName, _ => this.AddLinksByName()));
+				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByOrder, _ => this.AddLinksByOrder()));
+				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.AddLinksByFile, _ => this.AddLinksByFile()));
 				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.LoadInputSchema, this.loadInputSchemaCommand));
 				additionalToolMenuItems.Add(new CommandMenuItemViewModel(MapperStrings.LoadOutputSchema, this.loadOutputSchemaCommand));
 			}
@@ -546,7 +544,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 
 			// A key rename only relabels the existing property node, so its node and links are
 			// kept. All other constraint changes are handled by the name diff below.
-			if (ioValueConstraintEventArgs.EventType == IOValueConstraintEventArgs.Type.UpdateFieldKeyValue)
+			if (ioValueConstraintEventArgs.EventType == IOValueConstraintEventArgs.Type.KeyChanged)
 			{
 				var propNode = propNodes.FirstOrDefault(node => node.Label == ioValueConstraintEventArgs.PreviousKey);
 				if (propNode != null)

@@ -43,7 +43,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                     // The name is cleared to an empty string rather than null, because
                     // InputSchemaUpdated reads its Length. Every input root is then refreshed.
                     variableProcessingComponentModel.InputGlobalSchemaName = "";
-                    foreach (var node in inputDataRoot)
+                    foreach (SchemaNodeViewModel node in inputDataRoot)
                     {
                         node.UpdateSchema();
                     }
@@ -56,7 +56,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                     // Same as the input side: the name is set to empty rather than null and every
                     // output root is refreshed.
                     variableProcessingComponentModel.OutputGlobalSchemaName = "";
-                    foreach (var node in outputSchemaRoot)
+                    foreach (SchemaNodeViewModel node in outputSchemaRoot)
                     {
                         node.UpdateSchema();
                     }
@@ -132,7 +132,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         {
             node.IsGlobalSchemaPresent = true;
             var root = input ? inputDataRoot : outputSchemaRoot;
-            foreach (var child in root)
+            foreach (SchemaNodeViewModel child in root)
             {
                 child.UpdateSchema();
             }

@@ -6,7 +6,6 @@ using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Models;
-using Sollador.DataSpider.WebStudio.Models.ServiceModel;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views {
     public interface IMapperUiService : IUiService {

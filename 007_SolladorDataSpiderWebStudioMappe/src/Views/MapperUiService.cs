@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Sollador.DataSpider.Framework.Assertion;
+using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Views;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
@@ -11,7 +12,7 @@ using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
 using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using System;
 using Response = Sollador.DataSpider.WebStudio.Models.Communication.Response;
 
@@ -42,11 +43,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             // There is only one page, so Back and Next are hidden.
             wizardDialog.BackButton.Visibility = System.Windows.Visibility.Collapsed;
             wizardDialog.NextButton.Visibility = System.Windows.Visibility.Collapsed;
-            wizardDialog.Show(MainContentPanel.Instance);
+            wizardDialog.Show(MainContentPanel);
             // Show does not block; this handler runs when the user closes the wizard.
             wizardDialog.Closed += (s, e) =>
             {
-                if (e.Result != WizardDialogResult.OK)
+                if (e.Result != WizardDialogResult.Finish)
                 {
                     return;
                 }
@@ -122,8 +123,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             // it can treat the file for that side.
             var request =
                 Request.CreateCommand("loadSchema").Param("schemaFile").Attr("type", "xml").Attr("path", path).Attr(
-                    "inputOutput", schemaModel.InputOutput == InputOutputEnum.Input ? "input" : "output").Request;
-            StudioContext.PostCommandAsync("designerService", request, response =>
+                    "inputOutput", schemaModel.InputOutput == MappingIOModel.InputOutput.Input ? "input" : "output").Request;
+            WebStudio.Models.StudioContext.PostCommandAsync("designerService", request, response =>
             {
                 // Assumes the first result carries a "schema" parameter.
                 var schema = response.Results[0].GetParam("schema").Text;
@@ -135,8 +136,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         {
             var request =
                 Request.CreateCommand("loadSchema").Param("schemaFile").Attr("type", "dtd").Attr("path", path).Attr(
-                    "inputOutput", schemaModel.InputOutput == InputOutputEnum.Input ? "input" : "output").Request;
-            StudioContext.PostCommandAsync("designerService", request, response =>
+                    "inputOutput", schemaModel.InputOutput == MappingIOModel.InputOutput.Input ? "input" : "output").Request;
+            WebStudio.Models.StudioContext.PostCommandAsync("designerService", request, response =>
             {
                 var schema = response.Results[0].GetParam("schema").Text;
                 schemaModel.SetSchema(schema);
@@ -159,7 +160,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             dialog.Append(globalSchemaList);
             dialog.Closed += (s, e) =>
             {
-                if (e.Result != WizardDialogResult.OK)
+                if (e.Result != WizardDialogResult.Finish)
                 {
                     return;
                 }
@@ -190,7 +191,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                     finished();
                 }
             };
-            dialog.Show(MainContentPanel.Instance);
+            dialog.Show(MainContentPanel);
         }
 
         private static void ClearAllPredicates(SchemaElementModel element)
@@ -216,7 +217,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             var schemaText = SchemaBuilder.Build(schema.RootElement);
             var studioUiService = context.GetUiService<IStudioUiService>();
             DesignerUiService.ShowGlobalSchemaRegisterDialog(context, component, isInput, schemaText,
-                MainContentPanel.Instance, studioUiService, finished);
+                MainContentPanel, studioUiService, finished);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
-    using Sollador.DataSpider.Framework.Actived;
     using Sollador.DataSpider.Framework.Util;
     using Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic;
     using Sollador.DataSpider.WebStudio.Mapper.Views.Editor;
@@ -71,13 +70,13 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         }
 
         /// <inheritdoc/>
-        public Designer.Views.Editor.EditorCanvas Canvas
+        public EditorCanvas Canvas
         {
             get { return this.currentCanvas; }
         }
 
         /// <inheritdoc/>
-        public Designer.Views.IEditorViewModel ViewModel
+        public IEditorViewModel ViewModel
         {
             get { return ControlUtil.CastDataContext<IEditorViewModel>(this); }
         }
@@ -99,7 +98,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             {
                 // Every layer canvas is initialized and focused in tab order, so the last tab's
                 // canvas ends up holding focus.
-                var tabCanvases = this.LayersTab.Items.Select(item => ((TabItem)item).Content);
+                var tabCanvases = this.LayersTab.Items.Cast<object>().Select(item => ((TabItem)item).Content);
                 foreach (MappingCanvas canvas in tabCanvases)
                 {
                     canvas.InitCanvas();

@@ -11,6 +11,7 @@ using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Views;
+using Sollador.DataSpider.WebStudio.Designer.Views.Editor;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic;
@@ -22,7 +23,7 @@ using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.Controls.Menu;
 using Sollador.DataSpider.WebStudio.Views.PropertyConfig;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using System.Windows;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views
@@ -169,9 +170,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             LayerRemoved += (s, e) => removeCommand.IsEnabled = CanDeleteLayer;
 
             var layerCommandItems = new MenuItemContainerViewModel(MapperStrings.LayerMenu);
-            layerCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.LayerAddLayer, AddNewLayer));
+            layerCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.LayerAddLayer, _ => AddNewLayer()));
             layerCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.LayerRemoveLayer, removeCommand));
-            layerCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.LayerChangeLayerName, RenameCurrentLayer));
+            layerCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.LayerChangeLayerName, _ => RenameCurrentLayer()));
             extensionMenus.Add(layerCommandItems);
 
             // Subclasses enable custom logic by overriding SupportsCustomLogic. Otherwise only the
@@ -199,9 +200,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             definitions.GroupNameChanged += OnCustomLogicGroupNameChanged;
 
             var customLogicMenu = new MenuItemContainerViewModel(MapperStrings.CustomLogicMenu);
-            customLogicMenu.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.CustomLogicAddCustomLogic, CreateCustomLogicDefinition));
+            customLogicMenu.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.CustomLogicAddCustomLogic, _ => CreateCustomLogicDefinition()));
             customLogicMenu.AddSubMenuItem(editCustomLogicDefinitionCommandItems);
-            customLogicMenu.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.CustomLogicAddGroup, AddCustomLogicGroup));
+            customLogicMenu.AddSubMenuItem(new CommandMenuItemViewModel(MapperStrings.CustomLogicAddGroup, _ => AddCustomLogicGroup()));
             customLogicMenu.AddSubMenuItem(editCustomLogicGroupCommandItems);
             extensionMenus.Add(customLogicMenu);
         }
@@ -354,7 +355,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 
         public EditorType EditorType
         {
-            get { return EditorType.Tool; }
+            get { return EditorType.Mapper; }
         }
 
         private IClipboard<ICopyableItemContainer<IconViewModel>, IconViewModel> clipboard;
@@ -472,7 +473,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         {
             // Palette categories are requested for the mapper editor and the document's mapping
             // type.
-            loader.LoadCategories(new Param("targetEditor", "mapper"), new Param("type", MappingTypeUtil.Expression(MappingDocumentModel.MappingType))
+            loader.LoadCategories(new[] { new Param("targetEditor", "mapper"), new Param("type", MappingTypeUtil.Expression(MappingDocumentModel.MappingType)) }
                                   , loaded);
         }
         #endregion ToolPaletteItem
@@ -524,7 +525,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         {
             StudioUiService.ShowConfirmDialog(MapperStrings.LayerRemoveLayer, MapperStrings.LayerDeleteLayerConfirmMessage, result =>
             {
-                if (result.Option == ConfirmDialogOption.OK)
+                if (result.Option == ConfirmDialogOption.Yes)
                 {
                     var model = currentLayerCanvasViewModel;
                     // The current layer is cleared before the model is removed, so nothing keeps
@@ -586,7 +587,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
             // After the dialog finishes, the newly created definition is opened by its ID.
             dialog.Finished += (s, e) => OpenCustomLogicDefinition(viewModel.DefinitionId);
 
-            DialogUtil.ShowModalDialog(MainContentPanel.Instance, dialog);
+            DialogUtil.ShowModalDialog(MainContentPanel, dialog);
         }
 
         public void EditCustomLogicDefinition(CustomLogicDefinition definition)
@@ -599,7 +600,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                 child.Visibility = Visibility.Collapsed;
             }
 
-            DialogUtil.ShowModalDialog(MainContentPanel.Instance, dialog);
+            DialogUtil.ShowModalDialog(MainContentPanel, dialog);
         }
 
         public void OpenCustomLogicDefinition(string definitionId)
@@ -623,14 +624,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         {
             var viewModel = new CustomLogicGroupConfigViewModel(CustomLogicDefinitions, "");
             var dialog = new PropertyConfigDialog(viewModel);
-            DialogUtil.ShowModalDialog(MainContentPanel.Instance, dialog);
+            DialogUtil.ShowModalDialog(MainContentPanel, dialog);
         }
 
         public void EditCustomLogicGroup(string groupName)
         {
             var viewModel = new CustomLogicGroupConfigViewModel(CustomLogicDefinitions, groupName);
             var dialog = new PropertyConfigDialog(viewModel);
-            DialogUtil.ShowModalDialog(MainContentPanel.Instance, dialog);
+            DialogUtil.ShowModalDialog(MainContentPanel, dialog);
         }
 
         void OnCustomLogicDefinitionAdded(object sender, ContainerModelEventArgs<CustomLogicDefinition> e)
@@ -716,7 +717,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         private void AddEditCustomLogicDefinitionCommandItem(CustomLogicDefinition definition)
         {
             editCustomLogicDefinitionCommandItems.AddSubMenuItem(new CommandMenuItemViewModel(definition.Name
-                , () => EditCustomLogicDefinition(definition)));
+                , _ => EditCustomLogicDefinition(definition)));
             // Subscribes so that renames update the label. Dispose unsubscribes this handler from
             // every definition.
             definition.FieldValueChanged += OnCustomLogicDefinitionFieldValueChanged;
@@ -774,7 +775,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
         private void OnProjectStatusChanged(object sender, ProjectStatusChangeEventArgs e)
         {
             // The editor disposes itself when the project starts closing.
-            if (e.Status == ProjectStatus.Closing)
+            if (e.Status == ProjectStatus.Loading)
             {
                 Dispose();
             }

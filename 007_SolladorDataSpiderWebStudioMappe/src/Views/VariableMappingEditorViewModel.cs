@@ -4,27 +4,18 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Framework.Extensions.Net;
-using Sollador.DataSpider.Framework.Extensions.Net.Async;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Commands;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Views.Editor;
-using Sollador.DataSpider.WebStudio.Mapper.Commands;
-using Sollador.DataSpider.WebStudio.Mapper.Controls;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Services;
-using Sollador.DataSpider.WebStudio.Mapper.Utils;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Models.Menuses;
-using Sollador.DataSpider.WebStudio.Models.ServiceModel;
 using Sollador.DataSpider.WebStudio.Resources;
-using Sollador.DataSpider.WebStudio.Resources.Common;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views {
@@ -73,7 +64,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views {
             foreach (ComponentModel component in ((VariableMappingDocumentModel)this.MappingDocumentModel).InputComponents) {
                 ComponentModel componentRef = component;
                 // 현재 처리중인 Component 모델이 값을 출력하는 스키마에 대해 Input Schema로 추가한다.
-                foreach (IOValueConstraint output in ArrayUtil.Filter(componentRef.OutputValueConstraints, c => c.IOType == IoType.SCHEMA)) {
+                foreach (IOValueConstraint output in ArrayUtil.Filter(componentRef.OutputValueConstraints, c => c.IOType == IoType.Xml)) {
                     // Nothing is added when the document has no input schema for this component ID
                     // and key.
                     AddInputSchema(componentRef, output.Key);

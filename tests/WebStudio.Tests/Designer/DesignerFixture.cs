@@ -1,10 +1,14 @@
-// Built once WebStudio.Designer.dll holds the designer's models: DesignerContext waits for views
-// that are not built yet (README, files left out). The test project then defines DESIGNER_MODELS.
-#if DESIGNER_MODELS
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
+using Sollador.DataSpider.WebStudio.Designer.Models.Services;
+using Sollador.DataSpider.WebStudio.Designer.Models.Workspace;
 using Sollador.DataSpider.WebStudio.Designer.Services;
+using Sollador.DataSpider.WebStudio.Models;
+using Sollador.DataSpider.WebStudio.Services;
 using WebStudio.Tests.Models;
 
 namespace WebStudio.Tests.Designer
@@ -15,9 +19,39 @@ namespace WebStudio.Tests.Designer
     /// </summary>
     internal static class DesignerFixture
     {
+        /// <summary>
+        /// DesignerContext's constructor also makes the clipboard service, whose clipboards hold the
+        /// editor's icon view models (WPF points), the execution log and command services, which
+        /// colour log lines and open dialogs, and registers the canvas adapters: none of these run
+        /// on Linux. The context is built here as that constructor builds it, with the other services.
+        /// The components defined on the server are not fetched (CommandUtil's blocking calls check
+        /// the WPF dispatcher): the scripts use the components configured in the designer itself.
+        /// </summary>
         public static DesignerContext NewContext(StudioServer server)
         {
-            return new DesignerContext(server.Login(), e => { });
+            StudioContext studio = server.Login();
+            var context = (DesignerContext)RuntimeHelpers.GetUninitializedObject(typeof(DesignerContext));
+            var services = new ServiceContainer(studio.Services);
+            typeof(DesignerContext).GetField("studioContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, studio);
+            typeof(DesignerContext).GetField("services", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, services);
+
+            var selection = new SelectionService(context);
+            var scripts = new ScriptService(context);
+            var components = new ComponentConfiguratorService(context);
+            var contextService = new ContextService(context, selection);
+            var workspace = new WorkspaceService(context, studio.GetService<IProjectService>(), scripts, contextService);
+            var execution = new ScriptExecutionService(context, workspace, contextService);
+            services.RegisterService<ISelectionService>(selection);
+            services.RegisterService<IWorkspaceService>(workspace);
+            services.RegisterService<IScriptExecutionService>(execution);
+            services.RegisterService<IScriptService>(scripts);
+            services.RegisterService<IDataProcessingCallComponentService>(new DataProcessingCallComponentService(context));
+            services.RegisterService<IComponentConfiguratorService>(components);
+            services.RegisterService<IRelationConfiguratorService>(new RelationConfiguratorService(context));
+            services.RegisterService<IErrorDetailLogService>(new ErrorDetailLogService(context, execution));
+            services.RegisterService<IContextService>(contextService);
+            services.RegisterService<IDebugInfoService>(new DebugInfoService(context));
+            return context;
         }
 
         public static ScriptContent NewScript(DesignerContext context, string name = "main")
@@ -56,4 +90,3 @@ namespace WebStudio.Tests.Designer
         }
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Built once WebStudio.Designer.dll holds the designer's models: DesignerContext waits for views
-// that are not built yet (README, files left out). The test project then defines DESIGNER_MODELS.
-#if DESIGNER_MODELS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,4 +148,3 @@ namespace WebStudio.Tests.Designer
         }
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Built once WebStudio.Designer.dll holds the designer's models: DesignerContext waits for views
-// that are not built yet (README, files left out). The test project then defines DESIGNER_MODELS.
-#if DESIGNER_MODELS
 using System.Linq;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
@@ -78,6 +75,30 @@ namespace WebStudio.Tests.Designer
             "</children></script>";
 
         [Fact]
+        public void AComponentEditIsUndoneAndRedoneButTheScriptsLoadingIsNot()
+        {
+            using var server = new StudioServer();
+            var context = DesignerFixture.NewContext(server);
+            var script = DesignerFixture.NewScript(context);
+            DesignerFixture.Load(script, TryCatchScript);
+            var loop = script.LookupComponent("l1");
+            Assert.False(script.UndoManager.Undo());
+
+            loop.Breakpoint = true;
+            loop.LocationX = 40;
+
+            Assert.True(script.UndoManager.Undo());
+            Assert.Equal(0, loop.LocationX);
+            Assert.True(script.UndoManager.Undo());
+            Assert.False(loop.Breakpoint);
+            Assert.True(script.UndoManager.Redo());
+            Assert.True(loop.Breakpoint);
+            // a new edit drops what was left to redo
+            loop.LocationY = 8;
+            Assert.False(script.UndoManager.Redo());
+        }
+
+        [Fact]
         public void TryCatchAndLoopBracketsAreKeptInPairs()
         {
             using var server = new StudioServer();
@@ -105,4 +126,3 @@ namespace WebStudio.Tests.Designer
         }
     }
 }
-#endif

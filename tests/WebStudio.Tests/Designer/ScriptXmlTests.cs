@@ -1,6 +1,4 @@
-// Built once WebStudio.Designer.dll holds the designer's models: DesignerContext waits for views
-// that are not built yet (README, files left out). The test project then defines DESIGNER_MODELS.
-#if DESIGNER_MODELS
+using System;
 using System.Linq;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using WebStudio.Tests.Models;
@@ -19,8 +17,10 @@ namespace WebStudio.Tests.Designer
             var script = DesignerFixture.NewScript(context);
             var loop = DesignerFixture.Add(script, "ConditionalLoopComponent.simple", "loop");
             var stop = DesignerFixture.Add(script, "BreakComponent", "stop");
+            var after = DesignerFixture.Add(script, "ContinueComponent", "after");
             var memo = (MemoModel)DesignerFixture.Add(script, "CommentComponent", "memo");
             script.AddProcessFlow(loop, stop);
+            script.AddProcessFlow(((BracketComponentModel)loop).EndModel, after);
             script.AddMemoLink(memo, stop);
             script.Comment = "nightly";
             ((SimpleLoopComponentModel)loop).Fields[SimpleLoopComponentModel.KeyLoopCount].Value = "${count}";
@@ -32,11 +32,13 @@ namespace WebStudio.Tests.Designer
 
             Assert.Equal(script.Components.Children.Where(c => c.IsSerializeTarget).Select(c => c.ID + ":" + c.ComponentName + ":" + c.Name).OrderBy(s => s),
                          copy.Components.Children.Where(c => c.IsSerializeTarget).Select(c => c.ID + ":" + c.ComponentName + ":" + c.Name).OrderBy(s => s));
-            Assert.Equal(script.Relations.Children.Where(r => r.IsSerializeTarget).Select(r => r.RelationType + ":" + r.FromID + ">" + r.ToID).OrderBy(s => s),
-                         copy.Relations.Children.Where(r => r.IsSerializeTarget).Select(r => r.RelationType + ":" + r.FromID + ">" + r.ToID).OrderBy(s => s));
+            // a bracket's end is made anew with its bracket, so a flow from it is told by its bracket
+            Func<RelationModel, string> flow = r => r.RelationType + ":"
+                + (r.FromModel is BracketEndModel end ? end.StartModel.ID + "/end" : r.FromID) + ">" + r.ToID;
+            Assert.Equal(script.Relations.Children.Where(r => r.IsSerializeTarget).Select(flow).OrderBy(s => s),
+                         copy.Relations.Children.Where(r => r.IsSerializeTarget).Select(flow).OrderBy(s => s));
             Assert.Equal("${count}", copy.LookupComponent(loop.ID).Fields[SimpleLoopComponentModel.KeyLoopCount].Expression);
             Assert.Equal(xml, new ScriptSerializer(context).Serialize(copy));
         }
     }
 }
-#endif

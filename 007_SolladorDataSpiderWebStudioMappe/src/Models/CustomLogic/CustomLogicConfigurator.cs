@@ -33,9 +33,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
 
         public LogicModel CreateLogicModel(MappingDocumentModel mapping, string id)
         {
-            // Custom logic cannot be placed in a CUSTOM_XML mapping, so creation fails with
+            // Custom logic cannot be placed in a custom logic mapping, so creation fails with
             // ArgumentException before any model is built.
-            if (mapping.MappingType == Designer.Models.Script.MappingType.CUSTOM_XML)
+            if (mapping.MappingType == Designer.Models.Script.MappingType.CustomLogic)
             {
                 throw new ArgumentException(Resources.Mapper.CustomLogicStrings.ConfiguratorCantPutCustomLogicError);
             }
@@ -89,7 +89,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
         /// </summary>
         public void ConfigureInputTypes(LogicModel logicModel)
         {
-            if (logicModel.MappingDocumentModel.MappingType == Designer.Models.Script.MappingType.CUSTOM_XML)
+            if (logicModel.MappingDocumentModel.MappingType == Designer.Models.Script.MappingType.CustomLogic)
             {
                 throw new ArgumentException(Resources.Mapper.CustomLogicStrings.ConfiguratorCantConfigureCustomLogicError);
             }

@@ -4,7 +4,6 @@ using Sollador.DataSpider.Framework.DataObjects;
 using System;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Mapper.Models.Document;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Designer.Services;
 

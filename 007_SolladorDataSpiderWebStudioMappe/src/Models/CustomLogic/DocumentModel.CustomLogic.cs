@@ -2,7 +2,6 @@ using Sollador.DataSpider.Framework.Assertion;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Mapper.Models.Util;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
 {
@@ -52,7 +51,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
 
         public override MappingType MappingType
         {
-            get { return MappingType.Custom; }
+            get { return MappingType.CustomLogic; }
         }
 
         public override MapperContext MapperContext

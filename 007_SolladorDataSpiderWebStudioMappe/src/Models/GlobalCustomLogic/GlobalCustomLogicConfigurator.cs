@@ -1,6 +1,5 @@
 using System;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Mapper.Utils;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 using Sollador.DataSpider.WebStudio.Models.GlobalCustomLogic;
@@ -23,14 +22,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic
         /// </summary>
         public LogicModel CreateLogicModel(MappingDocumentModel mapping, string id = null)
         {
-            if (mapping.MappingType == MappingType.CubeMetadata)
+            if (mapping.MappingType == MappingType.CustomLogic)
                 throw new ArgumentException(CustomLogicStrings.ConfiguratorCantPutCustomLogicError);
 
             var logicModel = new LogicModel(mapping, id)
             {
                 ImageUri = LogicIconImageUri,
                 DisplayName = CustomLogicStrings.ConfiguratorDisplayName,
-                Description = CustomLogicStrings.ConfiguratorDescription,
+                Description = CustomLogicStrings.ConfiguratorDesciption,
                 ClassName = LogicIconClassName,
                 InputTypes = new HandlerType[] { },
                 OutputType = HandlerType.String,
@@ -53,9 +52,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic
         }
 
         private static
-        void ConfigureModel(Properties.PropertyChangedEventArgs e, LogicModel logicModel)
+        void ConfigureModel(PropertyChangedEventArgs e, LogicModel logicModel)
         {
-            if (logicModel.MappingDocumentModel.MappingType == MappingType.CubeMetadata)
+            if (logicModel.MappingDocumentModel.MappingType == MappingType.CustomLogic)
                 throw new ArgumentException(CustomLogicStrings.ConfiguratorCantConfigureCustomLogicError);
 
             // Old and new values arrive as SimpleProperty instances, so the cast fails if another
@@ -84,9 +83,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic
         }
 
         private static
-        void ConfigureInputTypes(Properties.PropertyChangedEventArgs e, LogicModel logicModel)
+        void ConfigureInputTypes(PropertyChangedEventArgs e, LogicModel logicModel)
         {
-            if (logicModel.MappingDocumentModel.MappingType == MappingType.CubeMetadata)
+            if (logicModel.MappingDocumentModel.MappingType == MappingType.CustomLogic)
                 throw new ArgumentException(CustomLogicStrings.ConfiguratorCantConfigureCustomLogicError);
 
             // A value that fails to parse leaves the count at 0, so garbage text yields a block
@@ -110,17 +109,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic
         public static readonly Uri LogicIconImageUri = new Uri("/WebStudio.Mapper;component/Images/GlobalDefinedIcon.png", UriKind.Relative);
         public static readonly string LogicIconClassName = "com.sollador.ds.mapper.model.GlobalCustomLogicIcon";
 
-        public override Uri ImageUri
+        public Uri ImageUri
         {
             get { return LogicIconImageUri; }
         }
 
-        public override string ClassName
+        public string ClassName
         {
             get { return LogicIconClassName; }
         }
 
-        public override bool IsLoading
+        public bool IsLoading
         {
             get { return false; }
         }

@@ -4,9 +4,7 @@ using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
-using Sollador.DataSpider.WebStudio.Studio.Models.Compatibles;
 using Sollador.DataSpider.Framework.Assertion;
-using Sollador.DataSpider.WebStudio.Designer.Models.Script.Setting;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Converter;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
@@ -113,7 +111,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             // schema binding are deferred to PostProcessLoading.
             if (component.Script.IsLoading ||
                 mappingDocument.IsDeserializing ||
-                component.Script.IsCopying && mappingDocument.MappingType != MappingType.Recursive)
+                component.Script.IsCopying && mappingDocument.MappingType != MappingType.Variable)
             {
                 inputComponent = component;
                 this.key = key;

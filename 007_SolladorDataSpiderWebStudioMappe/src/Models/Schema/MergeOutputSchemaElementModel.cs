@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Designer.Models.Preference;
-using Core=Sollador.DataSpider.Core.Common;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema

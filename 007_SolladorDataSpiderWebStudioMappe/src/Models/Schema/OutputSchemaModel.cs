@@ -335,7 +335,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             foreach (ComponentModel item in ArrayUtil.Filter<ComponentModel>(mappingDocument.Mapping.Script.Components.Children, component => component is VariableProcessingComponentModel))
             {
                 mapperComponent = (VariableProcessingComponentModel)item;
-                if (mapperComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.MultipleOutputMapper)
+                if (mapperComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.Variable)
                 {
                     SetVariableMapperOutputSynchronizing(mapperComponent);
                 }
@@ -346,7 +346,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
                 if (e.Target is VariableProcessingComponentModel)
                 {
                     var addedComponent = (VariableProcessingComponentModel)e.Target;
-                    if (addedComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.MultipleOutputMapper)
+                    if (addedComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.Variable)
                     {
                         SetVariableMapperOutputSynchronizing(addedComponent);
                     }
@@ -357,7 +357,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
                 if (e.Target is VariableProcessingComponentModel)
                 {
                     var addedComponent = (VariableProcessingComponentModel)e.Target;
-                    if (addedComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.MultipleOutputMapper)
+                    if (addedComponent.MappingType == Sollador.DataSpider.WebStudio.Designer.Models.Script.MappingType.Variable)
                     {
                         RemoveVariableMapperOutputSynchronizing(addedComponent);
                     }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.Common.Logic;
-using Sollador.DataSpider.Framework.Common.Logic.Model;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
@@ -207,10 +205,10 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             // resized only through OnInputSchemaChanged.
             var inputSchemaSize = mappingDocumentModel.InputSchemata.Length;
             inputLinks = new LinkModel[inputSchemaSize];
-            inputHandlerTypes = new WebStudio.Mapper.Models.Schema.HandlerType[inputSchemaSize];
+            inputHandlerTypes = new WebStudio.Mapper.Models.HandlerType[inputSchemaSize];
             for (int i = 0; i < inputSchemaSize; i++)
             {
-                inputHandlerTypes[i] = WebStudio.Mapper.Models.Schema.HandlerType.All;
+                inputHandlerTypes[i] = WebStudio.Mapper.Models.HandlerType.All;
             }
 
             // The same handler serves add, remove and move, since each case needs the slots
@@ -251,7 +249,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             get { return this.inputLinks.Length; }
         }
 
-        public override WebStudio.Mapper.Models.Schema.HandlerType[] InputTypes
+        public override WebStudio.Mapper.Models.HandlerType[] InputTypes
         {
             get { return inputHandlerTypes; }
         }
@@ -282,7 +280,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             this.inputHandlerTypes = new HandlerType[newLinks.Length];
             for (int i = 0; i < newLinks.Length; ++i)
             {
-                inputHandlerTypes[i] = WebStudio.Mapper.Models.Schema.HandlerType.All;
+                inputHandlerTypes[i] = WebStudio.Mapper.Models.HandlerType.All;
             }
         }
 

@@ -147,7 +147,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 		{
 			// Only application-model constraints with a non-empty schema change the tree; all
 			// other constraints leave it untouched.
-			if (constraint.IOType == IoType.ApplicationModel && !string.IsNullOrEmpty(constraint.Schema))
+			if (constraint.IOType == IoType.Xml && !string.IsNullOrEmpty(constraint.Schema))
 			{
 				this.SetSchema(constraint.Schema);
 			}

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Text;
 using System.Xml;
-using Sollador.DataSpider.Core.Data;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 {

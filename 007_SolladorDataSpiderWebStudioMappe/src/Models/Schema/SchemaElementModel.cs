@@ -4,7 +4,6 @@ using System.Text;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
-using Sollador.DataSpider.WebStudio.Mapper.Models.Data;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 {
@@ -140,8 +139,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 			get { return (string)Fields[KeyPredicate].Value; }
 			set
 			{
-				// Output elements never store a predicate; the assignment is silently ignored.
-				if (InputOutputKind == InputOutput.Output) { return; }
 				Fields[KeyPredicate].Value = value;
 			}
 		}

@@ -89,7 +89,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 
 				// Repeated names are numbered only for output schemas, so that each occurrence can
 				// be addressed separately.
-				bool isOutputSchema = factory.InputOutput == ADAPTER_INPUT_OUTPUT.OUTPUT;
+				bool isOutputSchema = factory.InputOutput == MappingIOModel.InputOutput.Output;
 
 				// ** A Declared element model's name is existed.
 				if (isOutputSchema)

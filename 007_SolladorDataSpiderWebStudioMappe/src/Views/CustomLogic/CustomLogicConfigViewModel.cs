@@ -4,8 +4,6 @@ using System.Linq;
 
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Common;
-using Sollador.DataSpider.WebStudio.Common.Util;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Models.Properties;
@@ -91,9 +89,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic {
             }
 
             Groups.Add(new SimpleConfigElementGroup("default", DSResources.ConfiguratorSettingsGroupLabel,
-                                                    definitionNameField,
+                                                    new[] { definitionNameField,
                                                     new ConfigElementField(groupNameFillin, groupName),
-                                                    new ConfigElementField(commentFillin, comment)));
+                                                    new ConfigElementField(commentFillin, comment) }));
             // Name uniqueness is checked within the chosen group, so changing either the name or
             // the group triggers a recheck.
             definitionName.PropertyValueChanged += (s, e) => CheckDuplicatedName();

@@ -1,4 +1,3 @@
-using Sollador.DataSpider.WebStudio.Common.Util;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
 using Sollador.DataSpider.WebStudio.Models.Properties;

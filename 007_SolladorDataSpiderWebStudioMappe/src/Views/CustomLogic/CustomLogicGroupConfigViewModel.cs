@@ -32,8 +32,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic
 		{
 			this.definitions = definitions;
 			var group = new SimpleConfigElementGroup("default", CustomLogicStrings.GroupConfiguratorRequiredSettingsTabLabel,
-				new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.GroupConfiguratorDescriptionLabel),
-									   comment));
+				new[] { new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.GroupConfiguratorDescriptionLabel),
+									   comment) });
 			Groups.Add(group);
 
 			// An empty group name means a new group is being added, so a unique default name is

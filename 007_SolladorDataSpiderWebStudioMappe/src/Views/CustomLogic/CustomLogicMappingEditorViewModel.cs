@@ -268,7 +268,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic
             ConfigElementGroup group = new SimpleConfigElementGroup(
                 "default",
                 CustomLogicStrings.InputHandlerConfiguratorRequiredSettingsTabLabel,
-                new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.InputHandlerConfiguratorCommentLabel), comment)
+                new[] { new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.InputHandlerConfiguratorCommentLabel), comment) }
             );
             Groups.Add(group);
             AddNameValidator(name =>
@@ -342,7 +342,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic
             ConfigElementGroup group = new SimpleConfigElementGroup(
                 "default",
                 CustomLogicStrings.InputHandlerConfiguratorRequiredSettingsTabLabel,
-                new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.InputHandlerConfiguratorCommentLabel), comment)
+                new[] { new ConfigElementField(FieldConstraintUtil.CreateMultipleLineFillin("comment", "default", CustomLogicStrings.InputHandlerConfiguratorCommentLabel), comment) }
             );
             Groups.Add(group);
             AddNameValidator(name =>

@@ -25,7 +25,7 @@ using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyConfig;
 using Sollador.DataSpider.WebStudio.Views.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Infragistics;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
@@ -493,7 +493,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
         finished();
       };
 
-      DialogUtil.ShowModalDialog(MainContentPanel.Instance, propertyConfigDialog);
+      DialogUtil.ShowModalDialog(MainContentPanel, propertyConfigDialog);
     }
 
     /// <summary>
@@ -615,14 +615,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
       }
       dialog.Closed += (s, e) =>
       {
-        if (e.Option == ConfirmDialogOption.Ok && deleteAction != null)
+        if (e.Option == ConfirmDialogOption.Yes && deleteAction != null)
         {
           // Without the option panel the callback gets DeleteOption.Logic, which the single-kind
           // callbacks ignore.
           deleteAction(useOptionPanel && optionPanel != null ? optionPanel.Option : DeleteOption.Logic);
         }
       };
-      dialog.Show(MainContentPanel.Instance);
+      dialog.Show(MainContentPanel);
     }
 
     #endregion

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Infragistics.Controls.Interactions;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
 {
@@ -38,7 +38,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
             {
                 ItemsSource = items
             };
-            DialogUtil.ShowModalDialog(MainContentPanel.Instance, dialog);
+            DialogUtil.ShowModalDialog(MainContentPanel, dialog);
         }
 
         private void MessageDialog_Loaded(object sender, RoutedEventArgs e)

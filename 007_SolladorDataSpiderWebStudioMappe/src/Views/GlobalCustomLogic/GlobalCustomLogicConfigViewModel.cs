@@ -1,5 +1,4 @@
 using System.Linq;
-using Sollador.DataSpider.WebStudio.Common;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic;
 using Sollador.DataSpider.WebStudio.Models.GlobalCustomLogic;
@@ -66,9 +65,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.GlobalCustomLogic
             Groups.Add(new SimpleConfigElementGroup(
                 "default",
                 CustomLogicStrings.ConfiguratorSettingsGroupLabel,
-                new ConfigElementField(definitionNameField, definitionName),
+                new[] { new ConfigElementField(definitionNameField, definitionName),
                 new ConfigElementField(groupNameField, groupName),
-                new ConfigElementField(commentNameField, comment)
+                new ConfigElementField(commentNameField, comment) }
             ));
         }
 

@@ -62,7 +62,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 			{
 				var builder = new StringBuilder(SchemaElementModel.QName);
 				// Predicates are shown only on the input side, for example "item[1]".
-				if (!String.IsNullOrEmpty(SchemaElementModel.Predicate) && InputOutput == InputOutputKind.Input)
+				if (!String.IsNullOrEmpty(SchemaElementModel.Predicate) && InputOutput == MappingIOModel.InputOutput.Input)
 				{
 					builder.Append("[").Append(SchemaElementModel.Predicate).Append("]");
 				}

@@ -87,7 +87,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 				{
                     // A script origin component shows the XML type icon instead of its own icon.
                     return inputComponent.ComponentName == "ScriptOriginComponent"
-                               ? IoTypeHelper.ToImageUri(IoType.XML)
+                               ? IoTypeHelper.ToImageUri(IoType.Xml)
                                : inputComponent.IconUri.OriginalString;
 				}
 

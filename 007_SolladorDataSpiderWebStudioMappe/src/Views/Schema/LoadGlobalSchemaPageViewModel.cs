@@ -2,7 +2,6 @@ using Sollador.DataSpider.WebStudio.Views.Controls.GlobalSchema;
 using Sollador.DataSpider.WebStudio.Models;
 using Sollador.DataSpider.WebStudio.Models.GlobalSchema;
 using Sollador.DataSpider.Framework.DataObjects;
-using Sollador.DataSpider.WebStudio.Models.Properties.Schema;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalSchema;
 

@@ -54,13 +54,13 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema {
 			// passed on unchanged.
 			path = FilePath.IsAbsolute(path) ? new FilePath(path).ParentAbsolutePath : path;
 			
-			var fileChooserDialog = new FileChooserDialog(path, FileSystemType.Default);
+			var fileChooserDialog = new FileChooserDialog(path, FileSystemType.DataSpider);
 			fileChooserDialog.AddFilter(openXmlFileChooser ? XmlFileFilter : DtdFileFilter);
 
 			fileChooserDialog.Closed += (s, e) => {
 
 				// Cancelling leaves the current path text as it was.
-				if (e.Result != FileChooserDialogResult.Ok) {
+				if (e.Result != FileChooserDialogResult.OK) {
 					return;
 				}
 

@@ -1,5 +1,4 @@
 using System;
-using Sollador.DataSpider.WebStudio.Mapper.ViewModels.Mapping;
 
 namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema {
 

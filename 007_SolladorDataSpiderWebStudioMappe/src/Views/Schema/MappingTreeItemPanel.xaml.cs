@@ -40,7 +40,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
                     DropPositionBorder.Padding = new Thickness(0);
                     DropPositionBorder.CornerRadius = new CornerRadius(0);
                     break;
-                case DropPosition.Inside:
+                case DropPosition.Into:
                     DropPositionBorder.BorderThickness = new Thickness(1);
                     DropPositionBorder.Padding = new Thickness(2);
                     DropPositionBorder.CornerRadius = new CornerRadius(2);

@@ -6,7 +6,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
-using Sollador.DataSpider.WebStudio.Mapper.Models.MappingIOModel;
+using static Sollador.DataSpider.WebStudio.Mapper.Models.MappingIOModel;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Resources.Mapper;
 using Sollador.DataSpider.WebStudio.Views.Controls;
@@ -18,7 +18,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
     /// Tree node for the mapping designer. Enumerating it yields only the direct children; Rows
     /// yields the visible descendants.
     /// </summary>
-    public class MappingTreeNodeViewModel : INotifyPropertyChanged, INotifyCollectionChanged, IEnumerable, IDisposable
+    public class MappingTreeNodeViewModel : INotifyPropertyChanged, INotifyCollectionChanged, IEnumerable<MappingTreeNodeViewModel>, IDisposable
     {
         private readonly ObservableCollection<MappingTreeNodeViewModel> children = new ObservableCollection<MappingTreeNodeViewModel>();
         private readonly ObservableCollection<IMenuItemViewModel> commandItems = new ObservableCollection<IMenuItemViewModel>();
@@ -402,12 +402,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
             }
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<MappingTreeNodeViewModel> GetEnumerator()
         {
             foreach (var child in children)
             {
                 yield return child;
             }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         #endregion

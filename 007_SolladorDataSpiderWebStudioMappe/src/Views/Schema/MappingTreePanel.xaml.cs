@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Mapper.ViewModels.Schema;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Menus;
 using Infragistics.DragDrop;
@@ -374,7 +373,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 
 		private void RefreshItemsVisibility()
 		{
-			foreach (var nodeViewModel in RootNode.Rows)
+			foreach (MappingTreeNodeViewModel nodeViewModel in RootNode.Rows)
 			{
 				RefreshItemsVisibility(nodeViewModel);
 			}

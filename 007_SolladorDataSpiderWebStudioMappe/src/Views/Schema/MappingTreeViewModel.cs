@@ -8,7 +8,7 @@ using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Views;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Views.Controls;
-using Sollador.DataSpider.WebStudio.Views.Studio;
+using static Sollador.DataSpider.WebStudio.Views.Studio;
 using Sollador.DataSpider.WebStudio.Views.Util;
 
 using Sollador.DataSpider.WebStudio.Mapper.Models;
@@ -367,8 +367,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
         }
 
         /// <summary>
-        /// Routes the shared menu commands to this tree. Layout and rename commands have no meaning
-        /// here, so they are disabled.
+        /// Routes the shared menu commands to this tree. Layout commands have no meaning here, so
+        /// they are disabled.
         /// </summary>
         public void SetupCommands()
         {
@@ -376,19 +376,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
             commandService.GetDelegateCommand(CommandKey.Cut).DelegateTarget = EditCommands.CutCommand;
             commandService.GetDelegateCommand(CommandKey.Paste).DelegateTarget = EditCommands.PasteCommand;
             commandService.GetDelegateCommand(CommandKey.Delete).DelegateTarget = EditCommands.DeleteCommand;
-            commandService.GetCommand(CommandKey.Rename).IsEnabled = false;
             commandService.GetCommand(CommandKey.SelectAll).IsEnabled = false;
             commandService.GetDelegateCommand(CommandKey.Help).DelegateTarget = helpCommand;
             commandService.GetCommand(CommandKey.AlignLeft).IsEnabled = false;
-            commandService.GetCommand(CommandKey.AlignCenter).IsEnabled = false;
+            commandService.GetCommand(CommandKey.AdjustHorizontal).IsEnabled = false;
             commandService.GetCommand(CommandKey.AlignRight).IsEnabled = false;
             commandService.GetCommand(CommandKey.AlignTop).IsEnabled = false;
             commandService.GetCommand(CommandKey.AlignBottom).IsEnabled = false;
-            commandService.GetCommand(CommandKey.AlignMiddle).IsEnabled = false;
-            commandService.GetCommand(CommandKey.SameWidth).IsEnabled = false;
-            commandService.GetCommand(CommandKey.SameHeight).IsEnabled = false;
-            commandService.GetCommand(CommandKey.SameSize).IsEnabled = false;
-            commandService.GetCommand(CommandKey.ArrangeAll).IsEnabled = false;
+            commandService.GetCommand(CommandKey.AdjustVertical).IsEnabled = false;
         }
 
         /// <summary>

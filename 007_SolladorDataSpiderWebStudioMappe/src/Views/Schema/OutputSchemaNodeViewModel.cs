@@ -118,7 +118,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 					// temporary or invisible above.
 					ComponentModel componentModel = OutputSchema.OutputRelations[0].ToModel;
                     return componentModel.ComponentName == "ReturnComponent"
-                               ? IoTypeHelper.ToImageUri(IoType.XML)
+                               ? IoTypeHelper.ToImageUri(IoType.Xml)
                                : componentModel.IconUri.OriginalString;
 				}
 			}
