@@ -4,19 +4,20 @@ using System.Reflection;
 namespace Sollador.DataSpider.WebStudio
 {
 	/// <summary>
-	/// Resolves type names that may live in the designer or mapper assemblies as well as the
+	/// Resolves type names that may live in the designer, mapper or HTML builder assemblies as well as the
 	/// calling assembly.
 	/// </summary>
 	public class CrossAssemblyTypeResolver
 	{
 		/// <summary>
-		/// Both assemblies load once, when the type is first used; a load failure surfaces as a
+		/// The assemblies load once, when the type is first used; a load failure surfaces as a
 		/// type initializer exception.
 		/// </summary>
 		private static readonly Assembly[] assemblies = new Assembly[]
 			{
 				Assembly.Load("WebStudio.Designer, Version=1.0.0.0, Culture=\"\", PublicTokenKey=null"),
-				Assembly.Load("WebStudio.Mapper, Version=1.0.0.0, Culture=\"\", PublicTokenKey=null") };
+				Assembly.Load("WebStudio.Mapper, Version=1.0.0.0, Culture=\"\", PublicTokenKey=null"),
+				Assembly.Load("WebStudio.HtmlBuilder, Version=1.0.0.0, Culture=\"\", PublicTokenKey=null") };
 
 		/// <summary>
 		/// The calling assembly and core library are searched first, then the listed assemblies in

@@ -1,4 +1,3 @@
-using Sollador.DataSpider.Common.Core.Models;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views;
 using Sollador.DataSpider.WebStudio.Services;
 

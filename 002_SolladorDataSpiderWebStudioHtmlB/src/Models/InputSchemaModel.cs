@@ -5,7 +5,7 @@ using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
-using Sollador.DataSpider.WebStudio.Mapper.Models.MappingIOModel;
+using static Sollador.DataSpider.WebStudio.Mapper.Models.MappingIOModel;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using SchemaSerializer=Sollador.DataSpider.WebStudio.Mapper.Models.Schema.SchemaSerializer;
@@ -25,7 +25,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 		public event ValueChangedEventHandler<string> NameChanged = delegate { };
 
 		public InputSchemaModel(RelationModel relation)
-			: base(new SchemaNodeModelFactory(InputOutput.INPUT))
+			: base(new SchemaNodeModelFactory(InputOutput.Input))
 		{
 			this.relation = relation;
 
@@ -125,7 +125,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 					// stay mutually bound to the mapper's output root.
 					mapperOutputRootElement.UnbindMutual(RootElement);
 				}
-				RootElement = new SchemaElementModel(mapperOutputRootElement, InputOutput.INPUT);
+				RootElement = new SchemaElementModel(mapperOutputRootElement, InputOutput.Input);
 				BindMutual(mapperOutputRootElement);
 			}
 			// Subscribed even when the mapper has no output root yet, so a root added later is
@@ -191,7 +191,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 
 		private void CopySynchronizedOutputSchemaToRootElement(SchemaElementModel synchronizedTargetOutputSchema)
 		{
-			RootElement = new SchemaElementModel(synchronizedTargetOutputSchema, InputOutput.INPUT);
+			RootElement = new SchemaElementModel(synchronizedTargetOutputSchema, InputOutput.Input);
 		}
 		#endregion
 
@@ -249,7 +249,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 		{
 			relation.FromModel.SetBoundOutputSchemaModel(
 				relation.FromName, 
-				new SchemaElementModel(RootElement, InputOutput.OUTPUT)
+				new SchemaElementModel(RootElement, InputOutput.Output)
 				);
 		}
 		#endregion
@@ -375,7 +375,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 					// through OnBoundOutputSchemaUpdated.
 					relation.FromModel.SetBoundOutputSchemaModel(
 						relation.FromName, 
-						new SchemaElementModel(RootElement, InputOutput.OUTPUT)
+						new SchemaElementModel(RootElement, InputOutput.Output)
 						);
 					SetOutputSchemaToInputComponent(SchemaSerializer.Serialize(RootElement));
 				}

@@ -2,7 +2,6 @@ using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Services;
-using Sollador.DataSpider.WebStudio.Util;
 using System;
 
 namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views

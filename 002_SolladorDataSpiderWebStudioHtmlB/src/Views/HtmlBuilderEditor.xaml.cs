@@ -153,7 +153,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 				}
 				viewModels.Add(new MenuSeparatorViewModel());
 				// The cancel entry runs an empty action, so choosing it only closes the menu.
-				viewModels.Add(new CommandMenuItemViewModel("取り消し", () => { }));
+				viewModels.Add(new CommandMenuItemViewModel("取り消し", (param) => { }));
 				// The normal context menu items are saved here and put back when the pop-up
 				// closes, so the drop menu never replaces them for good.
 				var currentItems = CommandContextMenu.GetCommandItems(TextBox);

@@ -107,7 +107,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 
 		public EditorType EditorType
 		{
-			get { return EditorType.Visual; }
+			get { return EditorType.HTMLBuilder; }
 		}
 
 		public ProjectModel Project

@@ -1,7 +1,6 @@
 using System;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets;
 using Sollador.DataSpider.WebStudio.Views;
-using Sollador.DataSpider.Common.Mapping.Util;
 using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;

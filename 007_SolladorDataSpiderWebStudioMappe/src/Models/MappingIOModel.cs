@@ -11,7 +11,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         public enum InputOutput
         {
             Input = 0,
-            Output
+            Output,
+            Undefined
         }
 
         #region Properties

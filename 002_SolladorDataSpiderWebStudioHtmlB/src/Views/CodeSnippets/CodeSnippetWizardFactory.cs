@@ -79,7 +79,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets
             // and the caller is never told.
             dialog.Closed += (s, e) =>
                 {
-                    if (e.Result == WizardDialogResult.OK)
+                    if (e.Result == WizardDialogResult.Finish)
                     {
                         callback.Invoke();
                     }
@@ -112,7 +112,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets
 
             dialog.Closed += (s, e) =>
                 {
-                    if (e.Result == WizardDialogResult.OK)
+                    if (e.Result == WizardDialogResult.Finish)
                     {
                         callback.Invoke();
                     }

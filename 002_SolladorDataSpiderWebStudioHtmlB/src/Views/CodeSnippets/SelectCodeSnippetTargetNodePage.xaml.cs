@@ -2,13 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Resources;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Sollador.DataSpider.WebStudio.HtmlBuilder.Resources;
 
 namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets
 {

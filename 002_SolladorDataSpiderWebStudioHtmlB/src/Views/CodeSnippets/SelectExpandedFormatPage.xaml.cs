@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Sollador.DataSpider.Framework.Util;
-using Sollador.DataSpider.WebStudio.Designer.Resources;
-using Sollador.DataSpider.WebStudio.HtmlBuilder.Resources;
 using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 

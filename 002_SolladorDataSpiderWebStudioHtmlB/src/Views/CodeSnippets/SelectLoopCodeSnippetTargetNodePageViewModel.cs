@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Sollador.DataSpider.Framework.Util;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Resources;
-using Sollador.DataSpider.WebStudio.HtmlBuilder.Resources;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.Schema;

@@ -2,6 +2,7 @@ using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets;
 using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
+using InputSchemaModel = Sollador.DataSpider.WebStudio.HtmlBuilder.Models.InputSchemaModel;
 
 
 namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views.Schema

@@ -1,13 +1,10 @@
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
-using Sollador.DataSpider.Common.Core.ResourceAccessors;
-using Sollador.DataSpider.WebStudio.Views.Schema;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Services;
-using Sollador.DataSpider.Common.Mapping.Util;
 
 namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views.Schema
 {

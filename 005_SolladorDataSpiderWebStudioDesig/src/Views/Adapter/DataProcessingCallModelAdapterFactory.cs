@@ -12,7 +12,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Adapter
 		internal DataProcessingCallModelAdapterFactory() :
 			base(
 			typeof(DataProcessingCallComponentModel),
-			typeof(IPropertyConfigViewModelFactory)
+			typeof(IPropertyConfigViewModelFactory),
+			typeof(IEditorViewModelFactory),
+			typeof(IEditorFactory)
 			) { }
 
 		public override TType GetAdapter<TType>(Object o)
@@ -27,6 +29,14 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Adapter
 					return null;
 				}
 				return new ComponentPropertyConfigViewModelFactory(model) as TType;
+			}
+			// An HTML adapter opens in the HTML builder.
+			if (ComponentModelUtil.IsHtmlAdapter(model))
+			{
+				if (typeof(TType).IsAssignableFrom(typeof(IEditorViewModelFactory)))
+					return Activator.CreateInstance(HtmlBuilderEditorViewModelFactoryType) as TType;
+				if (typeof(TType).IsAssignableFrom(typeof(IEditorFactory)))
+					return Activator.CreateInstance(HtmlBuilderEditorFactoryType) as TType;
 			}
 
 

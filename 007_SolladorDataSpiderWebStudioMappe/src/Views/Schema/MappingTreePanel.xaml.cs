@@ -86,6 +86,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 		public event RoutedPropertyChangedEventHandler<double> HorizontalScrollValueChanged = delegate { };
 
 		public event SelectionChangedEventHandler SelectionChanged = delegate { };
+		public event EventHandler<DropEventArgs> ItemDrop = delegate { };
+		public event EventHandler<DragDropMoveEventArgs> ItemDragOver = delegate { };
+		public event EventHandler<DragDropEventArgs> ItemDragLeave = delegate { };
 		public ObservableCollection<object> SelectedItems
 		{
 			get { return (ObservableCollection<object>)GetValue(SelectedItemsProperty); }

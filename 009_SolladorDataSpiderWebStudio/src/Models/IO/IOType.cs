@@ -17,6 +17,11 @@ namespace Sollador.DataSpider.WebStudio.Models.IO
         Xml      = 6,
         None     = 7,
         Invalid  = 8,
-        Incoming = 9
+        Incoming = 9,
+        Object   = 10,
+        Array    = 11,
+        File     = 12,
+        Table    = 13,
+        ORIGIN   = 14
     }
 }

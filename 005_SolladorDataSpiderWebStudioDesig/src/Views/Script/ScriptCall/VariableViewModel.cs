@@ -19,10 +19,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
 
         public VariableViewModel()
         {
-            // None, Invalid and Incoming are left out here, so they never appear as a choice in the
-            // type combo boxes of either grid.
+            // Only the value types (String to Xml) are offered: None and the types after it never
+            // appear as a choice in the type combo boxes of either grid.
             ioTypes = EnumUtil.GetValues<IoType>()
-                              .Where(ioType => ioType != IoType.None && ioType != IoType.Invalid && ioType != IoType.Incoming)
+                              .Where(ioType => ioType < IoType.None)
                               .Select(ioType => ioType.ToDisplayString())
                               .ToArray();
         }

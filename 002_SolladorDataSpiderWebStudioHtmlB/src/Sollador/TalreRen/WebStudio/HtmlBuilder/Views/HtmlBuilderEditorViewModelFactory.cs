@@ -1,9 +1,9 @@
-using Sollador.TalreRen.WebStudio.Designer.Models;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script;
-using Sollador.TalreRen.WebStudio.Designer.Services;
-using Sollador.TalreRen.WebStudio.Designer.Views;
+using Sollador.DataSpider.WebStudio.Designer.Models;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script;
+using Sollador.DataSpider.WebStudio.Designer.Services;
+using Sollador.DataSpider.WebStudio.Designer.Views;
 
-namespace Sollador.TalreRen.WebStudio.HtmlBuilder.Views
+namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 {
     /// <summary>
     /// <see cref="HtmlBuilderEditorViewModel"/> のインスタンスを作成するクラス。

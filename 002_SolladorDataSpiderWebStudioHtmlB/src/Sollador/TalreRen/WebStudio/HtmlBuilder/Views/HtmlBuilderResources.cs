@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace Sollador.TalreRen.WebStudio.HtmlBuilder.Views
+namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 {
     /// <summary>
     /// <see cref="ResourceDictionary"/> の参照を取得しやすくするためのユーティリティクラス。

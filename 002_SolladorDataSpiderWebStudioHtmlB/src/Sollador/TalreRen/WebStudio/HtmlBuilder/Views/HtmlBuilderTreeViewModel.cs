@@ -1,21 +1,20 @@
 using System.Linq;
-using Sollador.TalreRen.Framework.DataObjects;
-using Sollador.TalreRen.WebStudio.Designer.Models;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script.Event;
-using Sollador.TalreRen.WebStudio.Mapper.Models;
-using Sollador.TalreRen.WebStudio.Mapper.Models.Schema;
-using Sollador.TalreRen.WebStudio.Mapper.Views.Schema;
-using Sollador.TalreRen.WebStudio.Mapper.Views.Schema.FilterHandlers;
-using Sollador.TalreRen.WebStudio.Models.IO;
-using Sollador.TalreRen.WebStudio.Designer.Views;
-using Sollador.TalreRen.WebStudio.HtmlBuilder.Models;
-using Sollador.TalreRen.WebStudio.Studio.Views.Schema;
-using Sollador.TalreRen.WebStudio.Resources.Mapper;
+using Sollador.DataSpider.Framework.DataObjects;
+using Sollador.DataSpider.WebStudio.Designer.Models;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script.Event;
+using Sollador.DataSpider.WebStudio.Mapper.Models;
+using Sollador.DataSpider.WebStudio.Mapper.Models.Schema;
+using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
+using Sollador.DataSpider.WebStudio.Models.IO;
+using Sollador.DataSpider.WebStudio.Designer.Views;
+using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
+using Sollador.DataSpider.WebStudio.Resources.Mapper;
 using System;
-using Sollador.TalreRen.WebStudio.HtmlBuilder.Views.Schema;
+using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.Schema;
+using InputSchemaModel = Sollador.DataSpider.WebStudio.HtmlBuilder.Models.InputSchemaModel;
 
-namespace Sollador.TalreRen.WebStudio.HtmlBuilder.Views
+namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 {
     /// <summary>
     /// Tree of the step's input data, script variables and component output values, kept in sync

@@ -1,14 +1,13 @@
 using System.Text.RegularExpressions;
 using System.Windows.Media;
-using Sollador.TalreRen.Framework.Services;
-using Sollador.TalreRen.Framework.Util;
-using Sollador.TalreRen.WebStudio.Designer.Models.Script;
-using Sollador.TalreRen.WebStudio.HtmlBuilder.Models;
-using Sollador.TalreRen.WebStudio.HtmlBuilder.Views.CodeSnippets;
-using Sollador.TalreRen.WebStudio.Studio.Views;
-using Sollador.TalreRen.WebStudio.Views.Controls.Wizard;
+using Sollador.DataSpider.Framework.Services;
+using Sollador.DataSpider.Framework.Util;
+using Sollador.DataSpider.WebStudio.Designer.Models.Script;
+using Sollador.DataSpider.WebStudio.HtmlBuilder.Models;
+using Sollador.DataSpider.WebStudio.HtmlBuilder.Views.CodeSnippets;
+using Sollador.DataSpider.WebStudio.Views.Controls.Wizard;
 
-namespace Sollador.TalreRen.WebStudio.HtmlBuilder.Views
+namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 {
     /// <summary>
     /// HTML Builder の UI サービスコンポーネント
@@ -110,14 +109,14 @@ namespace Sollador.TalreRen.WebStudio.HtmlBuilder.Views
 
             dialog.Append(addInputDataPage);
             dialog.Closed += (s, e) => {
-                if (e.Result == WizardDialogResult.Complete)
+                if (e.Result == WizardDialogResult.Finish)
                 {
                     callback(viewModel.InputData);
                 }
             };
             // The dialog opens over the studio's main content panel and does not block, so this
             // method returns before the user answers.
-            dialog.Show(Sollador.TalreRen.WebStudio.Views.Studio.MainContentPanel);
+            dialog.Show(Sollador.DataSpider.WebStudio.Views.Studio.MainContentPanel);
         }
     }
 }
