@@ -51,6 +51,8 @@ namespace WebStudio.Tests.Designer
             services.RegisterService<IErrorDetailLogService>(new ErrorDetailLogService(context, execution));
             services.RegisterService<IContextService>(contextService);
             services.RegisterService<IDebugInfoService>(new DebugInfoService(context));
+            // The command service opens dialogs (WPF): it is only held, never called, by what is tested.
+            services.RegisterService<ICommandService>((CommandService)RuntimeHelpers.GetUninitializedObject(typeof(CommandService)));
             return context;
         }
 

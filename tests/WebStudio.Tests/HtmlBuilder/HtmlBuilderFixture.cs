@@ -1,19 +1,13 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Models.Services;
-using Sollador.DataSpider.WebStudio.Designer.Models.Workspace;
-using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Designer.Views;
 using Sollador.DataSpider.WebStudio.HtmlBuilder.Views;
 using Sollador.DataSpider.WebStudio.Mapper.Views.Schema;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Services;
+using WebStudio.Tests.Designer;
 using WebStudio.Tests.Models;
 
 namespace WebStudio.Tests.HtmlBuilder
@@ -34,7 +28,7 @@ namespace WebStudio.Tests.HtmlBuilder
 
         public HtmlBuilderFixture(StudioServer server)
         {
-            DesignerContext designer = NewContext(server);
+            DesignerContext designer = DesignerFixture.NewContext(server);
             var project = new ProjectModel(designer) { RepositoryPath = "/repo/p1", Name = "p1" };
             var scriptModel = new ScriptModel(designer) { Name = "main", Project = project };
             project.Scripts.Add(scriptModel);
@@ -65,30 +59,6 @@ namespace WebStudio.Tests.HtmlBuilder
         {
             if (node.Label == label) return node;
             return node.Children.Select(child => Find(child, label)).FirstOrDefault(found => found != null);
-        }
-
-        /// <summary>
-        /// The designer's context with the services a script's models use, put together as its
-        /// constructor does it, without the services that colour and open dialogs (WPF); the tree's
-        /// command service is only held, never called, by what is tested.
-        /// </summary>
-        private static DesignerContext NewContext(StudioServer server)
-        {
-            var studio = server.Login();
-            var context = (DesignerContext)RuntimeHelpers.GetUninitializedObject(typeof(DesignerContext));
-            var services = new ServiceContainer(studio.Services);
-            typeof(DesignerContext).GetField("studioContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, studio);
-            typeof(DesignerContext).GetField("services", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, services);
-            var selection = new SelectionService(context);
-            var scripts = new ScriptService(context);
-            var contextService = new ContextService(context, selection);
-            services.RegisterService<ISelectionService>(selection);
-            services.RegisterService<IScriptService>(scripts);
-            services.RegisterService<IWorkspaceService>(new WorkspaceService(context, studio.GetService<IProjectService>(), scripts, contextService));
-            services.RegisterService<IRelationConfiguratorService>(new RelationConfiguratorService(context));
-            services.RegisterService<IContextService>(contextService);
-            services.RegisterService<ICommandService>((CommandService)RuntimeHelpers.GetUninitializedObject(typeof(CommandService)));
-            return context;
         }
     }
 }

@@ -1,16 +1,11 @@
-using System.Reflection;
 using System.Runtime.CompilerServices;
-using Sollador.DataSpider.Framework.Services;
 using Sollador.DataSpider.WebStudio.Designer.Models;
 using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
-using Sollador.DataSpider.WebStudio.Designer.Models.Services;
-using Sollador.DataSpider.WebStudio.Designer.Models.Workspace;
-using Sollador.DataSpider.WebStudio.Designer.Services;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Services;
 using Sollador.DataSpider.WebStudio.Models.IO;
-using Sollador.DataSpider.WebStudio.Services;
+using WebStudio.Tests.Designer;
 using WebStudio.Tests.Models;
 
 namespace WebStudio.Tests.Mapper
@@ -26,9 +21,8 @@ namespace WebStudio.Tests.Mapper
         public const string Loop = "com.sollador.ds.mapper.model.SimpleLoopIcon";
 
         /// <summary>
-        /// The designer's context with the services a script's models use. Its constructor also
-        /// makes the clipboards of the editors' icon view models (WPF points), which cannot run
-        /// here, so the context is put together as that constructor does it, without them.
+        /// The designer's context (see DesignerFixture), with the server's answers about logic icons
+        /// and custom logic definitions.
         /// </summary>
         public static DesignerContext NewContext(StudioServer server)
         {
@@ -48,21 +42,7 @@ namespace WebStudio.Tests.Mapper
                 server.Answer("designerService/" + command, c => "<modified/>");
             }
 
-            var studio = server.Login();
-            var context = (DesignerContext)RuntimeHelpers.GetUninitializedObject(typeof(DesignerContext));
-            var services = new ServiceContainer(studio.Services);
-            typeof(DesignerContext).GetField("studioContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, studio);
-            typeof(DesignerContext).GetField("services", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(context, services);
-            var selection = new SelectionService(context);
-            var scripts = new ScriptService(context);
-            var contextService = new ContextService(context, selection);
-            services.RegisterService<ISelectionService>(selection);
-            services.RegisterService<IScriptService>(scripts);
-            services.RegisterService<IWorkspaceService>(new WorkspaceService(context, studio.GetService<IProjectService>(), scripts, contextService));
-            services.RegisterService<IComponentConfiguratorService>(new ComponentConfiguratorService(context));
-            services.RegisterService<IRelationConfiguratorService>(new RelationConfiguratorService(context));
-            services.RegisterService<IContextService>(contextService);
-            return context;
+            return DesignerFixture.NewContext(server);
         }
 
         /// <summary>
