@@ -46,7 +46,7 @@ namespace Sollador.DataSpider.WebStudio
           ExecutorFactory.CleanUp();
 
               // The login page opens only after both setups have run their completion callbacks.
-              // The field-editor setup starts only once the login setup has finished.
+              // The field-editor setup may have started already, when MainPanel was loaded.
               LoginPageConfigManager.Initialize(() => {
 
                   FieldConstraintEditorFactoryManager.Initialize(() => {

@@ -257,11 +257,11 @@ namespace Sollador.DataSpider.Framework.Util
     {
       Assert.NotNull(scrollViewer, "ScrollViewer");
 
-      // Relies on the template root holding parts named HorizontalScrollBar and VerticalScrollBar;
-      // a missing part comes back as null.
+      // Relies on the ScrollViewer template holding parts named PART_HorizontalScrollBar and
+      // PART_VerticalScrollBar (the WPF names); a missing part comes back as null.
       var child = (FrameworkElement)VisualTreeHelper.GetChild(scrollViewer, 0);
-      var horizontal = (ScrollBar)child.FindName("HorizontalScrollBar");
-      var vertical = (ScrollBar)child.FindName("VerticalScrollBar");
+      var horizontal = (ScrollBar)scrollViewer.Template.FindName("PART_HorizontalScrollBar", scrollViewer);
+      var vertical = (ScrollBar)scrollViewer.Template.FindName("PART_VerticalScrollBar", scrollViewer);
 
       return new ScrollBars(horizontal, vertical);
     }

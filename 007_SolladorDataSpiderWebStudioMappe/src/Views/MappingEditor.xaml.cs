@@ -485,16 +485,16 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                 var input = seletedInputNodes.OrderBy(item => item.RowIndex).ToArray();
                 param = new
                 {
-                    Input = input,
-                    Output = outputTarget.DataContext
+                    From = input,
+                    To = outputTarget.DataContext
                 };
             }
             else
             {
                 param = new
                 {
-                    Input = sourceTreeItemPanel.DataContext,
-                    Output = outputTarget.DataContext
+                    From = sourceTreeItemPanel.DataContext,
+                    To = outputTarget.DataContext
                 };
             }
 

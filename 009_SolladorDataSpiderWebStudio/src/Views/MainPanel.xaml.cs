@@ -116,7 +116,7 @@ namespace Sollador.DataSpider.WebStudio.Views
 		private void OnLoaded(object sender, RoutedEventArgs e)
 		{
 			// 새로 생성된 FieldConstraintEditorFactory로 등록하기 위해 생성될 수 있도록 초기화한다. 
-			var manager = FieldConstraintEditorFactoryManager.Instance;
+			FieldConstraintEditorFactoryManager.Initialize();
 		}
 	}
 }

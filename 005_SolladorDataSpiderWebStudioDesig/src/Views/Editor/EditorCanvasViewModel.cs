@@ -336,10 +336,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
             get
             {
                 // Each read of the property builds a new command. The parameter is read
-                // dynamically and must expose Item and Position.
+                // dynamically and must expose PaletteItem and Point, as EditorCanvas sends it.
                 return new SimpleCommand()
                 {
-                    ExecuteAction = param => CreateNewIcon(((dynamic) param).Item, ((dynamic) param).Position)
+                    ExecuteAction = param => CreateNewIcon(((dynamic) param).PaletteItem, ((dynamic) param).Point)
                 };
             }
         }
@@ -348,11 +348,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
         {
             get
             {
-                // The parameter must expose From and To. A missing member fails only when the
-                // command runs.
+                // The parameter must expose Source and Target, as EditorCanvas sends it. A missing
+                // member fails only when the command runs.
                 return new SimpleCommand()
                 {
-                    ExecuteAction = param => CreateLink(((dynamic) param).From, ((dynamic) param).To)
+                    ExecuteAction = param => CreateLink(((dynamic) param).Source, ((dynamic) param).Target)
                 };
             }
         }

@@ -136,11 +136,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
             {
                 IMapperItemViewModel[] source = SelectedIcons.Select(icon => icon.DataContext)
                     .OfType<LogicIconViewModel>().OrderBy(icon => icon.LogicModel.Index).ToArray();
-                parameter = Tuple.Create(source, (object)targetIcon.DataContext);
+                parameter = new { From = source, To = targetIcon.DataContext };
             }
             else
             {
-                parameter = Tuple.Create(((FrameworkElement)sourceIcon).DataContext, (object)targetIcon.DataContext);
+                parameter = new { From = ((FrameworkElement)sourceIcon).DataContext, To = targetIcon.DataContext };
             }
             // The command is optional. When it is unset or refuses the parameter, the drop creates
             // no link.
