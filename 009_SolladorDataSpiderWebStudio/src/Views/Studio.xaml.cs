@@ -293,7 +293,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             Dispatcher.BeginInvoke(() =>
             {
                 RebootLayer.Show();
-                RebootLayer.Show();
+                Reconnect();
             });
         }
 
@@ -681,8 +681,8 @@ namespace Sollador.DataSpider.WebStudio.Views
 
             var rootPanel = (MainPanel)Application.Current.RootVisual;
             rootPanel.ShowLoginPage();
-            // Submitting the host page's form reloads the page in the browser, which discards all
-            // client state.
+            // Submitting the host page reloads it (on the desktop, restarts the program), which
+            // discards all client state.
             HtmlPage.Document.Submit();
         }
 
@@ -821,6 +821,9 @@ namespace Sollador.DataSpider.WebStudio.Views
             // The context is stored statically so StudioContext is readable without an instance.
             studioContext = model.StudioContext;
             Models.StudioContext.Current = studioContext;
+            // ShowStartPage runs before WPF resolves the start page's XAML binding, so it gets its
+            // view model here.
+            StartPage.DataContext = model.StartPageViewModel;
             model.Menus.Add(new StudioMenuIconModel
             {
                 ImageUri = "/WebStudio.Studio;component/Images/Help.png",

@@ -1,6 +1,8 @@
 // Stands in for the Silverlight runtime: System.Windows.Browser.HtmlDocument, as the parts call it.
 // The desktop has no host page: the document is an in-memory page whose forms post over HTTP.
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 
@@ -30,12 +32,28 @@ namespace System.Windows.Browser
             return body.Descendants().FirstOrDefault(e => e.Id == id);
         }
 
-        /// <summary>Submits the page's first form; a page without a form has nothing to submit.</summary>
+        /// <summary>
+        /// Submits the page's first form. Submitting a page without a form reloads it, as the browser
+        /// did: the program starts again with the same start arguments and this one ends.
+        /// </summary>
         public void Submit()
         {
             HtmlElement form = body.Descendants().FirstOrDefault(e => e.TagName == "form");
             if (form != null)
                 Post(form);
+            else
+                Reload();
+        }
+
+        private static void Reload()
+        {
+            var start = new ProcessStartInfo(Environment.ProcessPath);
+            // Started as `dotnet program.dll`, the host needs the program's path before the arguments.
+            bool hosted = Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet";
+            foreach (string argument in Environment.GetCommandLineArgs().Skip(hosted ? 0 : 1))
+                start.ArgumentList.Add(argument);
+            Process.Start(start);
+            Application.Current.Shutdown();
         }
 
         /// <summary>

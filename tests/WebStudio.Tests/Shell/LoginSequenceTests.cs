@@ -30,7 +30,7 @@ namespace WebStudio.Tests.Shell
         public LoginSequenceTests()
         {
             UserLanguageManager.Init();
-            server.Answer("licenseManager/getLicensePackageType", c => Step("license", "<package name='Test' type='Undefined'/>"));
+            server.Answer("licenseManager/getLicensePackageType", c => Step("license", "<package name='Test' type='Standalone'/>"));
             server.Answer("triggerRetryManager/checkAvailable", c => Step("triggerRetry", "<available>true</available>"));
             server.Answer("systemManager/getProductionInfo", c => Step("product",
                 "<production abbreviation='DS' context='studio' description='d' title='t' vendor='v' copyright='c' version='1.0'/>"));
@@ -78,7 +78,7 @@ namespace WebStudio.Tests.Shell
             lock (steps) Assert.Equal(new[] { "license", "triggerRetry", "product" }, steps);
             // The language sent is the one chosen on the page.
             Assert.Equal("ja", server.Commands("loginManager/login").Last().Element("lang").Value);
-            Assert.Equal(LicensePackageType.Undefined, LicenseInfo.Type);
+            Assert.Equal(LicensePackageType.Standalone, LicenseInfo.Type);
             Assert.True(TriggerRetryManager.Instance.IsAvailable);
             Assert.Equal("DS", ProductInfo.Abbreviation);
             Assert.Equal(7, DesignerConfigManager.Instance.ConfigModel.ProjectHistorySize);

@@ -117,8 +117,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
         private static BindingExpression GetBindingExpression(FrameworkElement element, string propertyName)
         {
             // Relies on the naming convention that property X is exposed as a public static field
-            // XProperty; FlattenHierarchy finds fields declared on base classes.
-            FieldInfo targetFieldInfo = element.GetType().GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).Where(
+            // XProperty; FlattenHierarchy finds fields declared on base classes. A PasswordBox's
+            // Password binding lives on the stand-in's attached PasswordBoxBinding.PasswordProperty.
+            Type ownerType = element is PasswordBox ? typeof(PasswordBoxBinding) : element.GetType();
+            FieldInfo targetFieldInfo = ownerType.GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).Where(
                 f => f.FieldType == typeof(DependencyProperty) &&
                      f.Name == (propertyName + "Property")).FirstOrDefault();
 
