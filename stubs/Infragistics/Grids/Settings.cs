@@ -10,7 +10,7 @@ namespace Infragistics.Controls.Grids
             "RowSelection", typeof(SelectionType), typeof(SelectionSettings), new PropertyMetadata(SelectionType.Multiple));
 
         public static readonly DependencyProperty CellClickActionProperty = DependencyProperty.Register(
-            "CellClickAction", typeof(CellSelectionAction), typeof(SelectionSettings), new PropertyMetadata(CellSelectionAction.SelectRow));
+            "CellClickAction", typeof(CellSelectionAction), typeof(SelectionSettings), new PropertyMetadata(CellSelectionAction.SelectCell));
 
         public SelectionSettings()
         {

@@ -41,6 +41,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             // independently.
             this.localProjectTreeModel = new ExplorerTreeViewModel(context);
             this.remoteProjectTreeModel = new ExplorerTreeViewModel(context);
+            dialog.LocalProjectTree.DataContext = this.localProjectTreeModel;
+            dialog.RemoteProjectTree.DataContext = this.remoteProjectTreeModel;
 
             this.okCommand = new DataSpider.Framework.Util.SimpleCommand
             {

@@ -83,9 +83,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            // Checked can fire while InitializeComponent is still loading, before the named fields
-            // are assigned.
-            if (ProcessFlow == null) return;
+            // Checked fires while InitializeComponent applies IsChecked, before the later named
+            // fields (AddMapping, KeyList) are assigned.
+            if (KeyList == null) return;
 
             // A process-only flow has no data mapping, so the mapping option and key list are
             // disabled.
