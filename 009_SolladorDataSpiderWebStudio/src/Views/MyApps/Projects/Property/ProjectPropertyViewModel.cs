@@ -32,9 +32,8 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
 
         private string repositoryName;
         /// <summary>
-        /// Stays null until EnableSharing or DisableSharing fetches names, so ValidateNewName
-        /// passes it to Array.IndexOf, which throws ArgumentNullException if a name is set before
-        /// either has run.
+        /// Stays null until EnableSharing or DisableSharing fetches names; the dialog shows the
+        /// name editor only once ContainsSameName is set after that fetch.
         /// </summary>
         private string[] otherNames;
 
