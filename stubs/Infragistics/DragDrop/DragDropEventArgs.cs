@@ -31,7 +31,7 @@ namespace Infragistics.DragDrop
         /// <summary>The drop target concerned, or null.</summary>
         public UIElement DropTarget { get; private set; }
 
-        /// <summary>The data that travels with the drag; DragStart handlers set it.</summary>
+        /// <summary>The data that travels with the drag: the source's DataObject, or what DragStart handlers set.</summary>
         public object Data
         {
             get { return this.Session.Data; }

@@ -150,7 +150,7 @@ namespace Infragistics.DragDrop
             DragSource source = GetDragSource(element);
             if (source == null || !source.IsDraggable)
                 return;
-            Session session = new Session { Element = element, OriginalElement = original, Source = source };
+            Session session = new Session { Element = element, OriginalElement = original, Source = source, Data = source.DataObject };
             DragDropStartEventArgs start = new DragDropStartEventArgs(session);
             source.RaiseDragStart(start);
             if (start.Cancel)

@@ -16,6 +16,16 @@ namespace Infragistics.DragDrop
             set { SetValue(IsDraggableProperty, value); }
         }
 
+        public static readonly DependencyProperty DataObjectProperty = DependencyProperty.Register(
+            "DataObject", typeof(object), typeof(DragSource), new PropertyMetadata(null));
+
+        /// <summary>The data that a drag from this source starts with (DragDropEventArgs.Data).</summary>
+        public object DataObject
+        {
+            get { return GetValue(DataObjectProperty); }
+            set { SetValue(DataObjectProperty, value); }
+        }
+
         public event EventHandler<DragDropStartEventArgs> DragStart;
 
         public event EventHandler<DragDropCancelEventArgs> DragEnter;

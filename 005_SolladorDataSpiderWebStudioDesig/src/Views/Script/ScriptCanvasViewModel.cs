@@ -468,9 +468,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
         {
             var componentModel = icon.RelatedModel as ComponentModel;
 
-            // A mapping component opens in the selection service rather than in a configuration
-            // dialog. componentModel is assumed to be non-null here.
-            if (componentModel is VariableProcessingComponentModel)
+            // A step with an editor (the mapper, the HTML builder) opens in the selection service
+            // rather than in a configuration dialog. componentModel is assumed to be non-null here.
+            if (componentModel.GetAdapter<IEditorViewModelFactory>() != null)
             {
                 var selectionService = DesignerContext.GetService<ISelectionService>();
                 selectionService.Activate(componentModel);
