@@ -42,14 +42,14 @@ namespace WebStudio.Tests.Mapper
         }
 
         [Fact]
-        public void AnOutputElementKeepsNoPredicate()
+        public void OnlyAnOutputSchemaNumbersRepeatedElements()
         {
-            // no repeated name here: the output parser numbers a repeated name through its predicate
-            string xsd = Xsd.Replace("name='item' type='xsd:decimal'", "name='price' type='xsd:decimal'");
-            SchemaElementModel output = SchemaParser.Parse(xsd, Factory(MappingIOModel.InputOutput.Output));
+            SchemaElementModel input = SchemaParser.Parse(Xsd, Factory(MappingIOModel.InputOutput.Input));
+            SchemaElementModel output = SchemaParser.Parse(Xsd, Factory(MappingIOModel.InputOutput.Output));
 
-            // the predicate the schema gives 'note' is not kept
-            Assert.Equal(new[] { "", "", "" }, output.Elements.Children.Select(e => e.Predicate));
+            Assert.Equal(new[] { "", "", "7" }, input.Elements.Children.Select(e => e.Predicate));
+            // each occurrence of a repeated output element gets its own number to be addressed by
+            Assert.Equal(new[] { "1", "2", "7" }, output.Elements.Children.Select(e => e.Predicate));
             Assert.All(output.Elements.Children, e => Assert.Equal(MappingIOModel.InputOutput.Output, e.InputOutputKind));
         }
 

@@ -139,8 +139,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 			get { return (string)Fields[KeyPredicate].Value; }
 			set
 			{
-				// Output elements never store a predicate; the assignment is silently ignored.
-				if (InputOutputKind == InputOutput.Output) { return; }
 				Fields[KeyPredicate].Value = value;
 			}
 		}
