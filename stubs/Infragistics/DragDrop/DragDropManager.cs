@@ -90,6 +90,10 @@ namespace Infragistics.DragDrop
         {
             if (_current != null)
                 return;
+            // A press in a text box selects its text: the real drag source hears only presses that no child handled.
+            for (DependencyObject d = e.OriginalSource as Visual; d != null && d != sender; d = VisualTreeHelper.GetParent(d))
+                if (d is TextBoxBase)
+                    return;
             _pressElement = (UIElement)sender;
             _pressPoint = e.GetPosition(_pressElement);
             _pressOriginal = e.OriginalSource as UIElement ?? _pressElement;

@@ -35,6 +35,12 @@ namespace Infragistics.Controls.Interactions
         public static readonly DependencyProperty ModalBackgroundOpacityProperty = DependencyProperty.Register(
             "ModalBackgroundOpacity", typeof(double), typeof(XamDialogWindow), new PropertyMetadata(0.3, (d, e) => ((XamDialogWindow)d).UpdateModalLayer()));
 
+        public static readonly DependencyProperty TopProperty = DependencyProperty.Register(
+            "Top", typeof(double), typeof(XamDialogWindow), new PropertyMetadata(0.0, (d, e) => ((XamDialogWindow)d).MoveTo(((XamDialogWindow)d).Margin.Left, (double)e.NewValue)));
+
+        public static readonly DependencyProperty LeftProperty = DependencyProperty.Register(
+            "Left", typeof(double), typeof(XamDialogWindow), new PropertyMetadata(0.0, (d, e) => ((XamDialogWindow)d).MoveTo((double)e.NewValue, ((XamDialogWindow)d).Margin.Top)));
+
         public static readonly DependencyProperty RestrictInContainerProperty = DependencyProperty.Register(
             "RestrictInContainer", typeof(bool), typeof(XamDialogWindow), new PropertyMetadata(false));
 
@@ -118,14 +124,19 @@ namespace Infragistics.Controls.Interactions
         public double Top
         {
             get { return this.OffsetInContainer().Y; }
-            set { this.Margin = new Thickness(this.Margin.Left, value, 0, 0); }
+            set { SetValue(TopProperty, value); this.MoveTo(this.Margin.Left, value); }
         }
 
         /// <summary>The window's left edge in its container; set, it is where a Manual window shows.</summary>
         public double Left
         {
             get { return this.OffsetInContainer().X; }
-            set { this.Margin = new Thickness(value, this.Margin.Top, 0, 0); }
+            set { SetValue(LeftProperty, value); this.MoveTo(value, this.Margin.Top); }
+        }
+
+        private void MoveTo(double left, double top)
+        {
+            this.Margin = new Thickness(left, top, 0, 0);
         }
 
         private Point OffsetInContainer()
