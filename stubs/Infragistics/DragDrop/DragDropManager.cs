@@ -90,9 +90,9 @@ namespace Infragistics.DragDrop
         {
             if (_current != null)
                 return;
-            // A press in a text box selects its text: the real drag source hears only presses that no child handled.
+            // A press in a text box selects its text, one on a thumb (a resize grip) drags the thumb: the real drag source hears only presses that no child handled.
             for (DependencyObject d = e.OriginalSource as Visual; d != null && d != sender; d = VisualTreeHelper.GetParent(d))
-                if (d is TextBoxBase)
+                if (d is TextBoxBase || d is Thumb)
                     return;
             _pressElement = (UIElement)sender;
             _pressPoint = e.GetPosition(_pressElement);

@@ -207,6 +207,7 @@ namespace Infragistics.Controls.Interactions
                 this._header.MouseLeftButtonDown -= this.OnHeaderMouseLeftButtonDown;
                 this._header.MouseMove -= this.OnHeaderMouseMove;
                 this._header.MouseLeftButtonUp -= this.OnHeaderMouseLeftButtonUp;
+                this._header.LostMouseCapture -= this.OnHeaderLostMouseCapture;
             }
             if (this._resize != null)
                 this._resize.DragDelta -= this.OnResizeDragDelta;
@@ -219,6 +220,7 @@ namespace Infragistics.Controls.Interactions
                 this._header.MouseLeftButtonDown += this.OnHeaderMouseLeftButtonDown;
                 this._header.MouseMove += this.OnHeaderMouseMove;
                 this._header.MouseLeftButtonUp += this.OnHeaderMouseLeftButtonUp;
+                this._header.LostMouseCapture += this.OnHeaderLostMouseCapture;
             }
             if (this._resize != null)
                 this._resize.DragDelta += this.OnResizeDragDelta;
@@ -363,7 +365,7 @@ namespace Infragistics.Controls.Interactions
             FrameworkElement container = this.Parent as FrameworkElement;
             if (container == null || this.WindowState == WindowState.Maximized)
                 return;
-            // From here on the window keeps its place through its margin.
+            // From here on the window keeps its place through its margin, which a move sets through Left and Top.
             Point topLeft = this.TranslatePoint(new Point(0, 0), container);
             this.HorizontalAlignment = HorizontalAlignment.Left;
             this.VerticalAlignment = VerticalAlignment.Top;
@@ -387,7 +389,8 @@ namespace Infragistics.Controls.Interactions
                 left = Math.Max(0, Math.Min(left, container.ActualWidth - this.ActualWidth));
                 top = Math.Max(0, Math.Min(top, container.ActualHeight - this.ActualHeight));
             }
-            this.Margin = new Thickness(left, top, 0, 0);
+            this.Left = left;
+            this.Top = top;
         }
 
         private void OnHeaderMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -396,6 +399,12 @@ namespace Infragistics.Controls.Interactions
                 return;
             this._moving = false;
             this._header.ReleaseMouseCapture();
+        }
+
+        /// <summary>A move ends when the header loses the mouse, e.g. to a drag that the window starts.</summary>
+        private void OnHeaderLostMouseCapture(object sender, MouseEventArgs e)
+        {
+            this._moving = false;
         }
 
         private void OnResizeDragDelta(object sender, DragDeltaEventArgs e)
