@@ -1850,9 +1850,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                             case ConfirmDialogOption.No:
                                 cont.DoNext();
                                 break;
-                            // Cancel resumes nothing. The whole chain of dialogs ends here without
-                            // calling Action.
+                            // Cancel, offered only while logging out, resumes nothing: the whole
+                            // chain of dialogs ends here without calling Action, and the logout is
+                            // cancelled, so the designer stays open.
                             case ConfirmDialogOption.Cancel:
+                                this.StudioUiService.CancelLogout();
                                 break;
                             default:
                                 throw new InvalidOperationException("Result value is invalid. value: " + arg.Option);

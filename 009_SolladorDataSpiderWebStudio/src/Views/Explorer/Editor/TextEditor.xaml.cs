@@ -167,7 +167,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer.Editor
         
         /// <summary>
         /// Yes and No set allowDispose so the repeated Close is not stopped again by the modified
-        /// check; Cancel clears it so the next close asks again.
+        /// check; Cancel clears it so the next close asks again, and cancels a logout in progress.
         /// </summary>
         private void OnSaveConfDialogClosed(object sender, ConfirmDialogResult e)
         {
@@ -187,6 +187,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer.Editor
                     break;
                 case ConfirmDialogOption.Cancel:
                     allowDispose = false;
+                    Studio.Instance.OnRequestCancelLogout(this, EventArgs.Empty);
                     break;
             }
         }
