@@ -322,10 +322,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
             int childrenCount = VisualTreeHelper.GetChildrenCount(element);
             for (int i = 0; i < childrenCount; i++)
             {
-                // Children are validated before the element itself; the cast throws if a visual
-                // child is not a UIElement.
-                UIElement child = (UIElement)VisualTreeHelper.GetChild(element, i);
-                Validate(child);
+                // Children are validated before the element itself; visual children that are not
+                // UIElements (a laid-out TextBox's DrawingVisual text lines) are skipped.
+                UIElement child = VisualTreeHelper.GetChild(element, i) as UIElement;
+                if (child != null) Validate(child);
             }
 
             BindingExpression bindingExpression = null;
