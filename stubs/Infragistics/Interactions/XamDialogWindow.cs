@@ -281,18 +281,19 @@ namespace Infragistics.Controls.Interactions
                 this._normalSize = new Size(this.Width, this.Height);
             if (state == WindowState.Maximized)
             {
-                // Fills the container.
-                this.Width = double.NaN;
-                this.Height = double.NaN;
+                // Fills the container (a Canvas too), keeping a real size for a two-way bound Width and Height.
+                FrameworkElement container = this.Parent as FrameworkElement;
+                this.Width = container != null ? container.ActualWidth : double.NaN;
+                this.Height = container != null ? container.ActualHeight : double.NaN;
                 this.Margin = new Thickness(0);
                 this.HorizontalAlignment = HorizontalAlignment.Stretch;
                 this.VerticalAlignment = VerticalAlignment.Stretch;
             }
             else if (state == WindowState.Minimized)
             {
-                // Only the header shows.
+                // Only the header shows: the window's height less its (now collapsed) content's.
                 this.Width = this._normalSize.Width;
-                this.Height = double.NaN;
+                this.Height = this._content != null ? this.ActualHeight - this._content.ActualHeight : double.NaN;
             }
             else if (wasSized)
             {
