@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace Sollador.DataSpider.WebStudio.Views.Controls
 {
@@ -12,7 +13,9 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
     /// A tree item showing its item's icon and name (ImageUri, Name). When the item's IsEditing
     /// turns true the name becomes a text box and EnteredEditMode is raised, so the owner can add
     /// the name checks for this edit; Enter or leaving the box writes the name back if every check
-    /// passes, Escape cancels. The checks hold for one edit only.
+    /// passes, Escape cancels. The checks hold for one edit only. Content that a view gives in place
+    /// of the built-in icon and name gives way to the text box while editing. Ending an edit keeps a one-way binding of IsEditing,
+    /// for items whose IsEditing is read-only.
     /// </summary>
     public partial class TreeItemPanel : UserControl
     {
@@ -23,6 +26,8 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
             "Text", typeof(string), typeof(TreeItemPanel), new PropertyMetadata(null));
 
         private readonly List<Func<string, ValidationResult>> nameValidators = new List<Func<string, ValidationResult>>();
+
+        private object givenContent;
 
         public event EventHandler EnteredEditMode = delegate { };
 
@@ -54,12 +59,17 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
         {
             if (editing)
             {
+                if (Content != EditRoot)
+                {
+                    givenContent = Content;
+                    Content = EditRoot;
+                }
                 Editor.Text = Text;
                 Editor.ToolTip = null;
                 Label.Visibility = Visibility.Collapsed;
                 Editor.Visibility = Visibility.Visible;
-                Editor.Focus();
-                Editor.SelectAll();
+                // Focused once laid out, as the box may only now enter the tree.
+                Dispatcher.BeginInvoke(new Action(() => { Editor.Focus(); Editor.SelectAll(); }), DispatcherPriority.Loaded);
                 EnteredEditMode(this, EventArgs.Empty);
             }
             else
@@ -67,6 +77,11 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
                 nameValidators.Clear();
                 Editor.Visibility = Visibility.Collapsed;
                 Label.Visibility = Visibility.Visible;
+                if (givenContent != null)
+                {
+                    Content = givenContent;
+                    givenContent = null;
+                }
             }
         }
 
@@ -90,7 +105,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
                 }
                 Text = name;
             }
-            IsEditing = false;
+            SetCurrentValue(IsEditingProperty, false);
             return true;
         }
 
@@ -104,7 +119,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
             else if (e.Key == Key.Escape)
             {
                 e.Handled = true;
-                IsEditing = false;
+                SetCurrentValue(IsEditingProperty, false);
             }
         }
 
@@ -113,7 +128,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
         {
             if (IsEditing && !Commit())
             {
-                IsEditing = false;
+                SetCurrentValue(IsEditingProperty, false);
             }
         }
     }
