@@ -14,8 +14,8 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
     /// turns true the name becomes a text box and EnteredEditMode is raised, so the owner can add
     /// the name checks for this edit; Enter or leaving the box writes the name back if every check
     /// passes, Escape cancels. The checks hold for one edit only. Content that a view gives in place
-    /// of the built-in icon and name gives way to the text box while editing. Ending an edit keeps a one-way binding of IsEditing,
-    /// for items whose IsEditing is read-only.
+    /// of the built-in icon and name gives way to the text box while editing. Ending an edit keeps a
+    /// one-way binding of IsEditing, for items whose IsEditing is read-only.
     /// </summary>
     public partial class TreeItemPanel : UserControl
     {
