@@ -486,7 +486,8 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
 
                 // 行を一つ上にする
                 ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
-                // min is the index of the first selected row, in the order SelectedItems gives.
+                rows.Sort((a, b) => dataItems.IndexOf(a).CompareTo(dataItems.IndexOf(b)));
+                // min is the index of the topmost selected row, since rows are in grid order.
                 // chk holds the previous row's index before it moved.
                 int min = dataItems.IndexOf(rows[0]);
                 int chk = 0;
@@ -535,12 +536,12 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                     SchemaDataItem item = (SchemaDataItem)obj;
                     rows.Add(item);
                 }
+                // 行を一つ下にする
+                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+                rows.Sort((a, b) => dataItems.IndexOf(a).CompareTo(dataItems.IndexOf(b)));
                 // The rows are reversed so the lower rows move first and do not jump over the
                 // selected rows below them.
                 rows.Reverse();
-
-                // 行を一つ下にする
-                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
                 int maxImdex = dataItems.Count - 1;
                 int min = dataItems.IndexOf(rows[0]);
                 int chk = 0;
