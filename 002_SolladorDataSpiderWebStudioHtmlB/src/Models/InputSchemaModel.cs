@@ -79,6 +79,12 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
 				relation.FieldValueChanged -= OnRelationFieldValueChanged;
 			}
 			RootElementUpdated -= OnRootElementUpdated;
+			if (relation.FromModel is VariableProcessingComponentModel)
+			{
+				MappingDocumentModel mappingDocument = ((MappingModel)((VariableProcessingComponentModel)relation.FromModel).MappingModel).MappingDocument;
+				mappingDocument.OutputSchema.RootElementUpdated -= OnOutputSchemaRootElementUpdated;
+			}
+			relation.FromModel.BoundOutputSchemaUpdated -= OnBoundOutputSchemaUpdated;
 		}
 
 		#region Modifying schema commons
