@@ -223,10 +223,11 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
             var activeOutputValueConstraints =
                 component.OutputValueConstraints.Where(c => c.IOType != IoType.Object && c.IOType != IoType.Array);
 
-            // A component with no listed outputs gets no category node and no update subscription,
-            // so later constraint changes on it are never seen.
+            // A component with no listed outputs gets no category node yet; its update subscription
+            // creates the category once listed outputs appear.
             if (activeOutputValueConstraints.Count() == 0)
             {
+                component.OutputValueConstraintsUpdated += this.OnComponentOutputValueConstraintsUpdated;
                 return;
             }
 
@@ -254,10 +255,18 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
         {
             var component = (ComponentModel)sender;
             // The category is found by the component's name, so a component renamed after being
-            // added would not be found and First would throw.
-            MappingTreeNodeViewModel componentCategoryNode = this.componentVariableRootNode.Children.First(node => node.Label == component.Name);
-            // The new values are added as children of the existing category, and the nodes already
-            // there are not removed first.
+            // added would not be found and a new category would be created.
+            MappingTreeNodeViewModel componentCategoryNode = this.componentVariableRootNode.Children.FirstOrDefault(node => node.Label == component.Name);
+            if (componentCategoryNode == null)
+            {
+                componentCategoryNode = this.componentVariableRootNode.CreateChildNode(component.Name, -1);
+                componentCategoryNode.ImageUri = component.IconUri.OriginalString;
+            }
+            // The nodes already in the category are removed before the new values are added.
+            foreach (MappingTreeNodeViewModel child in componentCategoryNode.Children.ToList())
+            {
+                componentCategoryNode.DisposeChild(child);
+            }
             this.OutputValueConstraintsUpdate(args.NewValues, componentCategoryNode);
         }
 
