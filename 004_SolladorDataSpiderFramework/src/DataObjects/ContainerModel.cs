@@ -231,6 +231,14 @@ namespace Sollador.DataSpider.Framework.DataObjects {
 			// 初期化してからコピーする
 			target.children = new List<TType>();
 
+			// The copy starts with no child event subscribers of its own.
+			target.ChildModelAdding = (a, b) => { };
+			target.ChildModelRemoving = (a, b) => { };
+			target.ChildModelMoving = (a, b) => { };
+			target.ChildModelAdded = (a, b) => { };
+			target.ChildModelRemoved = (a, b) => { };
+			target.ChildModelMoved = (a, b) => { };
+
 			foreach(var child in children) {
 				// Each child is copied and added through Add, so the copies get this container as
 				// parent.
