@@ -14,10 +14,12 @@ namespace Sollador.DataSpider.Framework.DataObjects
         public DataModelContext(ContainerModel dataModelRoot)
         {
 			this.dataModelRoot = dataModelRoot;
-            // Only the root's own add and remove events are subscribed here; children are hooked
-            // by Attach when they are added.
+            // Only the root's own add and remove events are subscribed here; the children it
+            // already holds are attached below, later ones by Attach when they are added.
             this.dataModelRoot.ChildModelAdded += ChildModelAdded;
             this.dataModelRoot.ChildModelRemoved += ChildModelRemoved;
+            foreach (DataModel child in this.dataModelRoot)
+                Attach(child);
 
             undoManager = new UndoManager(dataModelRoot);
         }
