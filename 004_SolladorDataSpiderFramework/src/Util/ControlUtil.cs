@@ -30,13 +30,12 @@ namespace Sollador.DataSpider.Framework.Util
     {
       // 処理が遅くなりそうで気持ち悪いのだけど、対象要素数(=引数の数)が極端に多くないという
       // 想定なので問題ないはず。
-      Array.Sort(elements);
 
       // インテリセンスが微妙に間違っているのかUIElementがnullじゃねーよって怒られる。
       // varにしておけば大丈夫
       foreach (var hit in VisualTreeHelper.FindElementsInHostCoordinates(point, subTree))
       {
-        var index = Array.BinarySearch(elements, hit);
+        var index = Array.IndexOf(elements, hit);
         if (index >= 0)
           return elements[index];
       }
