@@ -74,11 +74,15 @@ namespace Sollador.DataSpider.Framework.Util
         }
 
         /// <summary>
-        /// Only clears the flag. The worker stops the next time the loop tests it.
+        /// Clears the flag and wakes a waiting worker. The worker stops the next time the loop tests it.
         /// </summary>
         public void Interrupt()
         {
-            running = false;
+            lock (taskQueue)
+            {
+                running = false;
+                Monitor.PulseAll(taskQueue);
+            }
         }
 
         private class ActionTask : ExecutionTask
