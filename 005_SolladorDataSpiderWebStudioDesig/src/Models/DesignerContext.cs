@@ -80,17 +80,18 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models
 
       Action doneTask = null;
       Action<Exception> erroCallback = null;
+      bool failed = false;
       using (AsyncTaskManager taskManager = new AsyncTaskManager ())
       {
         // The component configurator is initialised first; on failure the callback gets the
-        // exception but the task chain still advances, so the done task also runs and calls back
-        // with null.
+        // exception and the done task still runs, to end the chain, but does not call back.
         Action WorkSpaceInitializeTask = () =>
           componentConfigService.Initialize (exception =>
                                                {
                                                  if (exception != null)
                                                  {
                                                    callback (exception);
+                                                   failed = true;
                                                  }
 
                                                  taskManager.DoNext ();
@@ -104,7 +105,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models
         if (doneTask == null)
           doneTask = () =>
           {
-            callback (null);
+            if (!failed)
+              callback (null);
             taskManager.DoNext ();
           };
         // Signals success through callback(null) once the configurator task has called DoNext.
