@@ -1212,7 +1212,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
         {
             FolderModel parent = ProjectModelUtil.GetParentFolder(this, e.Target);
             DataModel[] siblings = ProjectModelUtil.GetChildren(this, parent);
-            ResetScriptIndex_ItemDeleted(siblings, e.Index);
+            ResetScriptIndex_ItemDeleted(siblings, Array.IndexOf(siblings, e.Target));
         }
 
         private void OnScriptRemoved(object sender, ContainerModelEventArgs<ScriptModel> e)
@@ -1244,7 +1244,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
         {
             FolderModel parent = ProjectModelUtil.GetParentFolder(this, e.Target);
             DataModel[] siblings = ProjectModelUtil.GetChildren(this, parent);
-            ResetScriptIndex_ItemDeleted(siblings, e.Index);
+            ResetScriptIndex_ItemDeleted(siblings, Array.IndexOf(siblings, e.Target));
         }
 
         private void OnFolderModelRemoved(object sender, ContainerModelEventArgs<FolderModel> e)
