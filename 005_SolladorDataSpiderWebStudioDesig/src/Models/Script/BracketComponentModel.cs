@@ -193,7 +193,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
             IsExpanded = true;
             // Forces expansion first so hidden enclosed components become visible again before
             // removal.
-            base.OnRemoved(parentScript);
+            base.OnRemoving(parentScript);
         }
 
         /// <summary>
