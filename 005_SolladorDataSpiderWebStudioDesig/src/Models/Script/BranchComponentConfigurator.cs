@@ -89,6 +89,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
             if (elseFlow != null) {
                 var clonedElseFlow = (RelationModel)elseFlow.Copy();
                 clonedElseFlow.Script = targetScript;
+                clonedElseFlow.FromID = clonedComponent.ID;
                 if (elseFlow.ToID != null && targetScript.LookupComponentByCopySourceId(elseFlow.ToID) != null) {
                     clonedElseFlow.ToID = targetScript.LookupComponentByCopySourceId(elseFlow.ToID).ID;
                 } else {
