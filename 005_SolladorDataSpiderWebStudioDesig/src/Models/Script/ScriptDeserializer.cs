@@ -583,7 +583,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script {
           List<VariableModel> variables = new List<VariableModel>();
           foreach (XElement elemMemento in elemVariables.Elements(ScriptXml.TagNameMemento)) {
             VariableModel variable = DeserializeVariableModel(context, elemMemento);
-            var testArgValue = GetTestArgumentValue(testArgumentValuesMemento, variable.Name);
+            var testArgValue = testArgumentValuesMemento == null ? null : GetTestArgumentValue(testArgumentValuesMemento, variable.Name);
             if (testArgValue != null) {
               variable.TestArgValue = testArgValue;
             }
