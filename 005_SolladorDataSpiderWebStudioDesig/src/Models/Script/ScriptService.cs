@@ -476,8 +476,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 
         public void SerializeConditinal(Condition conditional, Action<String> callback)
         {
-            // Sends the compile command and reads serializeResult from its result.
-            var request = new Request().Command(CreateConditionalCommand(CommandName.CompileConditional, conditional));
+            // Sends the serialize command and reads serializeResult from its result.
+            var request = new Request().Command(CreateConditionalCommand("serializeConditional", conditional));
             this.StudioContext.PostCommandAsync(CommandController.DesignerService, request,
                 (response) =>
                 {
