@@ -1273,16 +1273,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
         }
 
         /// <summary>
-        /// The script model is read once, when the command is created, and both the enabled state
-        /// and the action use that captured value.
+        /// The script model is read from the current selection when the command runs, and the
+        /// enabled state follows the selected script.
         /// </summary>
         private SimpleCommand CreateReplaceScriptWithLatestVersionCommand()
         {
-            ScriptModel scriptModel = this.contextService.SelectedScript;
             var command = new SimpleCommand
             {
                 ExecuteAction = delegate
                     {
+                        ScriptModel scriptModel = this.contextService.SelectedScript;
                         if (scriptModel == null)
                         {
                             return;
@@ -1314,7 +1314,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Services
                                 }
                             });
                     },
-                IsEnabled = scriptModel != null
+                IsEnabled = this.contextService.SelectedScript != null
+            };
+
+            this.contextService.SelectedScriptChanged += (s, e) =>
+            {
+                command.IsEnabled = e.NewValue != null;
             };
 
             return command;
