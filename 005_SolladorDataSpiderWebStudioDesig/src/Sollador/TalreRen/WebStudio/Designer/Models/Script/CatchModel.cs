@@ -217,6 +217,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             base.Setup(script);
 
             this.SetupModelFieldListener(ComponentModel.KeyName, ComponentModel.KeyDescription);
+            this.SetupModelFieldListener(ComponentModel.KeyDescription, CatchModel.KeyComment);
             this.SetupModelFieldListener(ComponentModel.KeyLocationX, CatchModel.KeyCatchLocationX);
             this.SetupModelFieldListener(ComponentModel.KeyLocationY, CatchModel.KeyCatchLocationY);
             this.SetupModelFieldListener(CatchModel.KeyCatchIndex, KeyCatchIndex);
