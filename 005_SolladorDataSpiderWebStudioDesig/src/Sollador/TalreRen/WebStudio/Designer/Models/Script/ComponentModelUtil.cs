@@ -185,8 +185,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
         }
 
         /// <summary>
-        /// Once the value is recognised, every occurrence of oldName is replaced, not only the
-        /// prefix. For example "db:db2" with db renamed to x gives "x:x2".
+        /// Once the value is recognised, only the leading oldName is replaced. For example
+        /// "db:db2" with db renamed to x gives "x:db2".
         /// </summary>
         public static string ReplaceIdentifiableName(string value, string oldName, string newName)
         {
@@ -197,7 +197,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             }
 
             // リネームする
-            return value.Replace(oldName, newName);
+            return newName + value.Substring(oldName.Length);
         }
         
         /// <summary>
