@@ -451,7 +451,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
             // When a script editor closes, the inspector is refreshed to empty if it is showing
             // that same script.
             if (removingViewModel != null && removingViewModel.EditorType == EditorType.Script) {
-                var configViewModel = propertyInspector.DataContext as ComponentPropertyConfigViewModel;
+                var propertyInspectorViewModel = propertyInspector.DataContext as PropertyInspectorViewModel;
+                var configViewModel = propertyInspectorViewModel != null ? propertyInspectorViewModel.PropertyConfigViewModel as ComponentPropertyConfigViewModel : null;
                 if (configViewModel != null && configViewModel.Script == removingViewModel.Script) {
                     propertyInspector.Refresh(null);
                 }
