@@ -123,14 +123,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             // Floating panes are searched before the docked editor groups, so when both hold a
             // matching tab the floating one is returned. Null means no match in either place.
-            foreach (PaneBase paneBase in XamDockManager.FloatingPanes)
+            var floatingTabs = new List<CloseableDockTabItem>();
+            CollectTabItem(floatingTabs, XamDockManager.FloatingPanes.ToArray());
+            foreach (CloseableDockTabItem tabItem in floatingTabs)
             {
-                if (paneBase is CloseableDockTabItem)
-                {
-                    var tabItem = (CloseableDockTabItem)paneBase;
-                    if (matcher(tabItem))
-                        return tabItem;
-                }
+                if (matcher(tabItem))
+                    return tabItem;
             }
 
             // Every pane in the document host is cast to TabGroupPane here, as EditorsTabGroup
