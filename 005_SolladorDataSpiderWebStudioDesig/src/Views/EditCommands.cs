@@ -38,7 +38,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
                                                            // A cut is pasted as a move, so the container is
                                                            // asked with that flag and may refuse where a copy
                                                            // would be allowed.
-                                                           if (!container.CanPaste(this.clipboard.Items, clipboard.CutFrom != null))
+                                                           if (!container.CanPaste(this.clipboard.Items, this.clipboard.CutFrom != null))
                                                            {
                                                                return;
                                                            }
@@ -85,7 +85,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             get
             {
-                copyCommand.IsEnabled = container.CanCopy();
+                copyCommand.IsEnabled = enabled && container.CanCopy();
                 return copyCommand;
             }
         }
@@ -94,7 +94,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             get
             {
-                cutCommand.IsEnabled = container.CanCut();
+                cutCommand.IsEnabled = enabled && container.CanCut();
                 return cutCommand;
             }
         }
@@ -103,7 +103,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             get
             {
-                pasteCommand.IsEnabled = container.CanPaste(clipboard.Items, clipboard.CutFrom != null);
+                pasteCommand.IsEnabled = enabled && container.CanPaste(clipboard.Items, clipboard.CutFrom != null);
                 return pasteCommand;
             }
         }
@@ -112,7 +112,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         {
             get
             {
-                deleteCommand.IsEnabled = container.CanDelete();
+                deleteCommand.IsEnabled = enabled && container.CanDelete();
                 return deleteCommand;
             }
         }
