@@ -39,6 +39,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 
 		private bool disposed;
 
+		private INotifyCollectionChanged iconItemsSourceObservable;
+
+		private INotifyCollectionChanged linkItemsSourceObservable;
+
 		public EditorCanvas()
 		{
 			this.InitializeComponent();
@@ -583,8 +587,17 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 
 		private void OnIconItemsSourcePropertyChanged(IEnumerable items)
 		{
-			// A null value throws here. Items already added from an earlier source are not
-			// removed, and the earlier collection stays subscribed.
+			// A null value throws here. Items already added from an earlier source are
+			// removed, and the earlier collection is unsubscribed.
+			if (this.iconItemsSourceObservable != null)
+			{
+				this.iconItemsSourceObservable.CollectionChanged -= this.OnIconsChanged;
+				this.iconItemsSourceObservable = null;
+			}
+			foreach (var model in this.icons.Keys.ToList())
+			{
+				this.RemoveIcon(model);
+			}
 			foreach (var item in items)
 			{
 				this.AddIcon(item);
@@ -593,14 +606,25 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 			if (observable != null)
 			{
 				observable.CollectionChanged += this.OnIconsChanged;
+				this.iconItemsSourceObservable = observable;
 			}
 		}
 
 		private void OnLinkItemsSourcePropertyChanged(IEnumerable items)
 		{
-			// Setting the same property again from inside its own change callback leaves the value
-			// unchanged, so no further callback is raised.
-			LinkItemsSource = items;
+			// The property is only set again when it does not already hold the value, so a
+			// binding on it stays in place.
+			if (!object.ReferenceEquals(LinkItemsSource, items))
+				LinkItemsSource = items;
+			if (this.linkItemsSourceObservable != null)
+			{
+				this.linkItemsSourceObservable.CollectionChanged -= this.OnLinksChanged;
+				this.linkItemsSourceObservable = null;
+			}
+			foreach (var item in this.links.Keys.ToList())
+			{
+				this.RemoveLink(item);
+			}
 			foreach (var item in items)
 			{
 				this.AddLink((LinkItem)item);
@@ -609,6 +633,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 			if (observable != null)
 			{
 				observable.CollectionChanged += this.OnLinksChanged;
+				this.linkItemsSourceObservable = observable;
 			}
 		}
 
