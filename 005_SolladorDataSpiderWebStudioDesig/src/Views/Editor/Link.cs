@@ -200,7 +200,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 		{
 			// Selection wins over hover, so a selected link keeps the highlight after the pointer
 			// leaves.
-			Brush brush = hilight || IsSelected ? HilightStroke : NormalStroke;
+			Brush brush = hilight || IsSelected ? HilightStroke : (NormalStroke ?? normalStroke);
 			if (line.Stroke != brush)
 			{
 				line.Stroke = brush;
@@ -240,7 +240,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 
 		protected virtual void OnSelectedChanged(bool selected)
 		{
-			line.Stroke = selected ? HilightStroke : NormalStroke;
+			line.Stroke = selected ? HilightStroke : (NormalStroke ?? normalStroke);
 		}
 
 		protected virtual void MoveFromPoint(Point point)
