@@ -59,11 +59,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
 			// Each project decrements once, either when the update leaves it unmodified or when
 			// its save completes. Success is reported only when the count reaches 0.
 			int count = repositoryPaths.Length;
+			bool failed = false;
+			if (count == 0 && callback != null) callback(null);
 			foreach (var repPath in repositoryPaths) {
 				var project = new ProjectModel(designerContext) { RepositoryPath = repPath };
 				workspaceService.RefreshProjectAsync(project, true, (Exception exception) => {
 					if (exception != null) {
-						if (callback != null) callback(exception);
+						lock (mutex) {
+							if (!failed && callback != null) callback(exception);
+							failed = true;
+						}
 						return;
 					}
 					var scriptService = designerContext.GetService<IScriptService>();
@@ -72,7 +77,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
 						if (!project.IsModified) {
 							lock (mutex) {
 								count--;
-								if (count == 0 && callback != null) callback(null);
+								if (count == 0 && !failed && callback != null) callback(null);
 							}
 							return;
 						}
@@ -86,10 +91,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
 									count--;
 
 									if (ex != null) {
-										if (callback != null) callback(ex);
+										if (!failed && callback != null) callback(ex);
+										failed = true;
 										return;
 									}
-									if (count == 0 && callback != null) callback(null);
+									if (count == 0 && !failed && callback != null) callback(null);
 								}
 							});
 					});
