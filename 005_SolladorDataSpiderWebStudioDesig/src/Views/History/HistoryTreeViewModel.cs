@@ -965,7 +965,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
                 // OnVariableSet keeps updating during the run.
                 VariableSnapshot variableSnapshot = this.variableSnapshot.Copy();
                 targetNode.SetVariableSnapshot(variableSnapshot);
-                variableSnapshot.ClearChangedVariables();
+                this.variableSnapshot.ClearChangedVariables();
             }
         }
 
