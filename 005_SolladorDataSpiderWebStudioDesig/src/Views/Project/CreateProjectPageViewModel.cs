@@ -290,6 +290,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             // 프로젝트명과 일치하는 프로젝트가 있는지 검사.
             this.projectService.GetProjectExistsAsync(value, this.ShareProject, projectExists =>
             {
+                // A reply for a name that is no longer in the box is ignored.
+                if (value != this.ProjectName)
+                {
+                    return;
+                }
+
                 if (projectExists)
                 {
                     // The shared or home message is chosen from ShareProject as it is when the
