@@ -112,10 +112,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 
             set
             {
-                // Validation runs before the value is stored. The duplicate check ends in a
+                // The value is stored before validation runs. The duplicate check ends in a
                 // callback, so the error and CanExecute may change after this setter returns.
-                ValidateNewName(value);
                 this.newName = value;
+                ValidateNewName(value);
                 NotifyPropertyChanged("NewName");
             }
         }
@@ -248,6 +248,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             // arrives, the previous error and CanExecute remain.
             projectService.GetProjectExistsAsync(value, this.project.IsShared, (projectExists) =>
             {
+                // A result for a name that is no longer current is ignored.
+                if (value != this.newName)
+                {
+                    return;
+                }
+
                 if (projectExists)
                 {
                     this.ProjectNameErrorMessage = ProjectStrings.ProjectNameDuplicateErrorMessage;
