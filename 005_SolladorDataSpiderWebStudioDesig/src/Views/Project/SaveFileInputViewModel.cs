@@ -53,9 +53,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
             set
             {
                 this.saveFileDialogStreamProvider = value;
-                // Writes the field directly, so there is no blank check and no change
-                // notification. A null provider throws here.
+                // Writes the field directly, so there is no blank check, then raises the
+                // change notification. A null provider throws here.
                 this.path = this.saveFileDialogStreamProvider.SafeFileName;
+                this.NotifyPropertyChanged("Path");
             }
         }
 
