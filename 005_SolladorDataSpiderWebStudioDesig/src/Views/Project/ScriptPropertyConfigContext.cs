@@ -54,6 +54,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
 			// large-data group (line 62). Their properties are still returned by GetProperties.
 			if (!isStandalone) {
 				Groups.Add(CreateTransactionConfigGroup(script.ScriptContent.IsParallelStreaming, script.ScriptContent.TransactionAttribute));
+			} else {
+				transaction.Value = script.ScriptContent.TransactionAttribute.ToString();
 			}
 			if (!script.ScriptContent.IsParallelStreaming) {
 				Groups.Add(CreateLargeDataConfigGroup(script.ScriptContent.IsSupportsLargeData));
