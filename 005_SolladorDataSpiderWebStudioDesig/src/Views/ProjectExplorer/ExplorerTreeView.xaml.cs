@@ -165,7 +165,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
             }
 
             var workspaceItem = (WorkspaceItemViewModel)this.SelectedItem;
-            if (workspaceItem.IsLoading)
+            if (workspaceItem == null || workspaceItem.IsLoading)
             {
                 return;
             }
