@@ -29,9 +29,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ProjectExplorer
     private readonly DesignerContext context;
     private readonly ObservableCollection<WorkspaceItemViewModel> children = new ObservableCollection<WorkspaceItemViewModel>();
     /// <summary>
-    /// A new item reports itself as selected until a view or caller sets this to false.
+    /// A new item reports itself as not selected until a view or caller sets this to true.
     /// </summary>
-    private bool isSelected = true;
+    private bool isSelected = false;
     private bool isDraggable = true;
     private Brush textColor = DefaultTextColor;
     private NamedObject model;
