@@ -25,8 +25,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyEditor
         {
             base.Update( comboBox );
 
+            var viewModel = FindViewModel( comboBox );
+
             // A combo box outside any inspector pane has no view model and triggers no refresh.
-            if ( ViewModel != null )
+            if ( viewModel != null )
             {
                 var editor = ControlUtil.FindParent<PropertyInspectorPane>( comboBox );
 
@@ -34,7 +36,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyEditor
                 {
                     // Rebuilds the inspector for the same component so fields depending on the
                     // chosen resource show new values.
-                    editor.Refresh( ViewModel.Component );
+                    editor.Refresh( viewModel.Component );
                 }
             }
         }
