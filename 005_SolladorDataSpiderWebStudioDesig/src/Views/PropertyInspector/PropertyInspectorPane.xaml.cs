@@ -31,6 +31,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector
 
         private DesignerContext context;
 
+        private int refreshVersion;
+
         public static readonly DependencyProperty EditorContextProperty = 
             DependencyProperty.Register("EditorContext", typeof(EditorContext), typeof(PropertyInspectorPane), new PropertyMetadata((d, e) => {}));
 
@@ -93,6 +95,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector
         public void Refresh(DataModel model)
         {
             Clear();
+            var version = ++refreshVersion;
 
             if (model == null) return;
 
@@ -101,6 +104,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.PropertyInspector
                 var factory = model.GetAdapter<IPropertyConfigViewModelFactory>();
                 factory?.CreatePropertyConfigViewModel((viewModel, exception) =>
                 {
+                    if (version != refreshVersion) return;
                     if (exception == null)
                     {
                         ViewModel.PropertyConfigViewModel = viewModel;
