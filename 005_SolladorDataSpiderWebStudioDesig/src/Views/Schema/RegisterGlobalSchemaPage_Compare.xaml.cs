@@ -66,6 +66,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Schema
                 {
                     ServerSchemaPanel.Children.Add(DesignerProxy.GenerateSchemaTree(schema.Schema));
                     readyToFinish = false;
+                    IsFinishEnabled = readyToFinish;
                 }
             });
         }
