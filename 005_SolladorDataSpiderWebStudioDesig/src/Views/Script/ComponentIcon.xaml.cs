@@ -63,6 +63,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
                 }
 
                 ImageIcon imageIcon = LookupImageIconByComponentModel(alternative);
+                if (imageIcon == null)
+                {
+                    return new Point(double.NaN, double.NaN);
+                }
                 // The icon's position is synced from the model before its centre is read, so the
                 // centre reflects the model's current X and Y.
                 imageIcon.ImagePosition = new Point(alternative.X, alternative.Y);

@@ -299,9 +299,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
                     return;
                 }
 
-                // Assumes the alternative component has an icon on this canvas, since the lookup
-                // result is used without a null check.
+                // When the alternative component has no icon on this canvas, the end stays put.
                 ImageIcon alternativeLinkTargetIcon = this.LookupImageIconByComponentModel(alternativeLinkPoint);
+                if (alternativeLinkTargetIcon == null)
+                {
+                    return;
+                }
 
                 Point iconPoint = alternativeLinkTargetIcon.ImageCenterPoint;
                 endPoint.Point = new Point(iconPoint.X, iconPoint.Y);
