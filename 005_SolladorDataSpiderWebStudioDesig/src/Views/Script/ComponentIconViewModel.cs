@@ -194,7 +194,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 				// would open, so its CanExecute is re-queried on every change.
 				scriptCallModel.FieldValueChanged += delegate(IField s, FieldValueChangedEventArgs e)
 				{
-					openScriptCommand.NotifyCanExecuteChanged();
+					ThreadUtil.InvokeInMainThread(delegate
+					{
+						openScriptCommand.NotifyCanExecuteChanged();
+					});
 				};
 			}
 			// Control logic components get no breakpoint entry, so toggleBreakpointCommand stays
@@ -230,11 +233,17 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 				// polling.
 				component.InputValueConstraintsUpdated += (s, e) =>
 				{
-					registerInputSchemaCommand.IsEnabled = IsRegisterSchemaCommandEnabled(ComponentModel.DefaultXmlInput);
+					ThreadUtil.InvokeInMainThread(delegate
+					{
+						registerInputSchemaCommand.IsEnabled = IsRegisterSchemaCommandEnabled(ComponentModel.DefaultXmlInput);
+					});
 				};
 				component.OutputValueConstraintsUpdated += (s, e) =>
 				{
-					registerOutputSchemaCommand.IsEnabled = IsRegisterSchemaCommandEnabled(ComponentModel.DefaultXmlOutput);
+					ThreadUtil.InvokeInMainThread(delegate
+					{
+						registerOutputSchemaCommand.IsEnabled = IsRegisterSchemaCommandEnabled(ComponentModel.DefaultXmlOutput);
+					});
 				};
 			}
 			// Seed the data-flow visibility from the canvas so a newly created icon matches icons
