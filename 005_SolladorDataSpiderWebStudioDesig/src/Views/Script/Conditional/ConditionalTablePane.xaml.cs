@@ -61,10 +61,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.Conditional
 			{
 				var row = Table.SelectionSettings.SelectedRows[0];
 				var subCondition = (SubConditionViewModel)row.Data;
+				var index = row.Index;
 				Condition.SubConditions.Remove(subCondition);
 				// Selecting the same index picks the row that moved up into the gap. If the
 				// deleted row was last, ResetSelection falls back to the new last row.
-				ResetSelection(row.Index);
+				ResetSelection(index);
 			}
 		}
 
