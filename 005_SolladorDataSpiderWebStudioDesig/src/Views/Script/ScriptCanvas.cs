@@ -294,8 +294,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 
                 if (alternativeLinkPoint == null)
                 {
-                    ((FlowLink)link).IsVisible = false;
-                    // Once hidden, this method never sets IsVisible back to true.
+                    link.SetCurrentValue(FlowLink.IsVisibleProperty, false);
+                    // The binding to the relation's visibility stays, so the link shows again
+                    // when the model makes the relation visible.
                     return;
                 }
 
@@ -329,6 +330,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
                 // Run animation task through Dispatcher
                 this.scriptCanvas.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        if (this.scriptCanvas == null)
+                        {
+                            return;
+                        }
+
                         this.Stop();
                         this.Begin();
                     }));
