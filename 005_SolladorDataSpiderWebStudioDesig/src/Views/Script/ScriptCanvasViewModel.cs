@@ -879,7 +879,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
             // Creating the lock locks the designer straight away. It is unlocked only after
             // ProcessFinished has been called once for every clone, either by the configurator
             // callback or directly when there is no configurator. If clonedComponents is empty,
-            // nothing ever unlocks it.
+            // no lock is created.
+            if (clonedComponents.Length == 0)
+            {
+                return;
+            }
+
             var postProcessLock = new PostProcessCopyingLock(DesignerContext, clonedComponents);
 
             foreach (ComponentModel component in clonedComponents)
