@@ -131,8 +131,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent
 
             ConditionModel condition = model.DefaultConditionModel;
             condition.ApplyCondition(conditionConfigModel.CreateCondition(), null);
-            // The comment goes onto the condition model, not onto the branch component.
-            condition.Comment = commentViewModel.Comment;
+            // The comment goes onto the branch component, not onto the condition model.
+            model.Comment = commentViewModel.Comment;
         }
     }
 }
