@@ -120,7 +120,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {
 			// It changes subCategories on the calling thread and raises no notification.
 			for (int i = subCategories.Count - 1; i >= 0; i--) {
 				if (subCategories[i].PaletteItems.Count == 0) {
+					PaletteItemSubCategoryViewModel empty = subCategories[i];
 					subCategories.RemoveAt(i);
+					ThreadUtil.InvokeInMainThread(() => {
+						items.Remove(empty);
+					});
 				}
 			}
 		}
