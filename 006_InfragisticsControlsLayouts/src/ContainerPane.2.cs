@@ -252,9 +252,9 @@ namespace Infragistics.Controls.Layouts
 		/// </summary>
 		public override void ClosePane()
 		{
-			foreach (T pane in this.Panes)
+			foreach (T pane in new List<T>(this.Panes))
 			{
-				this.ClosePaneInternal();
+				pane.ClosePane();
 			}
 		}
 
@@ -379,6 +379,13 @@ namespace Infragistics.Controls.Layouts
                     pane.XamDockManager = null;
                 }
                 _backupPanes.Clear();
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Move)
+            {
+                // A moved pane stays in this container, so only its place in the backup list
+                // changes.
+                _backupPanes.RemoveAt(e.OldStartingIndex);
+                _backupPanes.Insert(e.NewStartingIndex, (PaneBase)e.NewItems[0]);
             }
             else
             {
