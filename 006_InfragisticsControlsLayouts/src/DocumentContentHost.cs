@@ -189,7 +189,7 @@ namespace Infragistics.Controls.Layouts
         /// </summary>
         private void Panes_CollectionChanged( object sender, NotifyCollectionChangedEventArgs e )
         {
-            if ( null != e.NewItems )
+            if ( null != e.NewItems && e.Action != NotifyCollectionChangedAction.Move )
             {
                 foreach ( TabGroupPane tabPane in e.NewItems )
                 {
@@ -204,7 +204,7 @@ namespace Infragistics.Controls.Layouts
                 }
             }
 
-            if ( null != e.OldItems )
+            if ( null != e.OldItems && e.Action != NotifyCollectionChangedAction.Move )
             {
                 foreach ( TabGroupPane tabPane in e.OldItems )
                 {
