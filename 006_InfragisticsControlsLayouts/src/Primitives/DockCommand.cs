@@ -27,9 +27,9 @@ namespace Infragistics.Controls.Layouts.Primitives
             // up the owner chain.
             bool execute = pane != null && pane.SupportsDocking;
 
-            // When pane is null, execute is false and pane.OwnerPane is still read here, so this
+            // When pane is null, execute is false and the owner check below is skipped, so this
             // check needs a non-null pane.
-            if (!execute && pane.OwnerPane != null)
+            if (!execute && pane != null && pane.OwnerPane != null)
                 execute = CanExecute(pane.OwnerPane);
 
             return execute;
