@@ -148,6 +148,11 @@ namespace Infragistics.Controls.Layouts.Primitives
 
             if (pane.SelectedContentPane != null)
             {
+                if (pane._currentWindowsCollection != null && !pane._currentWindowsCollection.Contains(pane.SelectedContentPane))
+                {
+                    pane._currentWindowsCollection = null;
+                }
+
                 if (pane.ActiveFileWindows.Contains(pane.SelectedContentPane))
                 {
                     pane.SelectedActiveFile = pane.SelectedContentPane;
@@ -213,7 +218,8 @@ namespace Infragistics.Controls.Layouts.Primitives
         ObservableCollection<ActiveContentPaneProxy> CurrentWindowsCollection
         {
             // Cached: the collection is only chosen while it is still null and a selection exists,
-            // and afterwards it changes only through ToggleActivePanesCollection. A selection not
+            // and afterwards it changes through ToggleActivePanesCollection, or is chosen again when
+            // the selection moves to a pane outside it. A selection not
             // found among tool windows is treated as a file window. Returns null when nothing has
             // been selected yet.
             get
@@ -492,6 +498,10 @@ namespace Infragistics.Controls.Layouts.Primitives
                 if (index >= this.CurrentWindowsCollection.Count)
                 {
                     index = this.CurrentWindowsCollection.Count - 1;
+                }
+                if (index < 0)
+                {
+                    index = 0;
                 }
 
                 this.SelectedContentPane = this.CurrentWindowsCollection[index];
