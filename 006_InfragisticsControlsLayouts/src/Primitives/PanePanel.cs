@@ -642,6 +642,8 @@ namespace Infragistics.Controls.Layouts.Primitives
 							leftLimit += width;
 							if (dockedElement == pane)
 								newWidth = width;
+							else if (width < dockedElement.MinWidth)
+								applyWidth = false;
 
 							break;
 						case XamDockLocation.Right:
@@ -655,6 +657,8 @@ namespace Infragistics.Controls.Layouts.Primitives
 
 							if (dockedElement == pane)
 								newWidth = width;
+							else if (width < dockedElement.MinWidth)
+								applyWidth = false;
 							break;
 						case XamDockLocation.Top:
 							if (dockedElement != pane)
