@@ -468,7 +468,7 @@ namespace Infragistics.Controls.Layouts.Primitives
 						double width = child.DockSize.Width;
 						orientedRect = new Rect(offset, 0, width, finalSize.Height);
 
-						if (!orientedRect.IsEmpty && child.Visibility == Visibility.Visible)
+						if (!orientedRect.IsEmpty && child.Visibility == Visibility.Visible && !IsEmptyContainer(child))
 						{
 							child.Arrange(orientedRect);
 							offset += width;
@@ -487,7 +487,7 @@ namespace Infragistics.Controls.Layouts.Primitives
 						double height = child.DockSize.Height;
 						orientedRect = new Rect(0, offset, finalSize.Width, height);
 
-						if (!orientedRect.IsEmpty && child.Visibility == Visibility.Visible)
+						if (!orientedRect.IsEmpty && child.Visibility == Visibility.Visible && !IsEmptyContainer(child))
 						{
 							child.Arrange(orientedRect);
 							offset = offset + height;
@@ -503,5 +503,11 @@ namespace Infragistics.Controls.Layouts.Primitives
 			return finalSize;
 		}
 		#endregion
+
+		private static bool IsEmptyContainer(PaneBase pane)
+		{
+			ContainerPane container = pane as ContainerPane;
+			return container != null && container.GetPanes().Count == 0;
+		}
     }
 }
