@@ -177,7 +177,7 @@ namespace Infragistics.Controls.Layouts.Primitives
 		#region EndDrag
 		protected virtual void EndDrag(MouseEventArgs e)
 		{
-			this._isMouseOver = false;
+			this._isMouseDown = false;
 			this._isDragging = false;
 			this.ReleaseMouseCapture();
 		} 
