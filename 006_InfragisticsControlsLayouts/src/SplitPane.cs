@@ -520,7 +520,7 @@ namespace Infragistics.Controls.Layouts
             double totalSplitWeight = 0.0d;
             foreach (var item in this.Panes)
             {
-                if (pane.Visibility != Visibility.Collapsed)
+                if (item.Visibility != Visibility.Collapsed)
                 {
                     ContainerPane p = item as ContainerPane;
                     // Containers with no child panes are left out of both the list and the weight
