@@ -607,10 +607,10 @@ namespace Infragistics.Controls.Layouts
                     int currentIndex = this.Panes.IndexOf(pane as ContentPane);
 
                     // The pane being removed is still in Panes here, so indexes count it. The next
-                    // pane is picked, capped at Count - 2 so the last tab falls back to its left
-                    // neighbour. With 4 panes, removing index 1 gives Min(2, 2) = 2, the pane
-                    // after it; removing index 3 gives Min(2, 4) = 2, the pane before it.
-                    int newIndex = Math.Max(0, Math.Min(this.Panes.Count - 2, currentIndex + 1));
+                    // pane is picked, and the last tab falls back to its left neighbour. With 4
+                    // panes, removing index 1 gives 2, the pane after it; removing index 3 gives
+                    // 2, the pane before it.
+                    int newIndex = Math.Max(0, currentIndex < this.Panes.Count - 1 ? currentIndex + 1 : currentIndex - 1);
 
                     this.SelectedPane = this.Panes[newIndex];
                 }
