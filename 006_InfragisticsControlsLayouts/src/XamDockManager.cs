@@ -2001,7 +2001,7 @@ namespace Infragistics.Controls.Layouts
 					RegisterClosedPane( pane );
 				}
 
-				if ( DocumentContentHost != null )
+				if ( DocumentContentHost != null && info.DocumentContentHostPanes != null )
 				{
 					this.DocumentContentHost.Panes.Clear();
 					List<PaneBase> documentPanes = LoadPanes( info.DocumentContentHostPanes, cps );
@@ -2030,8 +2030,8 @@ namespace Infragistics.Controls.Layouts
 		protected virtual List<PaneBase> LoadPanes( List<PanePersistenceInfo> panes, Dictionary<string, ContentPane> cps )
 		{
 			List<PaneBase> result = new List<PaneBase>();
-			// A null list throws here. For example, data saved without a document host leaves
-			// DocumentContentHostPanes null.
+			// A null list throws here. Data saved without a document host leaves
+			// DocumentContentHostPanes null, so the caller skips that list.
 			foreach ( PanePersistenceInfo paneInfo in panes )
 			{
 				ContainerPanePersistenceInfo cpInfo = paneInfo as ContainerPanePersistenceInfo;
