@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
+using System.Runtime.CompilerServices;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Assertion;
@@ -30,6 +31,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
         /// GetDefinitionId and SetDefinitionId expect it to hold a SimpleProperty.
         /// </summary>
         public const string KeyDefinitionId = "definitionId";
+
+        /// <summary>
+        /// Definition currently placed by each icon, read by its single removal handler.
+        /// </summary>
+        private static readonly ConditionalWeakTable<LogicModel, object[]> currentDefinitions = new ConditionalWeakTable<LogicModel, object[]>();
 
         public LogicModel CreateLogicModel(MappingDocumentModel mapping, string id)
         {
@@ -85,7 +91,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
 
         /// <summary>
         /// Runs each time the definitionId property changes, so handlers registered here pile up on
-        /// the definition and its container with each change.
+        /// the definition with each change.
         /// </summary>
         public void ConfigureInputTypes(LogicModel logicModel)
         {
@@ -98,10 +104,19 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             // throws InvalidCastException.
             var definitions = (CustomLogicDefinitions)logicModel.MappingDocumentModel.Project.CustomLogicDefinitions;
             var definition = definitions.GetDefinitionByID(GetDefinitionId(logicModel));
+            object[] current;
+            bool registered = currentDefinitions.TryGetValue(logicModel, out current);
+            if (!registered)
+            {
+                current = new object[1];
+                currentDefinitions.Add(logicModel, current);
+            }
+            current[0] = definition;
 
             // CastomLogicDefinitionがある場合
             if (definition != null)
             {
+                logicModel.HasError = false;
                 // With comment "sum", the name becomes the display name plus "(sum)"; an empty
                 // comment adds nothing.
                 logicModel.DisplayName = Resources.Mapper.CustomLogicStrings.ConfiguratorDisplayName + (string.IsNullOrEmpty(definition.Comment) ? "" : "(" + definition.Comment + ")");
@@ -135,16 +150,19 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             }
 
             // モデルの削除を検知したらアイコンに HasError を立てる
+            if (!registered)
+            {
             definitions.ChildModelRemoved += (s, e) =>
             {
                 // When definition is null, no removed definition matches, so this handler never
                 // fires.
-                if (e.Target == definition)
+                if (e.Target == current[0])
                 {
                     logicModel.HasError = true;
                     logicModel.IsModified = true;
                 }
             };
+            }
         }
 
         /// <summary>
