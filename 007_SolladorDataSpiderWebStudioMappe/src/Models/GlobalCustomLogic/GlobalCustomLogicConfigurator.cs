@@ -77,6 +77,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.GlobalCustomLogic
                 logicModel.HasError = true;
                 return;
             }
+            logicModel.HasError = false;
             // For example, name "Trim" with comment "strip spaces" shows as "Trim(strip spaces)";
             // with no comment it shows as just "Trim".
             logicModel.DisplayName = definition.Name + (string.IsNullOrEmpty(definition.Comment) ? "" : ("(" + definition.Comment + ")"));
