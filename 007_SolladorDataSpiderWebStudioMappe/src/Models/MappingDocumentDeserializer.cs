@@ -432,7 +432,7 @@ static void TraverseMapping(MappingDocumentVisitor visitor, XElement mapping)
 			{
 				TraverseInputElement(visitor0, inputElement);
 			}
-			visitor.LeaveAdapter(argument);
+			visitor.LeaveArgument(argument);
 		}
 		static void TraverseOutputVariable(MappingDocumentVisitor visitor, XElement outputVariable)
 		{//outputVariable
