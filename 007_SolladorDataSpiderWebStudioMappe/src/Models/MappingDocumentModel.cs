@@ -675,8 +675,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 if (!string.IsNullOrEmpty(elemFrom.Comment))
                 {
                     var fromComment = elemFrom.Comment;
-                    // Any candidate element with a null Comment would throw here.
-                    elemTo = elementList.RemoveFirst(elem => elem.Comment.Equals(fromComment, StringComparison.OrdinalIgnoreCase));
+                    // A candidate element with a null Comment does not match.
+                    elemTo = elementList.RemoveFirst(elem => string.Equals(elem.Comment, fromComment, StringComparison.OrdinalIgnoreCase));
                 }
                 else
                 {
