@@ -168,11 +168,12 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
         public void ClearOutputRelations()
         {
             // A snapshot is taken because RemoveOutputComponent changes outputComponents while the
-            // loop runs. outputRelations itself is left as it is.
+            // loop runs. outputRelations is emptied afterwards.
             foreach (var outputComponent in outputComponents.ToArray())
             {
                 RemoveOutputComponent(outputComponent);
             }
+            outputRelations.Clear();
         }
 
         public void PostProcessLoading()
@@ -188,10 +189,10 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
                 {
                     PostProcessLoading_OutputComponentIsMapper(relation);
                 }
-                else if (RootElement != null)
+                else
                 {
-                    // Constraint listeners are attached only when a root already exists after
-                    // loading.
+                    // Constraint listeners are attached for every relation to a normal component
+                    // after loading.
                     relation.ToModel.InputValueConstraintsUpdated += OnInputValueConstraintsUpdated;                    
                 }               
             }
@@ -259,8 +260,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
                     if (variableMapper.SupportMultipleInput)
                     {
                         // For a multiple-input mapper, the input schema fed by this document is
-                        // looked up by the variable component's ID and its default XML input key.
-                        sourceInputSchema = variableMapper.GetInputSchema(mappingDocument.Mapping.VariableProcessingComponent.ID, mappingDocument.Mapping.VariableProcessingComponent.DefaultXmlInput.Key);
+                        // looked up by the variable component's ID and its default XML output key.
+                        sourceInputSchema = variableMapper.GetInputSchema(mappingDocument.Mapping.VariableProcessingComponent.ID, mappingDocument.Mapping.VariableProcessingComponent.DefaultXmlOutput.Key);
                     }
                     else
                     {
