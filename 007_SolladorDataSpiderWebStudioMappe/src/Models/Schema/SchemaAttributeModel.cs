@@ -25,6 +25,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
         {
             Comment = source.Comment;
             QName = source.QName;
+            Type = source.Type;
         }
 
         public SchemaAttributeModel(string name, InputOutput inputOutput) : this(name, inputOutput, null)
