@@ -51,9 +51,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 				prefix = element.QName.Substring(0, index);
 				localName = element.QName.Substring(index + 1);
 			}
-			// The element's own prefix is looked up only in its own declarations. A prefix
-			// declared by an ancestor falls back to the bare local name.
-			SchemaNamespaceModel nsModel = element.Namespaces.Children.FirstOrDefault(ns => ns.Prefix == prefix);
+			// The element's own prefix is looked up among all declarations in scope, the
+			// innermost declaration winning. An unresolved prefix falls back to the bare local name.
+			SchemaNamespaceModel nsModel = namespaceModels.LastOrDefault(ns => ns.Prefix == prefix);
 			
 			if (nsModel == null)
 				writer.WriteStartElement(localName);
