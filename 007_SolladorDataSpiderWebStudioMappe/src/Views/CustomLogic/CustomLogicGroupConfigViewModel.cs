@@ -59,9 +59,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic
 						{
 							return new ValidationResult(CustomLogicStrings.GroupConfiguratorNameRequiredError);
 						}
-						// The duplicate check runs against every group, including the one being
-						// edited, so keeping an edited group's current name fails validation.
-						if(definitions.Groups.Any(group1 => group1.Name == name))
+						// The duplicate check runs against every group except the one being
+						// edited, so an edited group may keep its current name.
+						if(name != groupName && definitions.Groups.Any(group1 => group1.Name == name))
 						{
 							// 重複
 							return new ValidationResult(CustomLogicStrings.GroupConfiguratorNameDuplicatedError);
