@@ -352,9 +352,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic
                                      return new System.ComponentModel.DataAnnotations.ValidationResult(CustomLogicStrings.ConfiguratorNameRequiredError);
                                  }
 
-                                 // The handler being edited is also in this list, so keeping its
-                                 // current name is reported as a duplicate.
-                                 if (definition.Mapping.InputHandlers.Children.FirstOrDefault(h => h.Name == name) != null)
+                                 // The handler being edited is also in this list, so it is
+                                 // skipped and keeping its current name is allowed.
+                                 if (definition.Mapping.InputHandlers.Children.FirstOrDefault(h => h != handler && h.Name == name) != null)
                                  {
                                      return new System.ComponentModel.DataAnnotations.ValidationResult(CustomLogicStrings.ConfiguratorNameDuplicatedError);
                                  }
