@@ -168,6 +168,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 
 			// Detaches the RootElementUpdated handlers that CreateInputSchemaNode attached, one
 			// per input schema node.
+			if (this.inputDataRoot != null)
 			foreach (var node in this.inputDataRoot)
 			{
 				if (node is InputSchemaNodeViewModel)
@@ -388,14 +389,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 			}
 
 			IPropertyService propertyService = this.DesignerContext.GetService<IPropertyService>();
-			// The callback runs asynchronously. The selected nodes and the current layer are read
-			// again when it runs, not when the command was started.
+			// The callback runs asynchronously. The selected nodes and the current layer are taken
+			// when the command is started, not when it runs.
+			var sourceElement = ((ElementIONodeViewModel)this.InputTree.SelectedNodes[0]).SchemaElementModel;
+			var targetElement = ((ElementIONodeViewModel)this.OutputTree.SelectedNodes[0]).SchemaElementModel;
+			var layer = this.currentLayerCanvasViewModel.Layer;
 			propertyService.ParseJavaPropertiesAsync(this.DesignerContext.StudioContext, content, properties =>
 			{
 				this.MappingModel.MappingDocument.AddLinksByProperties(
-					((ElementIONodeViewModel)this.InputTree.SelectedNodes[0]).SchemaElementModel,
-					((ElementIONodeViewModel)this.OutputTree.SelectedNodes[0]).SchemaElementModel,
-					this.currentLayerCanvasViewModel.Layer,
+					sourceElement,
+					targetElement,
+					layer,
 					properties);
 			});
 		}
@@ -956,8 +960,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
 					.FirstOrDefault(n => n.Model == e.Target);
 				Assert.NotNull(elementItem, string.Format("Remove: {0}: ViewModel for removed SchemaElementModel", e.Target.Name));
 				
-				item.DisposeChild(elementItem);
 				this.UnbindMappingTreeItem(elementItem);
+				item.DisposeChild(elementItem);
 			});
 			model.Elements.ChildModelRemoved += elementRemovedHandler;
 			var elementMovedHandler = new ContainerModelHandler<SchemaElementModel>((s, e) =>
