@@ -191,6 +191,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Editor
       {
         this.isNameEditing = value;
         this.NotifyPropertyChanged("IsLayerNameEditing");
+        this.NotifyPropertyChanged("LayerNameLabelVisibility");
+        this.NotifyPropertyChanged("LayerNameEditorVisibility");
       }
     }
 
