@@ -499,6 +499,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                     mappingDocumentModel.Layers.Add(newLayer);
 
                     var layerViewModel = new MappingCanvasViewModel(DesignerContext, this, mappingDocumentModel, newLayer);
+                    layerViewModel.Clipboard = Clipboard;
                     AddLayerCanvasViewModel(layerViewModel);
 
                     BindMappingTreeItem(InputTree.RootNode, layerViewModel);
@@ -529,13 +530,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views
                 {
                     var model = currentLayerCanvasViewModel;
                     // The current layer is cleared before the model is removed, so nothing keeps
-                    // pointing at the removed layer. It stays null until a canvas is assigned
-                    // through EditTarget.
+                    // pointing at the removed layer. Afterwards the first remaining layer becomes
+                    // the current one.
                     currentLayerCanvasViewModel = null;
                     // The layer model is removed before the view model. That way, when
                     // LayerRemoved fires, CanDeleteLayer already reads the reduced layer count.
                     mappingDocumentModel.Layers.Remove(model.Layer);
                     RemoveLayerCanvasViewModel(model);
+                    currentLayerCanvasViewModel = layerCanvasViewModels.FirstOrDefault();
                 }
             });
         }
