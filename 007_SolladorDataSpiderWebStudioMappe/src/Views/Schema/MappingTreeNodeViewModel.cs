@@ -362,6 +362,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
         /// </summary>
         public MappingTreeNodeViewModel GetNearestVisibleParent()
         {
+            if (parent == null)
+            {
+                return this;
+            }
+
             bool needOwnerExpanded;
             var nearestParent = parent.GetNearestVisibleParent(out needOwnerExpanded);
             if (needOwnerExpanded)
@@ -443,6 +448,10 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
                 // The parent renumbers from its own row, which covers this node and everything
                 // after it.
                 parent.CalcRowIndex();
+            }
+            else
+            {
+                CalcRowIndex();
             }
             // The event is forwarded with this node as sender, so listeners on the node see
             // changes to its children.
