@@ -190,9 +190,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 
 			DropPosition dropPosition = DropPosition.None;
 			var viewModel = FindMoveTreeItemsTarget(e.GetPosition(this), ref dropPosition);
-			// Drag-over fires on every mouse move. Returning early when the target has not changed
-			// avoids clearing and setting DropPosition again on each move.
-			if (moveTreeNodesTarget == viewModel)
+			// Drag-over fires on every mouse move. Returning early when the target and position
+			// have not changed avoids clearing and setting DropPosition again on each move.
+			if (moveTreeNodesTarget == viewModel && (viewModel == null || viewModel.DropPosition == dropPosition))
 			{
 				return;
 			}
@@ -366,7 +366,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 					RefreshItemsVisibility();
 				}));
 			};
-			scrollBar = ControlUtil.GetScrollBars(ScrollViewer).Vertical;
+			scrollBar = ControlUtil.GetScrollBars(ScrollViewer).Horizontal;
 			scrollBar.ValueChanged += (s2, e2) =>
 			{
 				HorizontalScrollValueChanged(s2, e2);
@@ -640,8 +640,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
 				prevItem = item;
 			}
 			// If no item matched, the pointer is below every row, so the last top-level item is
-			// returned. This assumes the tree has at least one top-level item. dropPosition keeps
-			// the value the caller passed in.
+			// returned; an empty tree gives null. dropPosition keeps the value the caller passed in.
+			if (prevItem == null)
+			{
+				return null;
+			}
 			return (MappingTreeNodeViewModel)prevItem.DataContext;
 		}
 
