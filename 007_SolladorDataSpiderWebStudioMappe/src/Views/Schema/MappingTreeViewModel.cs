@@ -269,7 +269,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
         /// </summary>
         public void MoveBefore(MappingTreeNodeViewModel source, MappingTreeNodeViewModel destination)
         {
-            if (!CanMoveInto(source, destination.Parent))
+            if (!CanMoveInto(source, destination.Parent) || source == destination)
             {
                 return;
             }
@@ -300,7 +300,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
         
         public void MoveAfter(MappingTreeNodeViewModel source, MappingTreeNodeViewModel destination)
         {
-            if (!CanMoveInto(source, destination.Parent))
+            if (!CanMoveInto(source, destination.Parent) || ContainsItemInDisendants(source, destination))
             {
                 return;
             }
