@@ -84,8 +84,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
                         indexFillin.ErrorMessage = null;
                         indexField.FieldConstraint = indexFillin;
                         // The index check and the namespace check both report under the "Groups"
-                        // key.
-                        this.ResetPropertyError("Groups");
+                        // key, so it is reset only while the namespaces have no error.
+                        if (!namespacesConstraint.HasError)
+                        {
+                            this.ResetPropertyError("Groups");
+                        }
                     }
                     else
                     {
@@ -160,7 +163,13 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Views.Schema
                 else
                 {
                     namespacesConstraint.ErrorMessage = null;
-                    this.ResetPropertyError("Groups");
+                    int k;
+                    if (model.InputOutputKind != Mapper.Models.MappingIOModel.InputOutput.Input ||
+                        index.Value == "" ||
+                        int.TryParse(index.Value, out k))
+                    {
+                        this.ResetPropertyError("Groups");
+                    }
                 }
             };
             // An element name must be non-empty and a valid XML name. Unlike attributes, there is
