@@ -223,9 +223,10 @@ namespace Infragistics.Controls.Lists.Primitives
 
         internal void CompleteAnimation()
         {
-            // Does nothing while an animation is running; only finishes the layout of an element
-            // whose animation is not active.
-            if (IsAnimating) { return; }
+            // Does nothing when no element was ever animated; otherwise stops any running
+            // animation and finishes the layout of the element.
+            if (TargetElement == null) { return; }
+            if (IsAnimating) { Storyboard.Completed -= Storyboard_Completed; }
             Storyboard_Completed(null, null);
         }
 
