@@ -404,9 +404,10 @@ namespace Infragistics.Controls.Lists
                 {
                     case DropIndicatorPosition.None:
                     case DropIndicatorPosition.SwapCenter:
-                        // SwapCenter and None leave the indicator in whatever visibility it had.
+                        // SwapCenter and None hide the indicator.
                         // GoToState only calls this for DropTarget and hides the indicator in
                         // every other case.
+                        dropIndicator.Visibility = Visibility.Collapsed;
                         return;
 
                     case DropIndicatorPosition.SlideLeft:
@@ -865,8 +866,8 @@ namespace Infragistics.Controls.Lists
         #region TilePane_Unloaded
         private void TilePane_Unloaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            // The parent field is kept, so if the tile is loaded again under the same panel,
-            // UpdateParentPanel sees no change and does not resubscribe.
+            // The parent field is cleared, so if the tile is loaded again under the same panel,
+            // UpdateParentPanel sees a change and resubscribes.
             if (this._parentPanel != null)
             {
                 if (this._parentPanel.TileView != null)
@@ -875,6 +876,7 @@ namespace Infragistics.Controls.Lists
                     this._parentPanel.TileView.TileDragCompleted -= this.ParentPanel_TileDragCompleted;
                 }
                 this._parentPanel.AnimationCompleted -= ParentPanel_AnimationCompleted;
+                this._parentPanel = null;
             }
         }
         #endregion //TilePane_Unloaded
