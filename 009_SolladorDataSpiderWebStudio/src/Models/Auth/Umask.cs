@@ -47,7 +47,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Auth
 		/// </summary>
 		public static int ToFileMode(int mask)
 		{
-			return Convert.ToInt32("0666", 8) ^ mask;
+			return Convert.ToInt32("0666", 8) & ~mask;
 		}
 
 		/// <summary>
