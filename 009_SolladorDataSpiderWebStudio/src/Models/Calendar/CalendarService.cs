@@ -219,7 +219,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Calendar
                 Attr("baseCalendarUsed", calendar.IsBaseCalendarUsed.ToString());
             Param holidaysParam = new Param("holidays");
             foreach (DateTime holiday in calendar.Holidays)
-                holidaysParam.AddParam(new Param("date", holiday.ToString(@"yyyy\/MM\/dd")));
+                holidaysParam.AddParam(new Param("date", holiday.ToString(@"yyyy\/MM\/dd", CultureInfo.InvariantCulture)));
             calendarParam.AddParam(holidaysParam);
             foreach (PeriodicHoliday periodicHoliday in calendar.PeriodicHolidays)
                 calendarParam.AddParam(ToPeriodicHolidayParam(periodicHoliday));
@@ -267,7 +267,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Calendar
         private static Param ToSpanParam(HolidaySpan span)
         {
             Param spanParam = new Param("span").
-                Attr("startDate", span.StartDate.ToString(@"yyyy\/MM\/dd")).
+                Attr("startDate", span.StartDate.ToString(@"yyyy\/MM\/dd", CultureInfo.InvariantCulture)).
                 Attr("repetition", span.IsRepetition.ToString());
 
             if (span.IsRepetition)
@@ -279,7 +279,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Calendar
             else
             {
                 HolidaySpan.EndDate endDate = (HolidaySpan.EndDate)span.EndCondition;
-                spanParam.Attr("date", endDate.Date.ToString(@"yyyy\/MM\/dd"));
+                spanParam.Attr("date", endDate.Date.ToString(@"yyyy\/MM\/dd", CultureInfo.InvariantCulture));
             }
 
             return spanParam;
