@@ -42,8 +42,8 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
         /// </summary>
         /// <param name="action"></param>
         public static void InvokeAfterAllCommandFinished(Action action) {
-            // Holding the lock keeps the check and the subscription together. Note that the
-            // completion path raises the event without taking this lock.
+            // Holding the lock keeps the check and the subscription together. The completion
+            // path raises the event while holding the same lock.
             lock (Mutex) {
                 if (IsProcessing) {
                     // The one-element array lets the lambda refer to its own delegate, so it can
@@ -79,13 +79,15 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
         }
 
         private void PutRequestTask(RequestTask task) {
-            // Added before sending so that IsProcessing is already true when the call returns.
-            receivingRequestTaskList.Add(task);
+            lock (Mutex) {
+                // Added before sending so that IsProcessing is already true when the call returns.
+                receivingRequestTaskList.Add(task);
 
-            if (!requestSending) {
-                SendRequest(task);
-            } else {
-                sendingRequestTaskQueue.Enqueue(task);
+                if (!requestSending) {
+                    SendRequest(task);
+                } else {
+                    sendingRequestTaskQueue.Enqueue(task);
+                }
             }
         }
 
@@ -96,10 +98,12 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
         private void SendRequest(RequestTask task) {
             requestSending = true;
             task.SendRequest(() => {
-                if (sendingRequestTaskQueue.Count > 0) {
-                    SendRequest(sendingRequestTaskQueue.Dequeue());
-                } else {
-                    requestSending = false;
+                lock (Mutex) {
+                    if (sendingRequestTaskQueue.Count > 0) {
+                        SendRequest(sendingRequestTaskQueue.Dequeue());
+                    } else {
+                        requestSending = false;
+                    }
                 }
             });
         }
@@ -194,8 +198,10 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
                 try {
                     resultHandler(result);
                 } finally {
-                    Self.receivingRequestTaskList.Remove(this);
-                    Self.CheckCommandFinished();
+                    lock (Mutex) {
+                        Self.receivingRequestTaskList.Remove(this);
+                        Self.CheckCommandFinished();
+                    }
                 }
             }
 
