@@ -68,12 +68,23 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
                 throw new InvalidOperationException("PostCommandSync cannot be called from UI Thread.");
 
             Response response = null;
+            Exception error = null;
             AutoResetEvent wait = new AutoResetEvent(false);
-            PostCommandAsync(uri, request, res => {
-                response = res;
-                wait.Set();
-            }, userName, false, false);
+            Assert.IsTrue(uri.Split('/').Length == 1, "uri must not contain slash");
+            CommandExecutor.PostAync(
+                new Uri(uri, UriKind.Relative),
+                XmlSerializer.Serialize(request, userName), resultInfo => {
+                    try {
+                        PostCommandResultHandler(resultInfo, res => { response = res; }, false, false);
+                    } catch (Exception e) {
+                        error = e;
+                    } finally {
+                        wait.Set();
+                    }
+                });
             wait.WaitOne();
+            if (error != null)
+                throw error;
 
             // A communication error is recognised from the synthetic "CommunicationError" result
             // added by PostCommandResultHandler.
@@ -196,12 +207,16 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
                 throw new InvalidOperationException("GetResourceSync cannot be called from UI Thread.");
 
             string result = null;
+            Exception error = null;
             AutoResetEvent wait = new AutoResetEvent(false);
-            GetResourceAsync(uri, res => {
-                result = res;
+            CommandExecutor.GetAsync(new Uri(uri, UriKind.Relative), resultInfo => {
+                result = resultInfo.Result;
+                error = resultInfo.Error;
                 wait.Set();
-            }, false, false);
+            });
             wait.WaitOne();
+            if (error != null)
+                throw new WebStudioException(error.Message, error);
 
             // Non-XML resources are returned unchanged. Only a body that parses as a response and
             // carries a server error throws.
@@ -351,12 +366,20 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
                 throw new InvalidOperationException("PostResourceSync cannot be called from UI Thread.");
 
             Response response = null;
+            Exception error = null;
             AutoResetEvent wait = new AutoResetEvent(false);
-            PostResourceAsync(uri, text, res => {
-                response = res;
-                wait.Set();
-            }, false, false);
+            CommandExecutor.PostAync(new Uri(uri, UriKind.Relative), text, a => {
+                try {
+                    PostCommandResultHandler(a, res => { response = res; }, false, false);
+                } catch (Exception e) {
+                    error = e;
+                } finally {
+                    wait.Set();
+                }
+            });
             wait.WaitOne();
+            if (error != null)
+                throw error;
 
             // Unlike PostCommandSync, both error kinds always throw here.
             if (HasCommunicationError(response)) {
