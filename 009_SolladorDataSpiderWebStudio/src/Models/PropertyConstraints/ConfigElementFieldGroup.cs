@@ -102,8 +102,9 @@ namespace Sollador.DataSpider.WebStudio.Models.PropertyConstraints
             set
             {
                 this.configurator = value;
-                // Only the field list is announced; Visible is not raised here.
+                // The field list and Visible are both announced for the new configurator.
                 this.NotifyPropertyChanged();
+                this.NotifyVisiblePropertyChanged();
             }
         }
 
