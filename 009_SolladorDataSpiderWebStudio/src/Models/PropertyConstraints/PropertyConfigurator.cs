@@ -490,13 +490,12 @@ namespace Sollador.DataSpider.WebStudio.Models.PropertyConstraints
                         }
                         else if (type.ToLower() == "bool")
                         {
-                            // The "bool" and "int" cases parse res.Text, while the "string" case
-                            // reads resultsParam.Text.
-                            methodInvocationResponse.ResponseObject = bool.Parse(res.Text);
+                            // The "bool", "int" and "string" cases all read resultsParam.Text.
+                            methodInvocationResponse.ResponseObject = bool.Parse(resultsParam.Text);
                         }
                         else if (type.ToLower() == "int")
                         {
-                            methodInvocationResponse.ResponseObject = int.Parse(res.Text);
+                            methodInvocationResponse.ResponseObject = int.Parse(resultsParam.Text);
                         }
                         else if (type.ToLower() == "string")
                         {
@@ -665,11 +664,17 @@ namespace Sollador.DataSpider.WebStudio.Models.PropertyConstraints
                 }
 
                 // The flag brackets the Update call so that the change handler skips it. If no
-                // field has the key, constraintField is null and the next line throws, leaving the
-                // flag set. An exception thrown by Update also leaves it set.
+                // field has the key, constraintField is null and the next line throws; the flag
+                // is still cleared, as it is when Update throws.
                 updating = true;
-                constraintField.Property.Update(lookupProperty[key].ToArray());
-                updating = false;
+                try
+                {
+                    constraintField.Property.Update(lookupProperty[key].ToArray());
+                }
+                finally
+                {
+                    updating = false;
+                }
             }
 
             // Raised last, after constraints and values have both been applied.
