@@ -304,8 +304,7 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
                 StringBuilder sb = new StringBuilder();
 
                 // The count attribute is computed by GetColumnCount, which matches aliases
-                // differently from the loop below. When the table has an alias, this loop also
-                // accepts columns whose alias is null, which GetColumnCount does not count.
+                // in the same way as the loop below.
                 sb.Append("<get count=\"" + GetColumnCount(tableName, tableAlias) + "\">");
                 int columnIndex = 0;
                 for (int i = 0; i < columns.Length; i++)
@@ -317,7 +316,7 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
                     // identity.
                     if (name == tableName)
                     {
-                        if (alias == null || alias == tableAlias)
+                        if ((string.IsNullOrEmpty(tableAlias) && string.IsNullOrEmpty(alias)) || alias == tableAlias)
                         {
                             columnIndex++;
                             sb.Append("<column key=\"").Append(columnIndex).Append("::name\">")
@@ -449,9 +448,9 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
 
                     if (name == tableName)
                     {
-                        // When the table has no alias, every column of that name counts, whatever
-                        // its own alias. Otherwise the aliases must match exactly.
-                        if (string.IsNullOrEmpty(tableAlias))
+                        // When the table has no alias, columns of that name without an alias
+                        // count. Otherwise the aliases must match exactly.
+                        if (string.IsNullOrEmpty(tableAlias) && string.IsNullOrEmpty(alias))
                         {
                             count++;
                         }
