@@ -243,6 +243,11 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
                     if (table == null)
                     {
                         new InvalidOperationException("tableStructureItem is null.");
+                        if (callback != null)
+                        {
+                            callback();
+                        }
+                        return;
                     }
 
                     // Which child elements are read depends on the statement type restored in
@@ -417,11 +422,15 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
 
             };
 
-            // When errorInfo is set, no table is added and callbackAction is not called.
+            // When errorInfo is set, no table is added and callbackAction is called with null.
             Action<String[][], QueryResultSetInfo> onSuccess = delegate(String[][] tableStructure, QueryResultSetInfo errorInfo)
             {
                 if (errorInfo != null)
                 {
+                    if (callbackAction != null)
+                    {
+                        callbackAction(null);
+                    }
                     return;
                 }
 
