@@ -104,6 +104,7 @@ namespace Sollador.DataSpider.WebStudio.Models.ScriptRunnerSQS
                 {
                     List<AwsRegion> regionList = new List<AwsRegion>();
                     var regionsParam = response.Results[0].GetParam("regions");
+                    if (regionsParam != null)
                     foreach (var regionParam in regionsParam.GetParams("region"))
                     {
                         regionList.Add(new AwsRegion(regionParam["code"], regionParam["name"]));
