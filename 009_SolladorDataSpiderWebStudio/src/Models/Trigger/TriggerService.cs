@@ -300,11 +300,20 @@ namespace Sollador.DataSpider.WebStudio.Models.Trigger
       }).Start();
     }
 
+    /// <summary>
+    /// Contexts whose timers are still polling, held here so that the timers stay reachable.
+    /// </summary>
+    private static readonly List<ExecutionContext> activeContexts = new List<ExecutionContext>();
+
     private static void StartPolling(string requestId, Action<ExecutionResult> callback)
     {
       ExecutionContext context = new ExecutionContext() {RequestId = requestId, Callback = callback};
-      // The first poll runs after one second, then once a second. The timer is referenced only
-      // through the context, which its own state keeps alive.
+      // The first poll runs after one second, then once a second. The context, and so its timer,
+      // stays in activeContexts until the task has finished.
+      lock (activeContexts)
+      {
+        activeContexts.Add(context);
+      }
       context.Timer = new Timer(TimerCallback, context, 1000, 1000);
     }
 
@@ -327,6 +336,10 @@ namespace Sollador.DataSpider.WebStudio.Models.Trigger
                                                                                                                                   if (result.Status == "finished")
                                                                                                                                   {
                                                                                                                                     context.Timer.Dispose();
+                                                                                                                                    lock (activeContexts)
+                                                                                                                                    {
+                                                                                                                                      activeContexts.Remove(context);
+                                                                                                                                    }
                                                                                                                                     return;
                                                                                                                                   }
                                                                                                                                   Param eventParam = result.GetParam("event");
