@@ -53,14 +53,14 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalResource
             {
                 buttonModel.IsBackEnabled = true;
                 buttonModel.IsNextEnabled = false;
-                buttonModel.IsFinishEnabled = true;
+                buttonModel.IsFinishEnabled = false;
                 buttonModel.IsCancelEnabled = true;
             }
             else
             {
                 buttonModel.IsBackEnabled = false;
                 buttonModel.IsNextEnabled = false;
-                buttonModel.IsFinishEnabled = IsConfigEditable;
+                buttonModel.IsFinishEnabled = false;
                 buttonModel.IsCancelEnabled = true;
             }
         }
