@@ -208,9 +208,9 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Logger
 
 		private void ToggleIsFinishEnabled ()
 		{
-			// Finish stays enabled only while neither the name validation nor the properties have
-			// errors.
-			buttonModel.IsFinishEnabled = !validationService.HasErrors && !configurator.HasErrors;
+			// Finish stays enabled only while the logger may be edited and neither the name
+			// validation nor the properties have errors.
+			buttonModel.IsFinishEnabled = IsEditable && !validationService.HasErrors && !configurator.HasErrors;
 		}
 
 		private ConfigElementGroup GetGroup (string key)
