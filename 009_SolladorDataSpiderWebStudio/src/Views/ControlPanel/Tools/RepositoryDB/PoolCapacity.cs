@@ -27,6 +27,13 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
             set
             {
                 ValidationUtil.ValidateProperty(this, value, "Initial");
+
+                // Once a maximum has been set, the initial size may not exceed it.
+                if (maxCapacity > 0 && value > maxCapacity)
+                {
+                    throw new ValidationException(RepositoryDBStrings.InvalidMaxCapacityErrorMessage);
+                }
+
                 initialCapacity = value;
                 NotifyPropertyChanged("Initial");
             }
@@ -45,7 +52,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
                 ValidationUtil.ValidateProperty(this, value, "Max");
 
                 // The maximum may not be below the current initial size: with Initial 10, Max 5
-                // throws and Max 10 is accepted. Initial is not checked against Max.
+                // throws and Max 10 is accepted. Initial is checked against Max once Max is set.
                 if (initialCapacity > value)
                 {
                     throw new ValidationException(RepositoryDBStrings.InvalidMaxCapacityErrorMessage);
