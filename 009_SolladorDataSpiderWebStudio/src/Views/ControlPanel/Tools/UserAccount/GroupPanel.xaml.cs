@@ -174,6 +174,10 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 				{
 					this.ViewModel.AddGroup();
 				}
+				else
+				{
+					e.Cancel = true;
+				}
 			}
 			else if (this.GroupDataForm.Mode == DataFormMode.Edit && e.EditAction == DataFormEditAction.Commit)
 			{
@@ -181,6 +185,10 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 				if (ValidationUtil.IsValid( item ) && this.GroupDataForm.IsItemValid)
 				{
 					this.ViewModel.UpdateGroup();
+				}
+				else
+				{
+					e.Cancel = true;
 				}
 			}
 		}
