@@ -160,6 +160,10 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 				{
 					this.ViewModel.AddUser();
 				}
+				else
+				{
+					e.Cancel = true;
+				}
 			}
 			else if (this.UserDataForm.Mode == DataFormMode.Edit && e.EditAction == DataFormEditAction.Commit)
 			{
@@ -169,6 +173,10 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 					user.TryValidateNewPasswords())
 				{
 					this.ViewModel.UpdateUser();
+				}
+				else
+				{
+					e.Cancel = true;
 				}
 			}
 		}
