@@ -50,6 +50,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Calendar
 				observable.CollectionChanged += (sender, ev) =>
 				{
 					var removed = calendar.Holidays;
+					if (removed == null)
+					{
+						return;
+					}
 					calendar.CrearHolidays();
 					calendar.AddHolidays(removed.ToArray());
 				};
