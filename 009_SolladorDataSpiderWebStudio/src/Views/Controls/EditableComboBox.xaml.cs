@@ -16,14 +16,14 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls {
                                        new PropertyMetadata(
                                            (d, e) => ((EditableComboBox)d).ListBox.ItemsSource = (System.Collections.IEnumerable)e.NewValue));
         /// <summary>
-        /// The callback reads Value off the new item without a null check, so clearing SelectedItem
-        /// to null throws.
+        /// The callback reads Value off the new item, and clearing SelectedItem to null leaves the
+        /// text as it is.
         /// </summary>
         public static readonly DependencyProperty SelectedItemProperty =
            DependencyProperty.Register("SelectedItem",
                                        typeof(Item),
                                        typeof(EditableComboBox),
-                                       new PropertyMetadata((d, e) => ((EditableComboBox)d).TextBox.Text = ((Item)e.NewValue).Value));
+                                       new PropertyMetadata((d, e) => { if (e.NewValue != null) ((EditableComboBox)d).TextBox.Text = ((Item)e.NewValue).Value; }));
         /// <summary>
         /// Setting Text overwrites whatever the user is typing, and nothing pushes later keystrokes
         /// back until the text is committed.
@@ -90,9 +90,9 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls {
             Focus();
         }
         private void OnListBoxSelectionChanged(object sender, SelectionChangedEventArgs e) {
-            // The cast needs the ListBox to hold Item objects, and setting SelectedItem also
-            // writes that item's Value into the text box.
-            SelectedItem = (Item)ListBox.SelectedItem;
+            // Entries that are not Item objects give a null SelectedItem, and setting SelectedItem
+            // to an item also writes that item's Value into the text box.
+            SelectedItem = ListBox.SelectedItem as Item;
             _popup.IsOpen = false;
             Button.IsChecked = false;
         }
