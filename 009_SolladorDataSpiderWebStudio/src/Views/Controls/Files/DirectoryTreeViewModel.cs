@@ -187,6 +187,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Files
             DirectoryModel parent = this.root.Search(oldNode.Parent.Path);
             DirectoryModel newNode = CreateDirectoryModel((Directory)newEntry, parent);
             Int32 index = parent.Children.IndexOf(oldNode);
+            if (index < 0)
+            {
+                return;
+            }
             parent.Children.RemoveAt(index);
             parent.Children.Insert(index, newNode);
 
