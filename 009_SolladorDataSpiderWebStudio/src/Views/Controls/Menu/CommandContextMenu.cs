@@ -25,6 +25,8 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 		/// </summary>
 		public static readonly DependencyProperty CommandItemsProperty = DependencyProperty.RegisterAttached("CommandItems", typeof(IEnumerable), typeof(UIElement), new PropertyMetadata((PropertyChangedCallback) ((d, e) => OnCommandItemsChanged((UIElement) d, (IEnumerable) e.NewValue))));
 
+		private static readonly DependencyProperty CommandItemsDetachProperty = DependencyProperty.RegisterAttached("CommandItemsDetach", typeof(Action), typeof(CommandContextMenu), new PropertyMetadata(null));
+
 		/// <summary>
 		/// 요소의 콘텍스트 메뉴를 반환한다.
 		/// </summary>
@@ -84,6 +86,12 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 		/// </summary>
 		private static void OnCommandItemsChanged(UIElement element, IEnumerable commands)
 		{
+			Action detach = (Action) element.GetValue(CommandItemsDetachProperty);
+			if (detach != null)
+			{
+				element.ClearValue(CommandItemsDetachProperty);
+				detach();
+			}
 			ContextMenuManager contextMenuManager = ContextMenuService.GetManager(element);
 			if (contextMenuManager != null)
 			{
@@ -107,8 +115,8 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 				{
 					AddCommandItem(contextMenuManager.ContextMenu, command);
 				}
-				// Observable sources are followed live; the handler is never removed here, so the
-				// source keeps a reference to this menu for as long as it lives.
+				// Observable sources are followed live; the handler is removed when the item
+				// source is replaced.
 				if (commands is INotifyCollectionChanged)
 				{
 					INotifyCollectionChanged collectionChanged = (INotifyCollectionChanged)commands;
@@ -120,15 +128,28 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 						{
 							switch (e.Action)
 							{
-							// Added items are always appended at the end, whatever
-							// NewStartingIndex says, so positions match the source only when it
-							// also appends.
+							// Added items are placed at NewStartingIndex; when the source gives
+							// no index they are appended at the end.
 							case NotifyCollectionChangedAction.Add:
+							{
+								int insertIndex = e.NewStartingIndex;
 								foreach (object obj2 in e.NewItems)
 								{
 									AddCommandItem(contextMenuManager.ContextMenu, obj2);
+									int last = contextMenuManager.ContextMenu.Items.Count - 1;
+									if (insertIndex >= 0 && insertIndex < last)
+									{
+										object added = contextMenuManager.ContextMenu.Items[last];
+										contextMenuManager.ContextMenu.Items.RemoveAt(last);
+										contextMenuManager.ContextMenu.Items.Insert(insertIndex, added);
+									}
+									if (insertIndex >= 0)
+									{
+										insertIndex++;
+									}
 								}
 								break;
+							}
 
 							// Removal relies on menu positions matching source positions one to
 							// one, and runs recursively into submenus before each item goes.
@@ -137,19 +158,24 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 								int index = e.OldStartingIndex;
 								foreach (object obj3 in e.OldItems)
 								{
-									// Index is read but not advanced here; RemoveAt below advances
-									// it after removing, so two removed items starting at 3 remove
-									// menu positions 3 and 4 as seen at the time of each call.
+									// Later items shift down after each removal, so every removed
+									// item is taken from the same starting position.
 									if (contextMenuManager.ContextMenu.Items[index] is XamMenuItem)
 									{
 										ClearContextMenu((XamMenuItem) contextMenuManager.ContextMenu.Items[index]);
 									}
-									contextMenuManager.ContextMenu.Items.RemoveAt(index++);
+									contextMenuManager.ContextMenu.Items.RemoveAt(index);
 								}
 								break;
 							}
-							// Move and Replace fall through the switch and leave the menu
-							// unchanged.
+							// Move and Replace rebuild the menu from the source.
+							default:
+								ClearContextMenu(contextMenuManager.ContextMenu);
+								foreach (object obj4 in commands)
+								{
+									AddCommandItem(contextMenuManager.ContextMenu, obj4);
+								}
+								break;
 							case NotifyCollectionChangedAction.Reset:
 								ClearContextMenu(contextMenuManager.ContextMenu);
 								break;
@@ -157,6 +183,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 						});
 					};
 					collectionChanged.CollectionChanged += handler;
+					element.SetValue(CommandItemsDetachProperty, (Action) delegate { collectionChanged.CollectionChanged -= handler; });
 				}
 			}
 		}
