@@ -97,7 +97,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
 
         public void CopyTo(TabItem[] array, int arrayIndex)
         {
-            throw new NotSupportedException();
+            tabItems.CopyTo(array, arrayIndex);
         }
 
         public int Count
@@ -106,7 +106,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
         }
 
         /// <summary>
-        /// Callers must check this before adding or removing, because Add, Clear, Remove and CopyTo
+        /// Callers must check this before adding or removing, because Add, Clear and Remove
         /// throw.
         /// </summary>
         public bool IsReadOnly
