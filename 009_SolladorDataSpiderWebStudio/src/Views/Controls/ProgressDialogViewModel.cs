@@ -101,11 +101,11 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
 
         /// <summary>
         /// Marks each item Cancelled before clearing, so holders of those items can see the status.
-        /// Any notice raised from that setter runs while the list is being looped over.
+        /// Any notice raised from that setter runs while a copy of the list is being looped over.
         /// </summary>
         public void Cancel()
         {
-            foreach (var statusInfo in statusInfoQueue)
+            foreach (var statusInfo in statusInfoQueue.ToArray())
             {
                 statusInfo.ProgressDialogStatus = ProgressDialogStatus.Cancelled;                
             }
