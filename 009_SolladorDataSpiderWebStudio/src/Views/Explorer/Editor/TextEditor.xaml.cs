@@ -174,11 +174,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer.Editor
             switch (e.Option)
             {
                 case ConfirmDialogOption.Yes:
-                    allowDispose = true;
                     Action callback = null;
                     // Closing is deferred until the save completes, so cancelling the save-as
                     // dialog leaves the editor open.
-                    callback += () => Close();
+                    callback += () => { allowDispose = true; Close(); };
                     DoSave(callback);
                     break;
                 case ConfirmDialogOption.No:
