@@ -153,11 +153,15 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer.Editor
 
         public void Save()
         {
-            fileSystemService.UploadText(File.Path, Charset, File.Content, () =>
+            var content = File.Content;
+            fileSystemService.UploadText(File.Path, Charset, content, () =>
             {
                 // Re-initialising with the saved text only after the upload succeeds marks the
                 // content unmodified, which drops the edit mark from the header.
-                File.InitContent(File.Content);
+                if (File.Content == content)
+                {
+                    File.InitContent(content);
+                }
             });
         }
 
