@@ -432,6 +432,10 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer
                     {
                         if (currentPath != treeModel.SelectedDirectory.Path)
                         {
+                            if (callback != null)
+                            {
+                                callback();
+                            }
                             return;
                         }
                         AddToList(entry);
