@@ -85,7 +85,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Explorer.Property
             // FileInfo's, which may be the one returned by the server.
             if (e.NewWindowState == Infragistics.Controls.Interactions.WindowState.Hidden)
             {
-                this.Closed(this, new FilePropertyClosedEventArgs(model.FileInfo.Entry, updated));
+                this.Closed(this, new FilePropertyClosedEventArgs(model.FileInfo != null ? model.FileInfo.Entry : null, updated));
             }
         }
     }

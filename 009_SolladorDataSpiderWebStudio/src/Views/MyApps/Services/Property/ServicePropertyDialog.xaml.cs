@@ -111,7 +111,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services.Property
             // Hidden is the state reached when the dialog is closed, so Closed fires from this one
             // place whether OK, Cancel or the window frame closed it.
             if (e.NewWindowState == Infragistics.Controls.Interactions.WindowState.Hidden)
-                Closed(this, new FilePropertyClosedEventArgs(viewModel.FileInfo.Entry, updated));
+                Closed(this, new FilePropertyClosedEventArgs(viewModel.FileInfo != null ? viewModel.FileInfo.Entry : null, updated));
         }
     }
 }
