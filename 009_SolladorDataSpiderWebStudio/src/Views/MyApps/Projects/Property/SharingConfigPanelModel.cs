@@ -49,8 +49,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
                 // here.
                 acl.IsShared = value;
                 NotifyPropertyChanged("IsShared");
-                // Also requires SelectedEntry to be non-null, since OnIsSharedChanged dereferences
-                // it.
+                // OnIsSharedChanged also handles a null SelectedEntry.
                 OnIsSharedChanged();
             }
         }
@@ -114,7 +113,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
             {
                 selectedEntry = value;
                 NotifyPropertyChanged("SelectedEntry");
-                // Setting null throws in OnSelectedEntryChanged, which dereferences the entry.
+                // OnSelectedEntryChanged also handles a null entry.
                 OnSelectedEntryChanged();
             }
         }
@@ -130,7 +129,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
         private void OnIsSharedChanged()
         {
             CanSelectEntry = IsShared;
-            if (SelectedEntry.IsUser)
+            if (SelectedEntry != null && SelectedEntry.IsUser)
             {
                 // The owner's own permissions can never be edited, even while shared.
                 CanChangePermissions = IsShared && SelectedEntry.Id != acl.Owner;
@@ -143,7 +142,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Property
 
         private void OnSelectedEntryChanged()
         {
-            if (SelectedEntry.IsUser)
+            if (SelectedEntry != null && SelectedEntry.IsUser)
             {
                 // Gated on CanChangeSharing rather than IsShared, unlike OnIsSharedChanged; the
                 // last of the two to run decides the value.
