@@ -44,14 +44,18 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Tag
 
         private void OnVersionGridSelectedRowsCollectionChanged(object sender, SelectionCollectionChangedEventArgs<SelectedRowsCollection> e)
         {
-            // Assumes at least one selected row; the event also fires when selection is cleared,
-            // where index 0 throws.
+            // The event also fires when selection is cleared; there is no row to edit then.
+            if (VersionGrid.SelectionSettings.SelectedRows.Count == 0)
+            {
+                return;
+            }
             Row row = VersionGrid.SelectionSettings.SelectedRows[0];
             VersionGrid.EnterEditMode(row.Cells["Tag"]);
         }
 
         private void OnFinishClicked(object sender, CancelEventArgs e)
         {
+            VersionGrid.ExitEditMode(true);
             viewModel.UpdateTags();
         }
 
