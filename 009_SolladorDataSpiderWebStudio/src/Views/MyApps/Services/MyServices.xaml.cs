@@ -63,6 +63,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services {
     /// list to three and opens a single confirm dialog. With no rows selected, no dialog opens.
     /// </summary>
     public void Delete() {
+      deleteList.Clear();
       foreach (Row row in ServiceListGrid.SelectionSettings.SelectedRows) {
         ServiceItem service = (ServiceItem) row.Data;
         AddToDeleteList(service);
@@ -120,6 +121,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services {
       // selects nothing new.
       ServiceItem selected = (e.NewSelectedItems.Count > 0) ? (ServiceItem) e.NewSelectedItems[0].Data : null;
       TaskPanel.ShowDetail(selected);
+      deleteList.Clear();
     }
 
     /// <summary>
@@ -188,7 +190,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services {
 
     /// <summary>
     /// Opens the confirm dialog when the count reaches the number of selected rows. If the
-    /// selection changes before that, the count may never match and no dialog opens.
+    /// selection changes before that, the pending items are dropped.
     /// </summary>
     private void AddToDeleteList(ServiceItem service) {
       this.deleteList.Add(service);
