@@ -271,7 +271,9 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Triggers
 			triggerService.RenameTask(task.Model, e.NewValue, delegate(Task renamedTask) {
 			    // The renamed task is put back at the same index, so the list keeps its order and
 			    // is not re-sorted.
-			    var index = taskList.Tasks.IndexOf(task);
+			    var current = taskList.Search(task.Model.Id);
+				if (current == null) return;
+				var index = taskList.Tasks.IndexOf(current);
 				taskList.Tasks.RemoveAt(index);
 				taskList.Tasks.Insert(index, CreateTaskItem(renamedTask));
 			});
