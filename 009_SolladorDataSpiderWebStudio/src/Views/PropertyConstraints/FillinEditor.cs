@@ -53,9 +53,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints {
                 this.variableInputAssistant.AttachTo(fillin.TextBox);
             }
 
-            // This block repeats the one above; the field keeps only the second assistant, while
-            // both are attached to the text box.
-            if (this.EditorContext.HasVariableInputAssistant() && this.Property.Name != "name") {
+            // This block repeats the one above and only runs if no assistant was created there.
+            if (this.variableInputAssistant == null && this.EditorContext.HasVariableInputAssistant() && this.Property.Name != "name") {
                 this.variableInputAssistant = this.EditorContext.CreateVariableInputAssistant();
                 this.variableInputAssistant.VariableSelected += new EventHandler<VariableSelectedEventArgs>(VariableInputAssistantUtil.TextBoxHandler);
                 this.variableInputAssistant.AttachTo(fillin.TextBox);
