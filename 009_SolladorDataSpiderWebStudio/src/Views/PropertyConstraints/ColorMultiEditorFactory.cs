@@ -74,7 +74,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 // initialValue "B", B is selected.
                 foreach (Item itemTemp in items)
                 {
-                    if (SimpleProperty.Value.Equals(itemTemp.Value))
+                    if (object.Equals(SimpleProperty.Value, itemTemp.Value))
                     {
                         item = itemTemp;
                         break;

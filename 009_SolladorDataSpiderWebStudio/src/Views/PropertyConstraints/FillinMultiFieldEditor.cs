@@ -88,10 +88,10 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
             }
 
             // Selects the first item whose value equals the property value; with no match the
-            // selection is left as it was. A null property value throws here.
+            // selection is left as it was.
             foreach (Item item in items)
             {
-                if (this.SimpleProperty.Value.Equals(item.Value))
+                if (object.Equals(this.SimpleProperty.Value, item.Value))
                 {
                     control.EditableComboBox.SelectedItem = item;
                     break;

@@ -102,8 +102,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 Item selectedItem = null;
                 foreach (Item item in items)
                 {
-                    // Throws if the property value is null, since Equals is called on it.
-                    if (SimpleProperty.Value.Equals(item.Value))
+                    if (object.Equals(SimpleProperty.Value, item.Value))
                     {
                         selectedItem = item;
                         break;

@@ -110,9 +110,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 Item matchedItem = null;
                 foreach (Item item in items)
                 {
-                    // A null stored value throws here, so the property must hold a string, even an
-                    // empty one.
-                    if (SimpleProperty.Value.Equals(item.Value))
+                    if (object.Equals(SimpleProperty.Value, item.Value))
                     {
                         matchedItem = item;
                         break;
@@ -344,12 +342,12 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 };
 
                 string value = item.Value;
-                radio.IsChecked = SimpleProperty.Value.Equals(value);
+                radio.IsChecked = object.Equals(SimpleProperty.Value, value);
                 radio.Checked += delegate(object sender, RoutedEventArgs args)
                 {
                     // The guard stops a second write when the check was caused by a property
                     // change.
-                    if (!SimpleProperty.Value.Equals(value))
+                    if (!object.Equals(SimpleProperty.Value, value))
                     {
                         SimpleProperty.Value = value;
                     }
@@ -460,7 +458,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                     Item item = (Item)field.comboBox.SelectedItem;
                     // Closing with nothing selected stores an empty string instead of null.
                     string value = item != null ? item.Value : "";
-                    if (!SimpleProperty.Value.Equals(value))
+                    if (!object.Equals(SimpleProperty.Value, value))
                     {
                         SimpleProperty.Value = value;
                     }
@@ -496,7 +494,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
                 // wins.
                 foreach (Item item in items)
                 {
-                    if (SimpleProperty.Value.Equals(item.Value))
+                    if (object.Equals(SimpleProperty.Value, item.Value))
                     {
                         control.comboBox.SelectedItem = item;
                         vm.Current = item.DisplayString;
