@@ -37,10 +37,10 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         public void Run()
         {
-            // The catalog must be handed to CompositionHost before SatisfyImports, or the imports
-            // resolve against the wrong container.
-            CompositionHost.Initialize(CreateCatalog(module));
-            System.ComponentModel.Composition.CompositionInitializer.SatisfyImports(this);
+            // Each resolver composes against its own container over its module's catalog, so the
+            // imports only see that module's exports.
+            CompositionContainer container = new CompositionContainer(CreateCatalog(module));
+            container.ComposeParts(this);
         }
 
         private System.ComponentModel.Composition.Hosting.DeploymentCatalog CreateCatalog(String uri)
