@@ -98,7 +98,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         static PopupTimeSelectionMode GetPopupTimeSelectionMode(FieldConstraint constraint)
         {
-            if (!(bool)constraint["secondEnabled"])
+            if ((bool)constraint["secondEnabled"])
             {
                 return PopupTimeSelectionMode.AllowSecondsSelection;
             }
@@ -202,11 +202,11 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
         void UpdatePropertyValue()
         {
             // In the other mode seconds are forced to zero: 14:05:37 is stored as "14:05:00".
-            string format = this.PopupMode == PopupTimeSelectionMode.HoursAndMinutesOnly ?
+            string format = this.PopupMode != PopupTimeSelectionMode.HoursAndMinutesOnly ?
                 "HH:mm:ss" :
                 "HH:mm:00";
 
-            this.property.Value = this.time.ToString(format);
+            this.property.Value = this.time.ToString(format, CultureInfo.InvariantCulture);
         }
 
         void NotifyPropertyChanged(string propertyName)
