@@ -216,11 +216,22 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 			{
 				return this.errorMessages;
 			}
-			// Only keys present in the new dictionary are notified; fields that had errors before
-			// but have none now get no ErrorsChanged.
+			// Keys present in the new dictionary are notified, as are fields that had errors before
+			// but have none now.
 			set
 			{
+				IDictionary previous = this.errorMessages;
 				this.errorMessages = value;
+				if( previous != null && previous != value )
+				{
+					foreach( PropertyName key in previous.Keys )
+					{
+						if( value == null || value.Contains(key) == false )
+						{
+							NotifyErrorsChanged(key.ToPropertyString());
+						}
+					}
+				}
 				if( this.errorMessages != null && this.errorMessages.Count > 0 )
 				{
 					foreach( PropertyName key in this.errorMessages.Keys )
