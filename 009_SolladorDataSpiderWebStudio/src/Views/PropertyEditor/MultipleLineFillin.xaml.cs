@@ -16,7 +16,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor {
 			this.InitializeComponent();
 			TextBlock tb = new TextBlock() { Text =  "I" };
 
-			lineHeight = (tb.ActualHeight);
+			tb.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+			lineHeight = (tb.DesiredSize.Height);
 
 			this.LayoutRoot.MouseLeftButtonDown += LayoutRoot_MouseLeftButtonDown;
 			this.LayoutRoot.MouseLeftButtonUp += LayoutRoot_MouseLeftButtonUp;

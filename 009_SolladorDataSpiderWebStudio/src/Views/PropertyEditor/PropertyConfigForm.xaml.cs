@@ -79,6 +79,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 			if (editor.LabelPosition != LabelPosition.None)
 			{
 				var label = new TextBlock { Text = (string)fieldConstraint["label"], VerticalAlignment = VerticalAlignment.Center };
+				label.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 				label.Visibility = (bool)fieldConstraint["visible"] ? Visibility.Visible : Visibility.Collapsed;
 				label.Margin = new Thickness(editor.IndentDepth * IndentWidth, 0, 0, 0);
 				editor.Label = label;
@@ -86,9 +87,9 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 				Grid.SetColumn(label, 0);
 
 				// adjust preferred column width.
-				if (LayoutRoot.ColumnDefinitions[0].Width.Value < label.ActualWidth + label.Margin.Left) 
+				if (LayoutRoot.ColumnDefinitions[0].Width.Value < label.DesiredSize.Width + label.Margin.Left) 
 				{
-					LayoutRoot.ColumnDefinitions[0].Width = new GridLength(label.ActualWidth + label.Margin.Left);
+					LayoutRoot.ColumnDefinitions[0].Width = new GridLength(label.DesiredSize.Width + label.Margin.Left);
 				}
 				LayoutRoot.Children.Add(label);
 			}
