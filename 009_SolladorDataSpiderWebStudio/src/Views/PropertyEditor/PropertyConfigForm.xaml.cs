@@ -61,6 +61,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 		{
 			editors.Clear();
 			LayoutRoot.Children.Clear();
+			LayoutRoot.RowDefinitions.Clear();
 			// Resetting the label column to zero lets AddField grow it again to the widest label
 			// of the new set.
 			LayoutRoot.ColumnDefinitions[0].Width = new GridLength(0);
