@@ -138,12 +138,12 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
                     this.SelectedColumnGrid.ItemsSource = list;
                 }
             }
-            else if (type != StatementType.Select)
+            else
             {
                 // For Insert and Update a single all-columns entry is expanded into one row per
                 // table column so each can take a value; for example a table of 3 columns gives 3
                 // rows.
-                if ((this.SelectedColumnList.Count == 1) && this.SelectedColumnList[0].AllColumns)
+                if (type != StatementType.Select && (this.SelectedColumnList.Count == 1) && this.SelectedColumnList[0].AllColumns)
                 {
                     List<ColumnInfo> list = new List<ColumnInfo>();
                     ColumnInfo selectedInsertColumn = this.SelectedColumnList[0];
@@ -292,10 +292,10 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
 
         void OnSelectedColumnGridSelectedRowsCollectionChanged(object sender, SelectionCollectionChangedEventArgs<SelectedRowsCollection> e)
         {
-            // Only the first newly selected row is checked; the event args must hold at least one
-            // item at index 0.
-            Row row = e.NewSelectedItems[0];
-            if (row != null)
+            // Only the first newly selected row is checked; with none newly selected the button
+            // states are still refreshed.
+            Row row = e.NewSelectedItems.Count > 0 ? e.NewSelectedItems[0] : null;
+            if (row != null || e.NewSelectedItems.Count == 0)
             {
                 this.UpdateButtonStatus();
             }
