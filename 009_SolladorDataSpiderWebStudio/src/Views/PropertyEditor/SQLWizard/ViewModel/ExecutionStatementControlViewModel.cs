@@ -112,9 +112,10 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
 				
 				}
 				else {
-					// A new name that repeats in the statement is added once per occurrence, since
-					// only old entries are checked for duplicates.
-					newList.Add(newinfo);
+					// A new name that repeats in the statement gets one entry as well.
+					if (!newList.Contains(newinfo)) {
+						newList.Add(newinfo);
+					}
 				}
 			}
 			this.ExecOptionList = new ObservableCollection<ExecOptionInfo>(newList);
