@@ -433,6 +433,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
 			NotifyPropertyChanged("RelationColumnIndex");
 			NotifyPropertyChanged("RelationColumnName");
 
+			NotifyPropertyChanged("RelationModeIndex");
 			NotifyPropertyChanged("RelationModeText");
 			NotifyPropertyChanged("RelationModeShortText");
 			
