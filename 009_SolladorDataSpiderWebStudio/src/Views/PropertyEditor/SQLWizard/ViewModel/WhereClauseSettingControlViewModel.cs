@@ -92,9 +92,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
         }
 
         /// <summary>
-        /// Swaps the selected item with its neighbour. With no selection IndexOf returns -1, so
-        /// moving up gives -2 and stops at the bounds check; moving down gives 0 and the check does
-        /// not stop it.
+        /// Swaps the selected item with its neighbour. With no selection IndexOf returns -1, and
+        /// the bounds check stops the move in either direction.
         /// </summary>
         public void MoveCurrentItem(MoveMode index)
         {
@@ -110,7 +109,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
                     latterIndex = formerIndex + 1;
                     break;
             }
-            if (latterIndex < 0 || latterIndex >= conditionList.Count) return;
+            if (formerIndex < 0 || latterIndex < 0 || latterIndex >= conditionList.Count) return;
 
             ConditionInfoViewModel tmp = ConditionList[latterIndex];
             conditionList[latterIndex] = currentItem;
