@@ -108,7 +108,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
             // padding character.
             int paddingIndex = Padding.IndexOf(field.Padding);
             PaddingIndex = paddingIndex == -1 ? 0 : paddingIndex;
-            PaddingChar = paddingIndex == -1 ? field.Padding : string.Empty;
+            PaddingChar = (paddingIndex == -1 || this.PaddingMode != PaddingMode.List) ? field.Padding : string.Empty;
 
             Tag = field.Tag;
             // An empty charset on the field means no charset was chosen. The check box starts
