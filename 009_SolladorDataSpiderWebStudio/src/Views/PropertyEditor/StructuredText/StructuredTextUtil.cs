@@ -320,6 +320,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
       // on first enumeration.
       foreach (StructuredField dstField in dstFields)
       {
+        if (String.IsNullOrEmpty(dstField.LinkId))
+          continue;
         // If several source fields share a LinkId, ArrayUtil.Find is given the single match to
         // return.
         StructuredField srcField = ArrayUtil.Find(srcFields, src => src.LinkId == dstField.LinkId);
