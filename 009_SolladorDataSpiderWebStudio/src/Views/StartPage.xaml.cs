@@ -21,10 +21,10 @@ namespace Sollador.DataSpider.WebStudio.Views
         #region Fields...
 
         /// <summary>
-        /// This field is registered once per instance rather than static, so a second StartPage
-        /// would register "IsShowing" on the same owner type again.
+        /// This field is static, so "IsShowing" is registered on the owner type only once,
+        /// however many StartPage instances are created.
         /// </summary>
-        public DependencyProperty IsShowingProperty = DependencyProperty.Register("IsShowing", typeof(bool), typeof( StartPage ),
+        public static readonly DependencyProperty IsShowingProperty = DependencyProperty.Register("IsShowing", typeof(bool), typeof( StartPage ),
         new PropertyMetadata((s, e) => {}));
         #endregion
 
