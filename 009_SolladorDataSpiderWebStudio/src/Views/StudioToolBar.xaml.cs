@@ -172,7 +172,10 @@ namespace Sollador.DataSpider.WebStudio.Views
             StudioToolBar toolBar = (StudioToolBar)d;
             // Items are cleared before ItemsSource is set, because an ItemsControl rejects
             // ItemsSource while it still holds direct items.
-            toolBar.ToolBar.Items.Clear();
+            if (toolBar.ToolBar.ItemsSource == null)
+            {
+                toolBar.ToolBar.Items.Clear();
+            }
 
             toolBar.ToolBar.ItemsSource = (IEnumerable<StudioToolIconModel>)e.NewValue;
         }
