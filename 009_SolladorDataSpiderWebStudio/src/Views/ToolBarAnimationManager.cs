@@ -31,6 +31,7 @@ namespace Sollador.DataSpider.WebStudio.Views
             if (fullyExpanded)
             {
                 lastGridLength = Studio.Instance.ToolBarArea.Height;
+                fullyExpanded = false;
             }
 
             // Both animations take the current rendered height, so collapsing starts where the bar
