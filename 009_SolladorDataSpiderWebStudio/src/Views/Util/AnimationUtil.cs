@@ -22,10 +22,11 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
             var blinkAnimation = (Storyboard)ApplicationContext.Application.Resources["BlinkAnimation"];
             blinkAnimation.Stop();
             Storyboard.SetTarget(blinkAnimation, target);
-            // Completed handlers are added on every call and never removed, so older callbacks
-            // also run each time this storyboard completes.
-            blinkAnimation.Completed += (o, ev) => blinkAnimation.Stop();
-            blinkAnimation.Completed += (o, ev) => { if (completed != null) completed(); };
+            // Each handler removes itself when it runs, so a callback runs once; one of a blink
+            // cut short by a newer blink runs when the storyboard next completes.
+            EventHandler handler = null;
+            handler = (o, ev) => { blinkAnimation.Completed -= handler; blinkAnimation.Stop(); if (completed != null) completed(); };
+            blinkAnimation.Completed += handler;
             blinkAnimation.Begin();
         }
     }
