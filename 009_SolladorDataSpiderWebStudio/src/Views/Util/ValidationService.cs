@@ -40,9 +40,9 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
 
         public bool HasErrors
         {
-            // Lists emptied by a Removed event are dropped from the dictionary, so a non-zero
-            // count means at least one error is still present.
-            get { return errors.Count > 0; }
+            // Lists stay in the dictionary even when empty, so only a list that still holds an
+            // error counts.
+            get { return errors.Values.Any(col => col.Count > 0); }
         }
         /// <summary>
         /// Returns the validation error collection for the specified property/node, which will never be null.
@@ -251,9 +251,11 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
             // binding failed.
             DependencyObject element = (DependencyObject)e.OriginalSource;
 
-            // Assumes the source element declares ValidateProperty; errors from other bound
-            // controls in the scope fail here.
-            BindingExpression bindingExpr = GetBindingExpression((FrameworkElement)element, GetValidateProperty(element));
+            // Only source elements that declare ValidateProperty are tracked; errors from other
+            // bound controls in the scope are ignored.
+            string validateProperty = GetValidateProperty(element);
+            if (string.IsNullOrEmpty(validateProperty)) return;
+            BindingExpression bindingExpr = GetBindingExpression((FrameworkElement)element, validateProperty);
             // Errors are keyed by the binding's source path, not the control's property name, so
             // two controls bound to the same path share one list.
             string propertyName = bindingExpr.ParentBinding.Path.Path;
@@ -263,12 +265,6 @@ namespace Sollador.DataSpider.WebStudio.Views.Util
                 EnsureErrorListCreated(propertyName);
 
                 errors[propertyName].Remove(e.Error);
-
-                // Empty lists are removed so HasErrors reflects only live errors.
-                if (errors[propertyName].Count == 0)
-                {
-                    errors.Remove(propertyName);
-                }
             }
             else if (e.Action == ValidationErrorEventAction.Added)
             {
