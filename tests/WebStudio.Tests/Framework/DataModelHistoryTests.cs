@@ -35,6 +35,20 @@ namespace WebStudio.Tests.Framework
         }
 
         [Fact]
+        public void ChildrenAlreadyUnderTheRootAreTrackedToo()
+        {
+            var root = new ContainerModel("root");
+            var item = NewItem("item", out var name);
+            root.Add(item);
+            var context = new DataModelContext(root);
+
+            name.TypedValue = "b";
+            context.Undo();
+            Assert.Equal("a", name.TypedValue);
+            Assert.Same(item, context.Resolve("item"));
+        }
+
+        [Fact]
         public void NestedChildrenAreTrackedUntilTheirContainerIsRemoved()
         {
             var root = new ContainerModel("root");

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Windows.Controls;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.WebStudio.Models.PropertyConstraints;
 using Sollador.DataSpider.WebStudio.Views.Controls;
@@ -58,6 +60,27 @@ namespace WebStudio.Tests.PropertyEditor
             viewModel.Date = new DateTime(2013, 7, 9);
             Assert.Equal("0000/00/09", property.Value);
             Assert.Equal(9, new DateFieldViewModel(property).Date.Day);
+        }
+
+        [Fact]
+        public void TimeIsStoredWithItsSecondsAndColonsWhateverTheCulture()
+        {
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.DateTimeFormat.TimeSeparator = ".";
+            var previous = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                var property = new SimpleProperty("at", "10:00:00");
+                var viewModel = new TimeFieldViewModel(property) { PopupMode = PopupTimeSelectionMode.AllowSecondsSelection };
+                viewModel.Time = new DateTime(2012, 3, 4, 12, 34, 56);
+                Assert.Equal("12:34:56", property.Value);
+                Assert.Equal(56, new TimeFieldViewModel(property).Time.Second);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
         }
 
         [Fact]
