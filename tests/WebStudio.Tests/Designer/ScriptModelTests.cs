@@ -1,5 +1,6 @@
 using System.Linq;
 using Sollador.DataSpider.Framework.DataObjects;
+using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Models.IO;
 using WebStudio.Tests.Models;
@@ -60,6 +61,29 @@ namespace WebStudio.Tests.Designer
             Assert.Contains("times", ComponentModelUtil.GetIncludedVariableNames(loop.Fields[SimpleLoopComponentModel.KeyLoopCount].Expression));
             // the loop's flow carries the compiled count, which names the variable by its new name
             Assert.Equal(new[] { "loop:count", "times", "nn" }, ((StringListField)loop.LoopFlow.Fields[LoopComponentModel.KeyArgumentValue]).TypedValue);
+        }
+
+        [Fact]
+        public void ARenamedComponentIsRenamedOnlyBeforeTheColonOfAReference()
+        {
+            Assert.Equal("x:db2", ComponentModelUtil.ReplaceIdentifiableName("db:db2", "db", "x"));
+        }
+
+        [Fact]
+        public void ARemovedScriptClosesTheGapAmongTheScriptsOfItsFolder()
+        {
+            using var server = new StudioServer();
+            var context = DesignerFixture.NewContext(server);
+            var project = DesignerFixture.NewScript(context, "a").ScriptModel.Project;
+            project.Folders.Add(new FolderModel { Path = "f" });
+            var x = new ScriptModel(context) { Name = "f/x", Index = 0, Project = project };
+            var y = new ScriptModel(context) { Name = "f/y", Index = 1, Project = project };
+            project.Scripts.Add(x);
+            project.Scripts.Add(y);
+
+            project.Scripts.Remove(x);
+
+            Assert.Equal(0, y.Index);
         }
 
         private const string TryCatchScript =

@@ -40,5 +40,16 @@ namespace WebStudio.Tests.Designer
             Assert.Equal("${count}", copy.LookupComponent(loop.ID).Fields[SimpleLoopComponentModel.KeyLoopCount].Expression);
             Assert.Equal(xml, new ScriptSerializer(context).Serialize(copy));
         }
+
+        [Fact]
+        public void AScriptSavedWithoutTestArgumentValuesLoadsItsVariables()
+        {
+            using var server = new StudioServer();
+            var context = DesignerFixture.NewContext(server);
+            var script = DesignerFixture.NewScript(context);
+            DesignerFixture.Load(script, "<script><memento><extension type='attributes'/></memento>" +
+                "<children type='variables'><memento id='v1'><name>count</name></memento></children></script>");
+            Assert.Equal("count", script.Variables.Children.Single().Name);
+        }
     }
 }
