@@ -84,6 +84,19 @@ namespace WebStudio.Tests.DesignerProject
         }
 
         [Fact]
+        public void AStandaloneScriptKeepsItsTransactionModeOnApply()
+        {
+            ScriptContent content = NewScript();
+            content.TransactionAttribute = 4;
+            var dialog = new ScriptPropertyConfigContext(null, content.ScriptModel, true);
+            Property<SimpleProperty>(dialog, "comment").Value = "nightly load";
+            dialog.Apply();
+
+            Assert.Equal(4, content.TransactionAttribute);
+            Assert.Equal("nightly load", content.Comment);
+        }
+
+        [Fact]
         public void OnlyInputVariablesTakeTestValuesAndEachGoesBackByName()
         {
             ScriptContent content = NewScript();

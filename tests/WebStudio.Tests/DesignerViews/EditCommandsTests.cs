@@ -55,5 +55,16 @@ namespace WebStudio.Tests.DesignerViews
             toCommands.DeleteCommand.Execute(null);
             Assert.Empty(clipboard.Items);
         }
+
+        [Fact]
+        public void ALockedEditorOffersNoEditCommands()
+        {
+            var names = new Names();
+            names.Selected.Add("read");
+            var commands = new EditCommands<string>(names, new Clipboard<ICopyableItemContainer<string>, string>()) { IsEnabled = false };
+
+            Assert.False(commands.CutCommand.IsEnabled);
+            Assert.False(commands.DeleteCommand.IsEnabled);
+        }
     }
 }
