@@ -69,6 +69,25 @@ namespace WebStudio.Tests.MyApps
             }
         }
 
+        [Fact]
+        public void ARenameAnsweredAfterARefreshReplacesTheRefreshedItem()
+        {
+            using (var server = new StudioServer())
+            {
+                server.Answer("triggerManager/getTasks", c => Task("t1", "nightly"));
+                server.Answer("triggerManager/renameTask", c => Task("t1", "daily"));
+                var triggers = new MyTriggersViewModel(server.Login());
+                server.Drain();
+                TaskItem nightly = triggers.TaskList.Tasks.Single();
+
+                triggers.Refresh();
+                nightly.Name = "daily";
+                server.Drain();
+
+                Assert.Equal(new[] { "daily" }, triggers.TaskList.Tasks.Select(t => t.Name));
+            }
+        }
+
         private static string Task(string id, string name)
         {
             return string.Format("<task id='{0}' name='{1}' moduleName='schedule_trigger' moduleDisplayName='Schedule' detail='' service='S'"
