@@ -1,4 +1,5 @@
 using System.Linq;
+using Sollador.DataSpider.WebStudio.Views.Controls;
 using Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel;
 using Xunit;
 
@@ -27,6 +28,28 @@ namespace WebStudio.Tests.PropertyEditor
             viewModel.SqlStatement = "SELECT * FROM T";
             viewModel.UpdateOptionList();
             Assert.Empty(viewModel.ExecOptionList);
+        }
+
+        /// <summary>
+        /// The table browser queues its loads in the progress dialog; cancelling one cancels every
+        /// queued load, and the dialog answers each cancelled load by cancelling the queue again.
+        /// </summary>
+        [Fact]
+        public void CancellingQueuedTableLoadsCancelsThemAll()
+        {
+            var dialog = new ProgressDialogViewModel();
+            var structure = new ProgressStatusInfo("Table", "Loading the structure");
+            var contents = new ProgressStatusInfo("Table", "Loading the contents");
+            foreach (var load in new[] { structure, contents })
+            {
+                load.StatusChanged += (s, e) => { if (e.ProgressDialogStatus == ProgressDialogStatus.Cancelled) dialog.Cancel(); };
+                dialog.AddStatusInfo(load);
+            }
+
+            dialog.Cancel();
+
+            Assert.Equal(ProgressDialogStatus.Cancelled, contents.ProgressDialogStatus);
+            Assert.Null(dialog.CurrentStatusInfo);
         }
     }
 }
