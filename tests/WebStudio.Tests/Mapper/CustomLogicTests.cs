@@ -106,6 +106,14 @@ namespace WebStudio.Tests.Mapper
             LogicModel stray = configurator.CreateLogicModel(doc, null);
             CustomLogicConfigurator.SetDefinitionId(stray, "nowhere");
             Assert.True(stray.HasError);
+            // once it takes an existing definition it is not, nor when a definition it left is removed
+            CustomLogicDefinition solo = definitions.CreateDefinition("solo", "", "", "d3");
+            definitions.CreateDefinition("duo", "", "", "d4");
+            CustomLogicConfigurator.SetDefinitionId(stray, "d3");
+            Assert.False(stray.HasError);
+            CustomLogicConfigurator.SetDefinitionId(stray, "d4");
+            definitions.RemoveDefinition(solo);
+            Assert.False(stray.HasError);
 
             // nor can a custom logic be placed inside a custom logic's own mapping
             Assert.Throws<ArgumentException>(() => configurator.CreateLogicModel(pair.Mapping, null));

@@ -37,6 +37,8 @@ namespace WebStudio.Tests.Mapper
             SchemaAttributeModel lang = order.Elements[2].Attributes.Children.Single();
             Assert.Equal("language", lang.Comment);
             Assert.Same(order, lang.GetRootElement());
+            // a copy keeps its attributes' types
+            Assert.Equal("long", new SchemaElementModel(order, MappingIOModel.InputOutput.Output).Attributes[0].Type);
             Assert.True(order.IsRootElement);
             Assert.All(order.Elements.Children, e => Assert.Equal(MappingIOModel.InputOutput.Input, e.InputOutputKind));
         }
@@ -71,6 +73,8 @@ namespace WebStudio.Tests.Mapper
             Assert.Equal("int", order.Elements[0].Type);
             Assert.Equal("2", order.Elements[0].Predicate);
             Assert.Equal("p:lang", order.Elements[1].Attributes[0].QName);
+            // a prefix declared on an ancestor is kept when the sample is written back
+            Assert.Equal("p:note", SchemaParser.Parse(SchemaSerializer.Serialize(order), Factory(MappingIOModel.InputOutput.Input)).Elements[1].QName);
         }
 
         [Fact]
