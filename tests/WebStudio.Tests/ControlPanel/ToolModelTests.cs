@@ -42,6 +42,15 @@ namespace WebStudio.Tests.ControlPanel
         }
 
         [Fact]
+        public void ARepositoryPoolCannotStartAboveItsMaximum()
+        {
+            var capacity = new PoolCapacity { Initial = 5, Max = 10 };
+            Assert.Throws<ValidationException>(() => capacity.Initial = 20);
+            capacity.Initial = 10;
+            Assert.Equal(new[] { 10, 10 }, new[] { capacity.Initial, capacity.Max });
+        }
+
+        [Fact]
         public void AMountTypeGoesToTheServerAsItsShortCode()
         {
             Assert.Equal("slfs", MountTypeUtil.ConvertToString(MountType.SimpleLFS));

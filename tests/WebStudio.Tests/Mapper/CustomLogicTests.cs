@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using AssertionException = Sollador.DataSpider.Framework.Assertion.AssertionException;
 using Sollador.DataSpider.WebStudio.Designer.Models;
@@ -6,6 +7,7 @@ using Sollador.DataSpider.WebStudio.Designer.Models.Project;
 using Sollador.DataSpider.WebStudio.Designer.Models.Script;
 using Sollador.DataSpider.WebStudio.Mapper.Models;
 using Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic;
+using Sollador.DataSpider.WebStudio.Mapper.Views.CustomLogic;
 using WebStudio.Tests.Models;
 using Xunit;
 
@@ -68,6 +70,21 @@ namespace WebStudio.Tests.Mapper
             AssertionException missing = Assert.Throws<AssertionException>(() =>
                 CustomLogicDefinitionSerializer.Deserialize(project, "<palette><definition comment='' id='d1' name='trim'/></palette>"));
             Assert.Contains("mapping of definition trim", missing.Message);
+        }
+
+        [Fact]
+        public void AnEditedGroupOrInputHandlerMayKeepItsName()
+        {
+            using var server = new StudioServer();
+            var project = NewProject(MapperFixture.NewContext(server));
+            project.CustomLogicDefinitionsExpression = Palette;
+            var definitions = (CustomLogicDefinitions)project.CustomLogicDefinitions;
+            CustomLogicDefinition pair = definitions.GetDefinition("pair", "text/join");
+
+            var group = new CustomLogicGroupConfigViewModel(definitions, "text") { Name = "text" };
+            Assert.Throws<ValidationException>(() => group.Name = "text/join");
+            var handler = new EditHandlerViewModel(pair, pair.Mapping.InputHandlers[0]) { Name = "left" };
+            Assert.Throws<ValidationException>(() => handler.Name = "right");
         }
 
         [Fact]
