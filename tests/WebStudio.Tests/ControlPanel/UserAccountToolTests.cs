@@ -1,4 +1,6 @@
 using System.ComponentModel.DataAnnotations;
+using System;
+using Sollador.DataSpider.WebStudio.Models.Auth;
 using Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount;
 using Xunit;
 
@@ -23,6 +25,12 @@ namespace WebStudio.Tests.ControlPanel
             Assert.Equal("nwe", reset.Model.NewPasswordConfirm);
             Assert.Throws<ValidationException>(() => reset.Model.CurrentPassword = "");
             Assert.Null(reset.Model.CurrentPassword);
+        }
+
+        [Fact]
+        public void AUmaskClearsItsBitsFromTheFileMode()
+        {
+            Assert.Equal(Convert.ToInt32("640", 8), Umask.ToFileMode(Convert.ToInt32("027", 8)));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Sollador.DataSpider.WebStudio.Models.Calendar;
+using Sollador.DataSpider.WebStudio.Models.Communication;
 using Sollador.DataSpider.WebStudio.Services;
 using Xunit;
 
@@ -74,6 +76,23 @@ namespace WebStudio.Tests.Models
             XElement rule = server.Commands("calendarManager/calculateHolidays").Single().Element("periodicHoliday");
             Assert.Equal("3", (string)rule.Element("pattern").Element("definition").Attribute("ordinal"));
             Assert.Equal("12", (string)rule.Element("span").Attribute("count"));
+        }
+
+        [Fact]
+        public void HolidaysAreWrittenWithTheGregorianYearWhateverTheUsersCalendar()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var calendar = new CustomCalendar { Name = "Plant", Holidays = new[] { new DateTime(2010, 5, 3) }, PeriodicHolidays = new PeriodicHoliday[0] };
+                Param holidays = CalendarUtil.ToCustomCalendarParam(calendar).GetParam("holidays");
+                Assert.Equal(calendar.Holidays, CalendarUtil.FromHolidaysParam(holidays));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

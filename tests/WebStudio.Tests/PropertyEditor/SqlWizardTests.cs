@@ -25,6 +25,10 @@ namespace WebStudio.Tests.PropertyEditor
             Assert.Equal(new[] { "${a}" }, viewModel.ExecOptionList.Select(o => o.VarName));
             Assert.Equal("1", viewModel.ExecOptionList[0].VarValue);
 
+            viewModel.SqlStatement = "SELECT * FROM T WHERE C = ${c} OR D = ${c}";
+            viewModel.UpdateOptionList();
+            Assert.Equal(new[] { "${c}" }, viewModel.ExecOptionList.Select(o => o.VarName));
+
             viewModel.SqlStatement = "SELECT * FROM T";
             viewModel.UpdateOptionList();
             Assert.Empty(viewModel.ExecOptionList);
