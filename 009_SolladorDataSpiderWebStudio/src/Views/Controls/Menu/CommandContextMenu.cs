@@ -133,9 +133,9 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 							case NotifyCollectionChangedAction.Add:
 							{
 								int insertIndex = e.NewStartingIndex;
-								foreach (object obj2 in e.NewItems)
+								foreach (object item in e.NewItems)
 								{
-									AddCommandItem(contextMenuManager.ContextMenu, obj2);
+									AddCommandItem(contextMenuManager.ContextMenu, item);
 									int last = contextMenuManager.ContextMenu.Items.Count - 1;
 									if (insertIndex >= 0 && insertIndex < last)
 									{
@@ -156,7 +156,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 							case NotifyCollectionChangedAction.Remove:
 							{
 								int index = e.OldStartingIndex;
-								foreach (object obj3 in e.OldItems)
+								foreach (object item in e.OldItems)
 								{
 									// Later items shift down after each removal, so every removed
 									// item is taken from the same starting position.
@@ -171,9 +171,9 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 							// Move and Replace rebuild the menu from the source.
 							default:
 								ClearContextMenu(contextMenuManager.ContextMenu);
-								foreach (object obj4 in commands)
+								foreach (object item in commands)
 								{
-									AddCommandItem(contextMenuManager.ContextMenu, obj4);
+									AddCommandItem(contextMenuManager.ContextMenu, item);
 								}
 								break;
 							case NotifyCollectionChangedAction.Reset:
@@ -196,11 +196,11 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls.Menu
 		{
 			if (contextMenu != null)
 			{
-				foreach (object obj2 in contextMenu.Items)
+				foreach (object item in contextMenu.Items)
 				{
-					if (obj2 is XamMenuItem)
+					if (item is XamMenuItem)
 					{
-						ClearContextMenu((XamMenuItem) obj2);
+						ClearContextMenu((XamMenuItem) item);
 					}
 				}
 				contextMenu.Items.Clear();

@@ -135,16 +135,16 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
     {
       if (this.ViewModel.SqlStatementType == StatementType.Select)
       {
-        bool flag1 = this.OrderByClauseSettingControl.SortDataForm.Mode == DataFormMode.ReadOnly;
-        bool flag2 = this.WhereClauseSettingControl.ConditionDataForm.Mode == DataFormMode.ReadOnly;
+        bool sortCommitted = this.OrderByClauseSettingControl.SortDataForm.Mode == DataFormMode.ReadOnly;
+        bool conditionCommitted = this.WhereClauseSettingControl.ConditionDataForm.Mode == DataFormMode.ReadOnly;
         // Both forms are committed even if the first fails, so each shows its own validation
         // errors.
-        if (!flag1)
-          flag1 = this.OrderByClauseSettingControl.SortDataForm.CommitEdit();
-        if (!flag2)
-          flag2 = this.WhereClauseSettingControl.ConditionDataForm.CommitEdit();
-        if (flag1)
-          return flag2;
+        if (!sortCommitted)
+          sortCommitted = this.OrderByClauseSettingControl.SortDataForm.CommitEdit();
+        if (!conditionCommitted)
+          conditionCommitted = this.WhereClauseSettingControl.ConditionDataForm.CommitEdit();
+        if (sortCommitted)
+          return conditionCommitted;
         return false;
       }
       if (this.addedWhereClauseSettingControl.ConditionDataForm.Mode != DataFormMode.ReadOnly)
