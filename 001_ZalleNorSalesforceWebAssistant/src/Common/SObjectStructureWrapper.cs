@@ -62,7 +62,7 @@ namespace ZalleNor.SalesforceWebAssistant.Common
             {
                 for (int i = 0; i < fields.Count; i++)
                 {
-                    FieldStructureWrapper fieldStructure = (FieldStructureWrapper)fields[i];
+                    FieldStructureWrapper fieldStructure = fields[i];
                     // A field with a null name throws here.
                     if (key == fieldStructure.getName().ToUpper())
                     {

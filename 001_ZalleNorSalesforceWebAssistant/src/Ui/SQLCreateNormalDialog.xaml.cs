@@ -335,7 +335,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             }
             foreach (CreateSQLDataItem selectedItem in selectedItems)
             {
-                rowItem = (CreateSQLDataItem)selectedItem;
+                rowItem = selectedItem;
                 dataItems.Remove(rowItem);
             }
 

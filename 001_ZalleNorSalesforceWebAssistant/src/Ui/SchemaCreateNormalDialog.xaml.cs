@@ -443,7 +443,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                 rows.Reverse();
 
                 // 逆順にして最上段に持ってく
-                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
                 foreach (SchemaDataItem item in rows)
                 {
                     int index = dataItems.IndexOf(item);
@@ -485,7 +485,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                 }
 
                 // 行を一つ上にする
-                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
                 rows.Sort((a, b) => dataItems.IndexOf(a).CompareTo(dataItems.IndexOf(b)));
                 // min is the index of the topmost selected row, since rows are in grid order.
                 // chk holds the previous row's index before it moved.
@@ -537,7 +537,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                     rows.Add(item);
                 }
                 // 行を一つ下にする
-                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
                 rows.Sort((a, b) => dataItems.IndexOf(a).CompareTo(dataItems.IndexOf(b)));
                 // The rows are reversed so the lower rows move first and do not jump over the
                 // selected rows below them.
@@ -590,7 +590,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                 }
 
                 // 最下段に持ってく
-                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+                ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
                 foreach (SchemaDataItem item in rows)
                 {
                     int index = dataItems.IndexOf(item);
@@ -622,7 +622,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
         private void createButton_Click(object sender, RoutedEventArgs e)
         {
             String[] selectedColumns = null;
-            ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)(object)this.selectedDataGrid.ItemsSource;
+            ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
             // The order of the selected grid, including any reordering, becomes the order of the
             // result string.
             int selectedColumnCount = dataItems.Count;
@@ -765,7 +765,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             String isCreate = (String)this.FilterIsCreateable.SelectedItem;
             String isUpdate = (String)this.FilterIsUpdateable.SelectedItem;
             String isNillable = (String)this.FilterIsNillable.SelectedItem;
-            ObservableCollection<SchemaDataItem> items = (ObservableCollection<SchemaDataItem>)(object)unSelectedDataGrid.ItemsSource;
+            ObservableCollection<SchemaDataItem> items = (ObservableCollection<SchemaDataItem>)unSelectedDataGrid.ItemsSource;
             // The same collection is cleared rather than replaced, so the binding to ItemsSource
             // stays intact.
             items.Clear();
