@@ -26,18 +26,18 @@ namespace ZalleNor.SalesforceWebAssistant.Common
         /// </summary>
         public static string getShowBoolValue(bool boolValue)
         {
-            string sBoolValue = null;
+            string displayText = null;
 
             if (boolValue)
             {
-                sBoolValue = ResourceProperties.BundleKeyCommonSalesforceAssistantDialogTextPossible;
+                displayText = ResourceProperties.BundleKeyCommonSalesforceAssistantDialogTextPossible;
             }
             else
             {
-                sBoolValue = ResourceProperties.BundleKeyCommonSalesforceAssistantDialogTextInpossible;
+                displayText = ResourceProperties.BundleKeyCommonSalesforceAssistantDialogTextInpossible;
             }
 
-            return sBoolValue;
+            return displayText;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace ZalleNor.SalesforceWebAssistant.Common
         /// <returns>true ダブルクリック,false シングルクリック</returns>
         public static bool isDoubleClickedRow(ref DateTime lastClickedTime, ref string lastClickedRow, string clickedRow)
         {
-            bool rtnFlg = false;
+            bool isDoubleClick = false;
 
             var prevTime = lastClickedTime;
             lastClickedTime = DateTime.Now;
@@ -60,7 +60,7 @@ namespace ZalleNor.SalesforceWebAssistant.Common
             if (((lastClickedTime - prevTime).TotalMilliseconds < 500) && lastClickedRow.Equals(clickedRow))
             {
                 //ダブルクリック行の場合
-                rtnFlg = true;
+                isDoubleClick = true;
 
                 // Pushing the stored time back one second stops a third quick click from pairing
                 // with the second and firing another double-click.
@@ -72,7 +72,7 @@ namespace ZalleNor.SalesforceWebAssistant.Common
             // throws.
             lastClickedRow = clickedRow;
 
-            return rtnFlg;
+            return isDoubleClick;
         }
 
 
