@@ -488,9 +488,9 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                 ObservableCollection<SchemaDataItem> dataItems = (ObservableCollection<SchemaDataItem>)this.selectedDataGrid.ItemsSource;
                 rows.Sort((a, b) => dataItems.IndexOf(a).CompareTo(dataItems.IndexOf(b)));
                 // min is the index of the topmost selected row, since rows are in grid order.
-                // chk holds the previous row's index before it moved.
+                // previousIndex holds the previous row's index before it moved.
                 int min = dataItems.IndexOf(rows[0]);
-                int chk = 0;
+                int previousIndex = 0;
                 foreach (SchemaDataItem item in rows)
                 {
                     int index = dataItems.IndexOf(item);
@@ -500,8 +500,8 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                         // When the first row is already at the top, a row directly below the
                         // previous one stays put, so the block does not swap within itself. For
                         // example, rows at 0 and 1: row 0 cannot move, and row 1 is skipped
-                        // because chk+1 equals 1.
-                        if (!(min == 0 && chk + 1 == index))
+                        // because previousIndex+1 equals 1.
+                        if (!(min == 0 && previousIndex + 1 == index))
                         {
                             dataItems.Remove(item);
                             dataItems.Insert(index - 1, item);
@@ -510,7 +510,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                     }
                     // The index is recorded before the move, so the next row is compared with
                     // where this row was.
-                    chk = index;
+                    previousIndex = index;
                 }
 
                 // 選択されたのを元に戻す
@@ -542,27 +542,27 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                 // The rows are reversed so the lower rows move first and do not jump over the
                 // selected rows below them.
                 rows.Reverse();
-                int maxImdex = dataItems.Count - 1;
+                int maxIndex = dataItems.Count - 1;
                 int min = dataItems.IndexOf(rows[0]);
-                int chk = 0;
+                int previousIndex = 0;
 
                 foreach (SchemaDataItem item in rows)
                 {
                     int index = dataItems.IndexOf(item);
 
-                    if (index != maxImdex)
+                    if (index != maxIndex)
                     {
                         // This mirrors upButton. If the block already touches the bottom, a row
                         // directly above the previous one stays put. For example, with 5 rows and
-                        // rows 3 and 4 selected, row 3 stays because chk-1 equals 3.
-                        if (!(min == maxImdex && chk - 1 == index))
+                        // rows 3 and 4 selected, row 3 stays because previousIndex-1 equals 3.
+                        if (!(min == maxIndex && previousIndex - 1 == index))
                         {
                             dataItems.Remove(item);
                             dataItems.Insert(index + 1, item);
                             selectedDataGrid.SelectedItem = item;
                         }
                     }
-                    chk = index;
+                    previousIndex = index;
                 }
 
                 // 選択されたのを元に戻す
