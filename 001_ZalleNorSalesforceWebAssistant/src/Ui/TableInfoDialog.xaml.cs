@@ -29,7 +29,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
         // Key FieldName ,Value  FieldStructureWrapper
         private Dictionary<string, FieldStructureWrapper> tableFieldsMap = new Dictionary<string, FieldStructureWrapper>();
         
-        private ObservableCollection<SchemaDataItem> schDtitems = new ObservableCollection<SchemaDataItem>();
+        private ObservableCollection<SchemaDataItem> schemaDataItems = new ObservableCollection<SchemaDataItem>();
         private ObservableCollection<string> tableNames = new ObservableCollection<string>();
 
         private string[] tableDataGridHeaderString = new string[] { ResourceProperties.BundleKeyCommonValueElementTypeLabel,
@@ -176,16 +176,16 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             {
                 string objName = null;
                 string label = null;
-                string objLableName = null;
+                string tableName = null;
                 for (int i = 0; i < size; i++)
                 {
                     objName = sObjectStructureWrapperList[i].getObjectName();
                     label = sObjectStructureWrapperList[i].getObjactLabel();
                     // Uses full-width parentheses. Keys are stored upper-cased, so two objects
                     // whose name and label differ only in case make Add throw.
-                    objLableName = (objName + "（" + label + "）");
-                    tableNames.Add(objLableName);
-                    sObjectsDictionary.Add(objLableName.ToUpper(), sObjectStructureWrapperList[i]);
+                    tableName = (objName + "（" + label + "）");
+                    tableNames.Add(tableName);
+                    sObjectsDictionary.Add(tableName.ToUpper(), sObjectStructureWrapperList[i]);
                 }
             }
             selectTblNameCombo.ItemsSource = tableNames;
@@ -228,8 +228,8 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             List<FieldStructureWrapper> fields = new List<FieldStructureWrapper>();
             fields = sObjectStructureWrapper.getFields();
 
-            int size1 = fields.Count;
-            for (int row = 0; row < size1; row++)
+            int fieldCount = fields.Count;
+            for (int row = 0; row < fieldCount; row++)
             {
                 // Keyed by upper-cased API name. Two fields differing only in case would make Add
                 // throw.
@@ -246,7 +246,7 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
         {
             // The same collection is reused and cleared, so the grid and any earlier print source
             // see the new contents.
-            schDtitems.Clear();
+            schemaDataItems.Clear();
             SchemaDataItem item;
             string dataType;
             StringBuilder sb;
@@ -304,10 +304,10 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
                     item.ReferenceToColumn = "-";
                 }
 
-                schDtitems.Add(item);
+                schemaDataItems.Add(item);
 
             }
-            return schDtitems;
+            return schemaDataItems;
         }
         #endregion
 
