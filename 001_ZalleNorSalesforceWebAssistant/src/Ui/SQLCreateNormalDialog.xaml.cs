@@ -132,9 +132,9 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
             Loaded += (s, e) =>
             {
                 // 表示位置調整
-                WindowResizeClass wrClass = new WindowResizeClass();
+                WindowResizeClass windowResize = new WindowResizeClass();
 
-                wrClass.SetChildwindowResize(this, LayoutRoot);
+                windowResize.SetChildwindowResize(this, LayoutRoot);
             };
         }
 
@@ -456,14 +456,14 @@ namespace ZalleNor.SalesforceWebAssistant.Ui
         /// <returns></returns>
         private String removeQuote(String value)
         {
-            String tmpStr;
+            String unquoted;
 
             char[] Trim_tag = { '\'' };
             // TrimStart and TrimEnd remove every quote at each end, so ''5'' becomes 5.
-            tmpStr = value.TrimStart(Trim_tag);
-            tmpStr = tmpStr.TrimEnd(Trim_tag);
+            unquoted = value.TrimStart(Trim_tag);
+            unquoted = unquoted.TrimEnd(Trim_tag);
 
-            return tmpStr;
+            return unquoted;
         }
 
         private void createButton_Click(object sender, RoutedEventArgs e)
