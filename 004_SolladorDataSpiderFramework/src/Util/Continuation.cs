@@ -20,8 +20,8 @@ namespace Sollador.DataSpider.Framework.Util
 
     public static void Invoke(ContinuableTask task)
     {
-      var context = new Continuation();
-      context.Start(task);
+      var continuation = new Continuation();
+      continuation.Start(task);
     }
 
     public static void Invoke<TContinuation>(ContinuableTask task) where TContinuation : Continuation, new()

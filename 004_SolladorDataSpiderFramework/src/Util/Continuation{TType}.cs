@@ -19,16 +19,16 @@ namespace Sollador.DataSpider.Framework.Util
 
     public static void Invoke(ContinuableTask<TType> task)
     {
-      var context = new Continuation<TType>();
-      context.Start(task);
+      var continuation = new Continuation<TType>();
+      continuation.Start(task);
     }
 
     public static void Invoke(ContinuableTask<TType> task, TType context)
     {
-      var kont = new Continuation<TType>();
+      var continuation = new Continuation<TType>();
       // Context is set before Start so the first step already sees it.
-      kont.Context = context;
-      kont.Start(task);
+      continuation.Context = context;
+      continuation.Start(task);
     }
 
     public static void Invoke<TContinuation>(ContinuableTask<TType> task) where TContinuation : Continuation<TType>, new()
