@@ -189,19 +189,19 @@ namespace Sollador.DataSpider.Framework.Util
     /// </summary>
     public static Point TransformedPoint(this FrameworkElement element, Point point)
     {
-      Point myp = new Point(
+      Point aroundOrigin = new Point(
         point.X - element.ActualWidth * element.RenderTransformOrigin.X,
         point.Y - element.ActualHeight * element.RenderTransformOrigin.Y
       );
 
-      Point myp2 = element.RenderTransform.Transform(myp);
+      Point transformed = element.RenderTransform.Transform(aroundOrigin);
 
-      Point q = new Point(
-        myp2.X + element.ActualWidth * element.RenderTransformOrigin.X,
-        myp2.Y + element.ActualHeight * element.RenderTransformOrigin.Y
+      Point shiftedBack = new Point(
+        transformed.X + element.ActualWidth * element.RenderTransformOrigin.X,
+        transformed.Y + element.ActualHeight * element.RenderTransformOrigin.Y
       );
 
-      return q;
+      return shiftedBack;
     }
 
     public static void RegisterForNotification(this FrameworkElement frameworkElement, string propertyName,
