@@ -14,8 +14,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
 		/// </summary>
 		public IEditor CreateEditor()
 		{
-			var editor = (HtmlBuilderEditor)((DataTemplate) HtmlBuilderResources.Resources["HtmlBuilderEditorTemplate"]).LoadContent();
-			return editor;
+			return (HtmlBuilderEditor)((DataTemplate) HtmlBuilderResources.Resources["HtmlBuilderEditorTemplate"]).LoadContent();
 		}
 	}
 }
