@@ -133,8 +133,8 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
             {
                 // The walk starts at the parent, so the element itself is added only once, through
                 // getChildren.
-                var pe = Element.ParentElement;
-                TraverseElementPath(pe, elm =>
+                var parentElement = Element.ParentElement;
+                TraverseElementPath(parentElement, elm =>
                 {
                     if (!elm.IsRootElement)
                     {
