@@ -304,10 +304,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
             {
                 removeList.Add(node);
             }
-            foreach (HistoryTreeNode node2 in removeList)
+            foreach (HistoryTreeNode root in removeList)
             {
                 // The cast relies on roots being added only through AddScriptNode.
-                this.RemoveScriptNode((ScriptNode) node2);
+                this.RemoveScriptNode((ScriptNode) root);
             }
         }
 
@@ -338,21 +338,21 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
         /// </summary>
         private void JumpToPrevError()
         {
-            bool flag = true;
+            bool beforeSelection = true;
             if (this.selectedNode != null)
             {
-                flag = true;
+                beforeSelection = true;
             }
             else
             {
-                flag = false;
+                beforeSelection = false;
             }
             HistoryTreeNode[] nodes = this.GetAllNodes(this.HistoryTreeNodes);
             // Reversing the depth-first order makes the search go backwards through the tree.
             Array.Reverse(nodes);
             foreach (HistoryTreeNode node in nodes)
             {
-                if (!flag)
+                if (!beforeSelection)
                 {
                     if (!node.HasError)
                     {
@@ -363,7 +363,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
                 }
                 if (node == this.SelectedNode)
                 {
-                    flag = false;
+                    beforeSelection = false;
                 }
             }
         }
@@ -374,18 +374,18 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
         /// </summary>
         private void JumpToNextError()
         {
-            bool flag = true;
+            bool beforeSelection = true;
             if (this.selectedNode != null)
             {
-                flag = true;
+                beforeSelection = true;
             }
             else
             {
-                flag = false;
+                beforeSelection = false;
             }
             foreach (HistoryTreeNode node in this.GetAllNodes(this.HistoryTreeNodes))
             {
-                if (!flag)
+                if (!beforeSelection)
                 {
                     if (!node.HasError)
                     {
@@ -398,7 +398,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
                 }
                 if (node == this.selectedNode)
                 {
-                    flag = false;
+                    beforeSelection = false;
                 }
             }
         }
@@ -949,11 +949,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
                 }
                 HistoryTreeNode[] array = list.ToArray();
                 Array.Reverse(array);
-                foreach (HistoryTreeNode node2 in array)
+                foreach (HistoryTreeNode child in array)
                 {
-                    if (node2 is OmittedNode)
+                    if (child is OmittedNode)
                     {
-                        return (OmittedNode) node2;
+                        return (OmittedNode) child;
                     }
                 }
                 return null;
