@@ -62,15 +62,15 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
             var scriptPath = script.Name;
             if (scriptPath.StartsWith (base_path))
             {
-              var res = scriptPath.Substring (base_path.Length);
+              var relativePath = scriptPath.Substring (base_path.Length);
               // Only direct children are moved here; deeper items are moved when the nested
               // folder's own Path setter runs.
-              if (!res.Contains ("/"))
+              if (!relativePath.Contains ("/"))
               {
                 // Restores the modified flag so that a rename alone does not mark the script as
                 // changed.
                 var oldModified = script.IsModified;
-                script.Name = folderPath + "/" + res;
+                script.Name = folderPath + "/" + relativePath;
                 script.IsModified = oldModified;
               }
             }
@@ -82,13 +82,13 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
             var nestedPath = nested.Path;
             if (nestedPath.StartsWith (base_path))
             {
-              var res = nestedPath.Substring (base_path.Length);
-              if (!res.Contains ("/"))
+              var relativePath = nestedPath.Substring (base_path.Length);
+              if (!relativePath.Contains ("/"))
               {
                 var oldModified = nested.IsModified;
                 // Setting a nested folder's Path here recursively re-points that folder's own
                 // children.
-                nested.Path = folderPath + "/" + res;
+                nested.Path = folderPath + "/" + relativePath;
                 nested.IsModified = oldModified;
               }
             }

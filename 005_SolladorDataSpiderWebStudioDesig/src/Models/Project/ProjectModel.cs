@@ -648,8 +648,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
         {
             for (int i = 0; i < children.Length; i++)
             {
-                var obj = children[i];
-                if (obj == folder)
+                var child = children[i];
+                if (child == folder)
                 {
                     return i;
                 }

@@ -161,12 +161,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
             Array.Sort(targetScripts, (s1, s2) => s1.Index - s2.Index);
             var children = new List<DataModel>();
             children.AddRange(targetFolders);
-            var temp = new List<ScriptModel>();
+            var unindexedScripts = new List<ScriptModel>();
             foreach (ScriptModel script in targetScripts)
             {
                 if (script.Index == ScriptModel.IndexDefaultValue)
                 {
-                    temp.Add(script);
+                    unindexedScripts.Add(script);
                 }
                 else if (children.Count > script.Index)
                 {
@@ -177,7 +177,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
                     children.Add(script);
                 }
             }
-            children.AddRange(temp.ToArray());
+            children.AddRange(unindexedScripts.ToArray());
             return children.ToArray();
         }
 
