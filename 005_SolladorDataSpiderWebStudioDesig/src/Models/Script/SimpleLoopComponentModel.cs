@@ -247,20 +247,20 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
         /// </summary>
         private string GetVariableReplacementCode(string value)
         {
-            StringBuilder out2 = new StringBuilder();
-            out2.Append("\"");
-            out2.Append(value);
-            out2.Append("\"");
+            StringBuilder code = new StringBuilder();
+            code.Append("\"");
+            code.Append(value);
+            code.Append("\"");
             foreach (string key in this.variableNameMap.Keys)
             {
-                out2.Append(".replaceAll(");
-                out2.Append("\"\\\\$\\\\{" + key + "\\\\}\"");
-                out2.Append(", ");
-                out2.Append(this.variableNameMap[key]);
-                out2.Append(".toString()");
-                out2.Append(")");
+                code.Append(".replaceAll(");
+                code.Append("\"\\\\$\\\\{" + key + "\\\\}\"");
+                code.Append(", ");
+                code.Append(this.variableNameMap[key]);
+                code.Append(".toString()");
+                code.Append(")");
             }
-            return out2.ToString();
+            return code.ToString();
         }
 
         private string SerializeModel(RelationModel relation, string loopCount)
