@@ -1036,16 +1036,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 
                                                                                                                                     var script = component.Script.ScriptModel;
                                                                                                                                     var project = script.Project;
-                                                                                                                                    var name1 = nameViewModel.Name;
+                                                                                                                                    var schemaName = nameViewModel.Name;
 
                                                                                                                                     var globalSchemaService = context.GetService<IGlobalSchemaService>();
                                                                                                                                     // The project owner and shared flag go to the server
                                                                                                                                     // with the schema, along with the script and
                                                                                                                                     // component names that own it.
                                                                                                                                     globalSchemaService.UpsertGlobalSchema(
-                                                                                                                                        name1, schema, project.Name, project.Owner, project.IsShared,
+                                                                                                                                        schemaName, schema, project.Name, project.Owner, project.IsShared,
                                                                                                                                         script.Name, component.Name, input,
-                                                                                                                                        () => RefreshSavedProjectsAndSetGlobalSchemaName(updateReferersPage, projectsInWorkspace, context, project, script, component, input, name1, finished));
+                                                                                                                                        () => RefreshSavedProjectsAndSetGlobalSchemaName(updateReferersPage, projectsInWorkspace, context, project, script, component, input, schemaName, finished));
                                                                                                                                 };
                                                                                                                wizard.Show(owner);
                                                                                                            });
