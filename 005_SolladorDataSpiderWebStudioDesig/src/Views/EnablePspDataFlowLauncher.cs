@@ -28,20 +28,20 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
 					return;
 				}
 
-				ExecutorFactory.Get().BeginInvoke(() => DoEnablePspDataFlow(designerContext, repositoryPaths, enabled, exception2 => {
+				ExecutorFactory.Get().BeginInvoke(() => DoEnablePspDataFlow(designerContext, repositoryPaths, enabled, updateException => {
 					// ロックを解除
 					studioUiService.UnlockStudio();
 
 					// すべてのスクリプトの更新チェックが終わった時点で、ダイアログ表示
-					if (exception2 != null) {
-						studioUiService.ShowErrorDialog(exception2, null);
+					if (updateException != null) {
+						studioUiService.ShowErrorDialog(updateException, null);
 					} else {
 						studioUiService.ShowMessageDialog(DesignerStrings.EnablePspDataFlowDialogTitle
 							, DesignerStrings.EnablePspDataFlowDialogSuccessMessage, null);
 					}
-				}), exception3 => {
+				}), taskException => {
 					studioUiService.UnlockStudio();
-					studioUiService.ShowErrorDialog(exception3, null);
+					studioUiService.ShowErrorDialog(taskException, null);
 				});
 			});
 		}
