@@ -346,8 +346,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 			// 保存フォルダ情報
 			Request request = new Request();
 			{
-				Command command1 = new Command("saveFolderInfo");
-				command1.AddParam(new Param("repositoryPath", project.RepositoryPath));
+				Command folderInfoCommand = new Command("saveFolderInfo");
+				folderInfoCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
 
 				foreach (FolderModel folder in project.Folders)
 				{
@@ -356,16 +356,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 					folderParam.AddParam(new Param("path", folder.Path));
 					folderParam.AddParam(new Param("created", DateTimeUtil.ToJavaTime(folder.Created).ToString()));
 					folderParam.AddParam(new Param("lastUpdated", DateTimeUtil.ToJavaTime(folder.LastUpdated).ToString()));
-					command1.AddParam(folderParam);
+					folderInfoCommand.AddParam(folderParam);
 				}
 
-				request.AddCommand(command1);
+				request.AddCommand(folderInfoCommand);
 
-                Command command2 = new Command("saveCustomLogicDefinition");
-                command2.AddParam(new Param("repositoryPath", project.RepositoryPath));
-                command2.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
+                Command customLogicCommand = new Command("saveCustomLogicDefinition");
+                customLogicCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
+                customLogicCommand.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
 
-                request.AddCommand(command2);
+                request.AddCommand(customLogicCommand);
 
 				StudioContext.PostCommandSync("projectManager", request, true, true);
 			}
@@ -399,12 +399,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 
             // Specificationに関する情報を保存
             {
-                Command command1 = new Command("storeProject");
-                command1.AddParam(new Param("repositoryPath", project.RepositoryPath));
-                command1.AddParam(new Param("specCompanyName", project.SpecCompanyName));
-                command1.AddParam(new Param("specProjectName", project.SpecProjectName));
-                command1.AddParam(new Param("specAuthorName", project.SpecAuthorName));
-                request.AddCommand(command1);
+                Command storeProjectCommand = new Command("storeProject");
+                storeProjectCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
+                storeProjectCommand.AddParam(new Param("specCompanyName", project.SpecCompanyName));
+                storeProjectCommand.AddParam(new Param("specProjectName", project.SpecProjectName));
+                storeProjectCommand.AddParam(new Param("specAuthorName", project.SpecAuthorName));
+                request.AddCommand(storeProjectCommand);
 
                 Response response = StudioContext.PostCommandSync("projectManager", request, true, true);
 
@@ -466,8 +466,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 			Request request = new Request();
 			{
 
-				Command command1 = new Command("saveFolderInfo");
-				command1.AddParam(new Param("repositoryPath", project.RepositoryPath));
+				Command folderInfoCommand = new Command("saveFolderInfo");
+				folderInfoCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
 
 				foreach (FolderModel folder in project.Folders)
 				{
@@ -476,16 +476,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 					folderParam.AddParam(new Param("path", folder.Path));
 					folderParam.AddParam(new Param("created", DateTimeUtil.ToJavaTime(folder.Created).ToString()));
 					folderParam.AddParam(new Param("lastUpdated", DateTimeUtil.ToJavaTime(folder.LastUpdated).ToString()));
-					command1.AddParam(folderParam);
+					folderInfoCommand.AddParam(folderParam);
 				}
 
-				request.AddCommand(command1);
+				request.AddCommand(folderInfoCommand);
 
-                Command command2 = new Command("saveCustomLogicDefinition");
-                command2.AddParam(new Param("repositoryPath", project.RepositoryPath));
-                command2.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
+                Command customLogicCommand = new Command("saveCustomLogicDefinition");
+                customLogicCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
+                customLogicCommand.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
 
-                request.AddCommand(command2);
+                request.AddCommand(customLogicCommand);
 
 				StudioContext.PostCommandSync("projectManager", request, true, true);
 			}
@@ -514,10 +514,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 
 				request.AddCommand(command);
 
-                Command command2 = new Command("createProjectBackup");
-                command2.AddParam(new Param("repositoryPath", project.RepositoryPath));
+                Command backupCommand = new Command("createProjectBackup");
+                backupCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
 
-                request.AddCommand(command2);
+                request.AddCommand(backupCommand);
 
                 Response response = StudioContext.PostCommandSync("projectManager", request, true, true);
 
@@ -645,8 +645,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 		{
 			Request request = new Request();
 			{
-				Command command1 = new Command("saveFolderInfo");
-				command1.AddParam(new Param("repositoryPath", project.RepositoryPath));
+				Command folderInfoCommand = new Command("saveFolderInfo");
+				folderInfoCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
 				
 				foreach (FolderModel folder in project.Folders)
 				{
@@ -655,16 +655,16 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Workspace
 					folderParam.AddParam(new Param("path", folder.Path));
 					folderParam.AddParam(new Param("created", DateTimeUtil.ToJavaTime(folder.Created).ToString()));
 					folderParam.AddParam(new Param("lastUpdated", DateTimeUtil.ToJavaTime(folder.LastUpdated).ToString()));
-					command1.AddParam(folderParam);
+					folderInfoCommand.AddParam(folderParam);
 				}
 				
-				request.AddCommand(command1);
+				request.AddCommand(folderInfoCommand);
 
-                Command command2 = new Command("saveCustomLogicDefinition");
-                command2.AddParam(new Param("repositoryPath", project.RepositoryPath));
-                command2.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
+                Command customLogicCommand = new Command("saveCustomLogicDefinition");
+                customLogicCommand.AddParam(new Param("repositoryPath", project.RepositoryPath));
+                customLogicCommand.AddParam(new Param("customLogicDefinition", project.CustomLogicDefinitionsExpression));
 
-                request.AddCommand(command2);
+                request.AddCommand(customLogicCommand);
 
 				StudioContext.PostCommandSync("projectManager", request, true, true);
 
