@@ -963,7 +963,7 @@ using Sollador.DataSpider.Framework.Util;
             }
             var updated = false;
             var value = ReplaceVariable(field.Expression, e.OldName, e.NewName);
-            if ((string)field.Expression != value) {
+            if (field.Expression != value) {
                 field.Expression = value;
                 updated = true;
             }
@@ -985,7 +985,7 @@ using Sollador.DataSpider.Framework.Util;
                          System.Text.RegularExpressions.Regex.Matches(field.Name, ".+::row::\\d+::column::.+").Count >
                          0)) {
                         var value = ReplaceVariable(field.TypedValue, e.OldName, e.NewName);
-                        if ((string)field.TypedValue != value) {
+                        if (field.TypedValue != value) {
                             field.TypedValue = value;
                             updated = true;
                         }

@@ -227,7 +227,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
 		/// </summary>
 		/// <returns>Cloned VariableModel instance.</returns>
 		public VariableModel Copy() {
-			DataModel model = (DataModel)base.Copy();
+			DataModel model = base.Copy();
 			return (VariableModel)model;
 		}		
 		private void SetPropertyToStringField(StringField field, Dictionary<string, Property> map)

@@ -381,9 +381,9 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script
 
                 dialog.Applied += (s, a) =>
                     {
-                        bool processFlow = (bool) (dialog.ProcessFlow.IsChecked ?? false);
-                        bool dataFlow = (bool) (dialog.DataFlow.IsChecked ?? false);
-                        bool processAndDataFlow = (bool) (dialog.ProcessAndDataFlow.IsChecked ?? false);
+                        bool processFlow = dialog.ProcessFlow.IsChecked ?? false;
+                        bool dataFlow = dialog.DataFlow.IsChecked ?? false;
+                        bool processAndDataFlow = dialog.ProcessAndDataFlow.IsChecked ?? false;
                         bool addMapping = dialog.AddMapping.IsChecked != null && dialog.AddMapping.IsChecked.GetValueOrDefault();
 
                         string sourceKey = hasMultipleKeys && dialog.SelectedSourceOutputKey != null ? dialog.SelectedSourceOutputKey : source.DefaultXmlOutput.Key;
