@@ -147,12 +147,12 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 				return;
 			}
 			writer.WriteStartElement("inputHandlers");
-			foreach (CustomLogicHandlerModel current in mappingDocumentModel.InputHandlers)
+			foreach (CustomLogicHandlerModel handler in mappingDocumentModel.InputHandlers)
 			{
 				writer.WriteStartElement("inputHandler");
-				writer.WriteAttributeString("comment", current.Comment);
-				writer.WriteAttributeString("id", current.ID);
-				writer.WriteAttributeString("name", current.Name);
+				writer.WriteAttributeString("comment", handler.Comment);
+				writer.WriteAttributeString("id", handler.ID);
+				writer.WriteAttributeString("name", handler.Name);
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
@@ -235,9 +235,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			if (list.Count > 0)
 			{
 				writer.WriteStartElement("outputVariables");
-				foreach (MappingVariableModel current in list)
+				foreach (MappingVariableModel variable in list)
 				{
-					MappingDocumentSerializer.SerializeOutputVariable(current, writer, context);
+					MappingDocumentSerializer.SerializeOutputVariable(variable, writer, context);
 				}
 				writer.WriteEndElement();
 			}
@@ -259,30 +259,30 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 		private static void SerializeInputForVariable(VariableMappingDocumentModel variableMappingDocument, XmlWriter writer, MappingDocumentSerializer.MappingDocumentSerializeContext context)
 		{
 			writer.WriteStartElement("inputs");
-			foreach (ComponentModel current in variableMappingDocument.InputComponents)
+			foreach (ComponentModel component in variableMappingDocument.InputComponents)
 			{
 				// Script origins get one "argument" per XML-typed script variable, looked up by
 				// component ID and variable name. Other components get one "adapter" for their
 				// default XML output key.
-				if (current.ComponentName == "ScriptOriginComponent")
+				if (component.ComponentName == "ScriptOriginComponent")
 				{
-					foreach (VariableModel current2 in from v in current.Script.Variables.Children
+					foreach (VariableModel variable in from v in component.Script.Variables.Children
 					where v.ValueType == IoType.Xml
 					select v)
 					{
-						InputSchemaModel inputSchema = variableMappingDocument.GetInputSchema(current.ID, current2.Name);
+						InputSchemaModel inputSchema = variableMappingDocument.GetInputSchema(component.ID, variable.Name);
 						if (inputSchema != null && MappingDocumentSerializer.HasComponentElementOutput(inputSchema.RootElement))
 						{
-							MappingDocumentSerializer.SerializeArgument(current2, inputSchema.RootElement, writer, context);
+							MappingDocumentSerializer.SerializeArgument(variable, inputSchema.RootElement, writer, context);
 						}
 					}
 				}
 				else
 				{
-					InputSchemaModel inputSchema = variableMappingDocument.GetInputSchema(current.ID, current.DefaultXmlOutput.Key);
+					InputSchemaModel inputSchema = variableMappingDocument.GetInputSchema(component.ID, component.DefaultXmlOutput.Key);
 					if (inputSchema != null && MappingDocumentSerializer.HasComponentElementOutput(inputSchema.RootElement))
 					{
-						MappingDocumentSerializer.SerializeAdapter(current, inputSchema.RootElement, writer, context);
+						MappingDocumentSerializer.SerializeAdapter(component, inputSchema.RootElement, writer, context);
 					}
 				}
 			}
@@ -323,16 +323,16 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			{
 				return true;
 			}
-			foreach (SchemaElementModel element2 in element.Elements)
+			foreach (SchemaElementModel child in element.Elements)
 			{
-				if (MappingDocumentSerializer.HasComponentElementOutput(element2))
+				if (MappingDocumentSerializer.HasComponentElementOutput(child))
 				{
 					return true;
 				}
 			}
-			foreach (SchemaAttributeModel current in element.Attributes)
+			foreach (SchemaAttributeModel attribute in element.Attributes)
 			{
-				if (current.OutputLinkCount > 0)
+				if (attribute.OutputLinkCount > 0)
 				{
 					return true;
 				}
@@ -349,17 +349,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			writer.WriteAttributeString("predicate", element.Predicate);
 			writer.WriteAttributeString("qName", element.QName);
 			writer.WriteAttributeString("type", element.Type);
-			foreach (SchemaNamespaceModel current in element.Namespaces)
+			foreach (SchemaNamespaceModel ns in element.Namespaces)
 			{
-				MappingDocumentSerializer.SerializeInputNamespace(current, writer, context);
+				MappingDocumentSerializer.SerializeInputNamespace(ns, writer, context);
 			}
-			foreach (SchemaAttributeModel current2 in element.Attributes)
+			foreach (SchemaAttributeModel attribute in element.Attributes)
 			{
-				MappingDocumentSerializer.SerializeInputAttribute(current2, writer);
+				MappingDocumentSerializer.SerializeInputAttribute(attribute, writer);
 			}
-			foreach (SchemaElementModel current3 in element.Elements)
+			foreach (SchemaElementModel child in element.Elements)
 			{
-				MappingDocumentSerializer.SerializeInputElement(current3, writer, context);
+				MappingDocumentSerializer.SerializeInputElement(child, writer, context);
 			}
 			writer.WriteEndElement();
 		}
@@ -448,17 +448,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 				}
 				writer.WriteEndElement();
 			}
-			foreach (SchemaNamespaceModel current in element.Namespaces)
+			foreach (SchemaNamespaceModel ns in element.Namespaces)
 			{
-				MappingDocumentSerializer.SerializeOutputNamespace(current, writer, context);
+				MappingDocumentSerializer.SerializeOutputNamespace(ns, writer, context);
 			}
-			foreach (SchemaAttributeModel current2 in element.Attributes)
+			foreach (SchemaAttributeModel attribute in element.Attributes)
 			{
-				MappingDocumentSerializer.SerializeOutputAttribute(current2, writer, context);
+				MappingDocumentSerializer.SerializeOutputAttribute(attribute, writer, context);
 			}
-			foreach (SchemaElementModel current3 in element.Elements)
+			foreach (SchemaElementModel child in element.Elements)
 			{
-				MappingDocumentSerializer.SerializeOutputElement(current3, writer, context);
+				MappingDocumentSerializer.SerializeOutputElement(child, writer, context);
 			}
 			MappingDocumentSerializer.SerializeVirtualElement(element, writer, context);
 			writer.WriteEndElement();
@@ -535,17 +535,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			// Input elements that have their own outgoing loop link are skipped together with
 			// their subtree. Their collections are written under the output element that loop
 			// drives.
-			foreach (SchemaElementModel current in inputElement.Elements)
+			foreach (SchemaElementModel child in inputElement.Elements)
 			{
-				if (!current.HasOutputLoopLink)
+				if (!child.HasOutputLoopLink)
 				{
-					MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions(current, writer, context);
-					MappingDocumentSerializer.SerializeChildConnectedVirtualExpressions(current, writer, context);
+					MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions(child, writer, context);
+					MappingDocumentSerializer.SerializeChildConnectedVirtualExpressions(child, writer, context);
 				}
 			}
-			foreach (SchemaAttributeModel current2 in inputElement.Attributes)
+			foreach (SchemaAttributeModel attribute in inputElement.Attributes)
 			{
-				MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions(current2, writer, context);
+				MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions(attribute, writer, context);
 			}
 		}
 
@@ -875,16 +875,16 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 					writer.WriteAttributeString("name", defaultSingleLayer.Name);
 					for (int i = 0; i < defaultLayerLogics.Length; i++)
 					{
-						LogicModel logic2 = defaultLayerLogics[i];
+						LogicModel logic = defaultLayerLogics[i];
 						// Checked again because writing an earlier logic in this loop may already
 						// have written this one through its links.
-						if (context.IsExistLogicModel(logic2))
+						if (context.IsExistLogicModel(logic))
 						{
-							MappingDocumentSerializer.SerializeInputSourceRef(logic2, writer, null);
+							MappingDocumentSerializer.SerializeInputSourceRef(logic, writer, null);
 						}
 						else
 						{
-							MappingDocumentSerializer.SerializeLogicModel(logic2, writer, context);
+							MappingDocumentSerializer.SerializeLogicModel(logic, writer, context);
 						}
 					}
 					writer.WriteEndElement();
@@ -901,14 +901,14 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 					LogicModel[] layerLogics = ArrayUtil.Filter<LogicModel>(unlinkedLogics, (LogicModel logic) => logic.LayerName == layer.Name);
 					for (int k = 0; k < layerLogics.Length; k++)
 					{
-						LogicModel logic3 = layerLogics[k];
-						if (context.IsExistLogicModel(logic3))
+						LogicModel logic = layerLogics[k];
+						if (context.IsExistLogicModel(logic))
 						{
-							MappingDocumentSerializer.SerializeInputSourceRef(logic3, writer, null);
+							MappingDocumentSerializer.SerializeInputSourceRef(logic, writer, null);
 						}
 						else
 						{
-							MappingDocumentSerializer.SerializeLogicModel(logic3, writer, context);
+							MappingDocumentSerializer.SerializeLogicModel(logic, writer, context);
 						}
 					}
 					writer.WriteEndElement();
