@@ -137,9 +137,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 SerializeInputAttribute(attribute, writer);
             }
 
-            foreach (SchemaElementModel element2 in element.Elements)
+            foreach (SchemaElementModel child in element.Elements)
             {
-                SerializeInputElement(element2, writer);
+                SerializeInputElement(child, writer);
             }
 
             writer.WriteEndElement();
@@ -217,9 +217,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 SerializeOutputAttribute(attribute, writer);
             }
 
-            foreach (SchemaElementModel element2 in element.Elements)
+            foreach (SchemaElementModel child in element.Elements)
             {
-                SerializeOutputElement(element2, writer);
+                SerializeOutputElement(child, writer);
             }
 
             writer.WriteEndElement();

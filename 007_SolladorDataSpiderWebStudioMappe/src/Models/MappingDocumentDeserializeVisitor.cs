@@ -142,12 +142,12 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
         public void LeaveInputElement(XElement element)
         {
-            SchemaElementModel element2 = currentInputElementModel.Pop();
+            SchemaElementModel elementModel = currentInputElementModel.Pop();
             // The stack is now empty, so the element just popped is the root of an input schema
             // and is registered as a whole tree.
             if (currentInputElementModel.Count == 0)
             {
-                AddInputSchema(element2, element);
+                AddInputSchema(elementModel, element);
             }
         }
         

@@ -412,27 +412,27 @@ static void TraverseMapping(MappingDocumentVisitor visitor, XElement mapping)
 		/// VariableMappingDocumentVisitor. Nested input elements get the original visitor, so the
 		/// input callbacks stay the same.
 		/// </summary>
-		static void TraverseAdapter(MappingDocumentVisitor visitor0, XElement adapter)
+		static void TraverseAdapter(MappingDocumentVisitor visitor, XElement adapter)
 		{//adapter
-			VariableMappingDocumentVisitor visitor = (VariableMappingDocumentVisitor)
-		visitor0;
-			visitor.VisitAdapter(adapter);
+			VariableMappingDocumentVisitor variableVisitor = (VariableMappingDocumentVisitor)
+		visitor;
+			variableVisitor.VisitAdapter(adapter);
 			foreach (XElement inputElement in adapter.Elements("element"))
 			{
-				TraverseInputElement(visitor0, inputElement);
+				TraverseInputElement(visitor, inputElement);
 			}
-			visitor.LeaveAdapter(adapter);
+			variableVisitor.LeaveAdapter(adapter);
 		}
-		static void TraverseArgument(MappingDocumentVisitor visitor0, XElement argument)
+		static void TraverseArgument(MappingDocumentVisitor visitor, XElement argument)
 		{//argument
-			VariableMappingDocumentVisitor visitor = (VariableMappingDocumentVisitor)
-		visitor0;
-			visitor.VisitArgument(argument);
+			VariableMappingDocumentVisitor variableVisitor = (VariableMappingDocumentVisitor)
+		visitor;
+			variableVisitor.VisitArgument(argument);
 			foreach (XElement inputElement in argument.Elements("element"))
 			{
-				TraverseInputElement(visitor0, inputElement);
+				TraverseInputElement(visitor, inputElement);
 			}
-			visitor.LeaveArgument(argument);
+			variableVisitor.LeaveArgument(argument);
 		}
 		static void TraverseOutputVariable(MappingDocumentVisitor visitor, XElement outputVariable)
 		{//outputVariable
@@ -510,17 +510,17 @@ static void TraverseMapping(MappingDocumentVisitor visitor, XElement mapping)
 			}
 			visitor.LeaveLink(link, index);
 		}
-		static void TraverseOutputLinks(MappingDocumentVisitor visitor0, XElement outputLinks)
+		static void TraverseOutputLinks(MappingDocumentVisitor visitor, XElement outputLinks)
 		{//OutputLinks
-			Assert.IsTrue(visitor0 is MappingDocument2023Visitor, "[outputLinks] mapping document version = 2.0.2.3");
-			MappingDocument2023Visitor visitor = (MappingDocument2023Visitor)
-		visitor0;
+			Assert.IsTrue(visitor is MappingDocument2023Visitor, "[outputLinks] mapping document version = 2.0.2.3");
+			MappingDocument2023Visitor visitor2023 = (MappingDocument2023Visitor)
+		visitor;
 			// Only "link" children are counted here. Unlike the other link lists, there is no
 			// "null" placeholder handling.
 			int linkIndex = 0;
 			foreach (XElement link in outputLinks.Elements("link"))
 			{
-				visitor.VisitOutputLink(link, linkIndex);
+				visitor2023.VisitOutputLink(link, linkIndex);
 				linkIndex++;
 			}
 		}

@@ -481,11 +481,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 			if (inputLoopLink != null && MappingDocumentSerializer.IsLoopIcon(inputLoopLink.InputSource))
 			{
 				LogicModel logicModel = (LogicModel)inputLoopLink.InputSource;
-				LinkModel inputLoopLink2 = logicModel.InputLoopLink;
-				if (inputLoopLink2 != null && inputLoopLink2.InputSource is SchemaElementModel)
+				LinkModel loopLogicInputLink = logicModel.InputLoopLink;
+				if (loopLogicInputLink != null && loopLogicInputLink.InputSource is SchemaElementModel)
 				{
-					MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions((SchemaElementModel)inputLoopLink2.InputSource, writer, context);
-					MappingDocumentSerializer.SerializeChildConnectedVirtualExpressions((SchemaElementModel)inputLoopLink2.InputSource, writer, context);
+					MappingDocumentSerializer.SerializeSelfConnectedVirtualExpressions((SchemaElementModel)loopLogicInputLink.InputSource, writer, context);
+					MappingDocumentSerializer.SerializeChildConnectedVirtualExpressions((SchemaElementModel)loopLogicInputLink.InputSource, writer, context);
 				}
 			}
 		}
