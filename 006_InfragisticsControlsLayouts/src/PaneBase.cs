@@ -366,10 +366,10 @@ namespace Infragistics.Controls.Layouts
                 pane._isFloatingInternal = true;
                 if (pane.XamDockManager != null && pane.Visibility == Visibility.Visible)
                 {
-                    var x = pane.XamDockManager;
+                    var dockManager = pane.XamDockManager;
                     // A true result from OnPaneFloating cancels the float. The else branch resets
                     // IsFloating, which re-enters this handler on the docked path.
-                    if (!x.OnPaneFloating(pane))
+                    if (!dockManager.OnPaneFloating(pane))
                     {
                         if (!pane._setFloatingNoBackup)
                         {
@@ -403,8 +403,8 @@ namespace Infragistics.Controls.Layouts
                         // the pane out of it.
                         pane.EnsureFloatingSize();
                         pane.RemoveFromContainer();
-                        x.FloatingPanesInternal.Add(pane);
-                        x.OpenPane(pane);
+                        dockManager.FloatingPanesInternal.Add(pane);
+                        dockManager.OpenPane(pane);
                         pane.EnsureFloatLeftPositionRestricted();
                         pane.EnsureFloatTopPositionRestricted();
                         pane.DockSize = new Size(0, 0);
@@ -425,7 +425,7 @@ namespace Infragistics.Controls.Layouts
                             Application.Current.Host.Content.Resized += new EventHandler(pane.Content_Resized);
                         }
 
-                        x.OnPaneFloated(pane);
+                        dockManager.OnPaneFloated(pane);
                     }
                     else
                     {

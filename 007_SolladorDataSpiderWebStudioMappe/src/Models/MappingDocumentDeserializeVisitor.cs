@@ -872,7 +872,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         private static string[] SplitStringArrayFieldValue(string value)
         {
             char[] source = value.ToCharArray();
-            List<string> array = new List<string>();
+            List<string> fields = new List<string>();
             StringBuilder sb = new StringBuilder();
 
             for (int i = 0, end = source.Length; i < end; i++)
@@ -898,7 +898,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 }
                 else if(source[i] == ',')
                 {
-                    array.Add(sb.ToString());
+                    fields.Add(sb.ToString());
                     sb = new StringBuilder();
                 }
                 else
@@ -907,10 +907,10 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
                 }
             }
 
-            array.Add(sb.ToString());
+            fields.Add(sb.ToString());
 
 
-            return array.ToArray();
+            return fields.ToArray();
         }
     }
 }
