@@ -21,7 +21,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         /// Starts as a no-op delegate so that loaded can be invoked without a null check even when
         /// nobody subscribes.
         /// </summary>
-        private EventHandler loaded = (param0, param1) => {};
+        private EventHandler loaded = (sender, e) => {};
 
         private readonly System.Collections.Generic.List<IField> baseAttributes = new System.Collections.Generic.List<IField>();
         /// <summary>

@@ -29,7 +29,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 
 		private LinkModel inputLink;
 
-		public event ValueChangedEventHandler<IoType> VariableTypeChanged = (param0, param1) => { };
+		public event ValueChangedEventHandler<IoType> VariableTypeChanged = (sender, e) => { };
 
 		public MappingVariableModel(InputOutput inputOutput, VariableModel variable)
 			: this(inputOutput, variable, null)

@@ -19,11 +19,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
 
 		private readonly SchemaNodeModelFactory factory;
 
-		public event EventHandler<SchemaRootElementEventArgs> RootElementUpdated = (param0, param1) => { };
+		public event EventHandler<SchemaRootElementEventArgs> RootElementUpdated = (sender, e) => { };
 
-		public event EventHandler RelationsChanged = (param0, param1) => { };
+		public event EventHandler RelationsChanged = (sender, e) => { };
 
-		public event EventHandler SchemaChanged = (param0, param1) => { };
+		public event EventHandler SchemaChanged = (sender, e) => { };
 
 		public SchemaBaseModel(SchemaNodeModelFactory factory)
 		{
