@@ -384,8 +384,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
             // backslash added before each comma would be doubled too. For example, "a,b\c" becomes
             // "a\,b\\c".
             string text = value.Replace("\\", "\\\\");
-            text = text.Replace(",", "\\,");
-            return text;
+            return text.Replace(",", "\\,");
         }
 
         private void SerializeLayers(ContainerModel<LayerModel> container, XmlWriter writer)

@@ -223,10 +223,9 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 		private static void SerializeOutputVariables(MappingVariableModel[] variables, XmlWriter writer, MappingDocumentSerializer.MappingDocumentSerializeContext context)
 		{
 			List<MappingVariableModel> list = new List<MappingVariableModel>();
-			MappingVariableModel[] array = variables;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < variables.Length; i++)
 			{
-				MappingVariableModel mappingVariableModel = array[i];
+				MappingVariableModel mappingVariableModel = variables[i];
 				if (mappingVariableModel.InputLinkCount > 0)
 				{
 					list.Add(mappingVariableModel);

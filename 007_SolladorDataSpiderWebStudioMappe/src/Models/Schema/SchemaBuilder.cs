@@ -40,8 +40,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.Schema
             var data = o.ToArray();
 
             // XDocument.LoadがByte Order Markを解釈できない模様
-            string text = Encoding.UTF8.GetString(data, 0, data.Length);
-            return text;
+            return Encoding.UTF8.GetString(data, 0, data.Length);
         }
 
         private static void BuildElement(SchemaElementModel element, XmlWriter writer)
