@@ -1938,8 +1938,8 @@ namespace Infragistics.Controls.Layouts
 
         protected virtual Rect SplitPanePreview(PaneBase draggedPane, Orientation orientation, bool before)
         {
-            var me = this.OwnerPane as SplitPane;
-            return Primitives.SplitPanePanel.SplitPanePreview(me, this, draggedPane, orientation, before);
+            var ownerSplitPane = this.OwnerPane as SplitPane;
+            return Primitives.SplitPanePanel.SplitPanePreview(ownerSplitPane, this, draggedPane, orientation, before);
         }
 
         /// <summary>

@@ -927,8 +927,8 @@ namespace Infragistics.Controls.Grids
                 this.SelectionSettings.SelectedCells.Clear();
                 if (mode == SelectionType.Multiple && extend && this._anchorRow != null && this.Rows.Contains(this._anchorRow) && this.Rows.Contains(cell.Row))
                 {
-                    int a = this.Rows.IndexOf(this._anchorRow), b = this.Rows.IndexOf(cell.Row);
-                    rows.Replace(this.Rows.Skip(Math.Min(a, b)).Take(Math.Abs(a - b) + 1).ToList());
+                    int anchorIndex = this.Rows.IndexOf(this._anchorRow), clickedIndex = this.Rows.IndexOf(cell.Row);
+                    rows.Replace(this.Rows.Skip(Math.Min(anchorIndex, clickedIndex)).Take(Math.Abs(anchorIndex - clickedIndex) + 1).ToList());
                     return;
                 }
                 this._anchorRow = cell.Row;
