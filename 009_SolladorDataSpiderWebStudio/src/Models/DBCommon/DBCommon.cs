@@ -25,7 +25,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             MethodInvocationParam param = new MethodInvocationParam("getWizardTableStructure");
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = tableName });
 
-            Action<MethodInvocationResponse> inProgressAction2 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     string[][] resultSet = null;
@@ -49,7 +49,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     }
                 };
 
-            InvokeMethod(field, param, inProgressAction, inProgressAction2);
+            InvokeMethod(field, param, inProgressAction, responseHandler);
         }
         #endregion
 
@@ -69,7 +69,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = tableName });
 
 
-            Action<MethodInvocationResponse> inProgressAction3 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     if (methodInvocationResponse.ResponseObject is string[])
@@ -102,7 +102,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     }
                 };
 
-            InvokeMethod(field, param, inProgressAction, inProgressAction3);
+            InvokeMethod(field, param, inProgressAction, responseHandler);
         }
         #endregion
 
@@ -121,7 +121,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             MethodInvocationParam param = new MethodInvocationParam("getWizardData");
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = tableName });
 
-            Action<MethodInvocationResponse> inProgressAction4 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     string[][] resultSet = null;
@@ -145,7 +145,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     }
                 };
 
-            InvokeMethod(field, param, inProgressAction, inProgressAction4);
+            InvokeMethod(field, param, inProgressAction, responseHandler);
         }
         #endregion
 
@@ -165,7 +165,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = tableName });
 
 
-            Action<MethodInvocationResponse> inProgressAction5 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 string[][] resultSet = null;
@@ -189,7 +189,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction, inProgressAction5);
+            InvokeMethod(field, param, inProgressAction, responseHandler);
         }
         #endregion
 
@@ -206,7 +206,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             //invokeMethod
             MethodInvocationParam param = new MethodInvocationParam("getDataBaseTablenames");
 
-            Action<MethodInvocationResponse> inProgressAction1 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     string[] responseObject = null;
@@ -225,7 +225,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                         callbackAction(responseObject);
                     }
                 };
-            InvokeMethod(field, param, inProgressAction, inProgressAction1);
+            InvokeMethod(field, param, inProgressAction, responseHandler);
         }
         #endregion
 
@@ -241,7 +241,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             //invokeMethod
             MethodInvocationParam param = new MethodInvocationParam("getSqlWizardStatementXml");
 
-            Action<MethodInvocationResponse> inProgressAction6 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 string responseString = null;
@@ -261,7 +261,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction6);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -277,7 +277,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             //invokeMethod
             MethodInvocationParam param = new MethodInvocationParam("getDatabaseCatalog");
 
-            Action<MethodInvocationResponse> inProgressAction7 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 string responseString = null;
@@ -296,7 +296,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction7);
+            InvokeMethod(field, param, responseHandler);
 
         }
 
@@ -320,7 +320,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = leftTableColumn });
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = rightTableColumn });
 
-            Action<MethodInvocationResponse> inProgressAction8 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 string responseString = null;
@@ -339,7 +339,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction8);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -363,7 +363,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = rightTableColumn });
             param.AddArgument(new MethodInvocationArgument() { Type = "bool", Value = isLeftOuter });
 
-            Action<MethodInvocationResponse> inProgressAction9 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 string responseString = null;
@@ -381,7 +381,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     callbackAction(responseString);
                 }
             };
-            InvokeMethod(field, param, inProgressAction9);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -397,7 +397,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             //invokeMethod
             MethodInvocationParam param = new MethodInvocationParam("isJoinInWherePhrase");
 
-            Action<MethodInvocationResponse> inProgressAction10 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 bool responseBoolean = false;
@@ -416,7 +416,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction10);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -432,7 +432,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             //invokeMethod
             MethodInvocationParam param = new MethodInvocationParam("needJoinBracket");
 
-            Action<MethodInvocationResponse> inProgressAction11 =
+            Action<MethodInvocationResponse> responseHandler =
             (methodInvocationResponse) =>
             {
                 bool responseBoolean = false;
@@ -451,7 +451,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                 }
             };
 
-            InvokeMethod(field, param, inProgressAction11);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -469,7 +469,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             MethodInvocationParam param = new MethodInvocationParam("executeQuery");
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = sql });
 
-            Action<MethodInvocationResponse> inProgressAction12 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     QueryResultSetInfo queryResultSetInfo = new QueryResultSetInfo();
@@ -494,7 +494,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     }
                 };
 
-            InvokeMethod(field, param, inProgressAction12);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -512,7 +512,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             MethodInvocationParam param = new MethodInvocationParam("executeUpdate");
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = sql });
 
-            Action<MethodInvocationResponse> inProgressAction13 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     QueryResultSetInfo queryResultSetInfo = new QueryResultSetInfo();
@@ -543,7 +543,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     }
                 };
 
-            InvokeMethod(field, param, inProgressAction13);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
@@ -561,7 +561,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
             MethodInvocationParam param = new MethodInvocationParam("setSqlWizardStatementXml");
             param.AddArgument(new MethodInvocationArgument() { Type = "string", Value = xml });
 
-            Action<MethodInvocationResponse> inProgressAction13 =
+            Action<MethodInvocationResponse> responseHandler =
                 (methodInvocationResponse) =>
                 {
                     if (methodInvocationResponse == null)
@@ -573,7 +573,7 @@ namespace Sollador.DataSpider.WebStudio.Models.DBCommon
                     callbackAction();
                 };
 
-            InvokeMethod(field, param, inProgressAction13);
+            InvokeMethod(field, param, responseHandler);
         }
         #endregion
 
