@@ -166,9 +166,8 @@ namespace Sollador.DataSpider.WebStudio.Models
 		/// </summary>
 		public object GetAttribute(string key)
 		{
-			IDictionary<string, object> obj = attributes;
 			object value;
-			lock (obj)
+			lock (attributes)
 			{
 				if (attributes.TryGetValue(key, out value))
 				{
@@ -184,9 +183,8 @@ namespace Sollador.DataSpider.WebStudio.Models
 		/// </summary>
 		public object SetAttribute(string key, object value)
 		{
-			IDictionary<string, object> obj = attributes;
 			object value2;
-			lock (obj)
+			lock (attributes)
 			{
 				if (attributes.TryGetValue(key, out value2))
 				{
