@@ -183,13 +183,13 @@ namespace Sollador.DataSpider.WebStudio.Models
 		/// </summary>
 		public object SetAttribute(string key, object value)
 		{
-			object value2;
+			object previousValue;
 			lock (attributes)
 			{
-				if (attributes.TryGetValue(key, out value2))
+				if (attributes.TryGetValue(key, out previousValue))
 				{
 					attributes[key] = value;
-					return value2;
+					return previousValue;
 				}
 				attributes.Add(key, value);
 				return null;
