@@ -18,7 +18,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Util
 
             var result = dialog.ShowDialog();
             if (result == true && result.HasValue) {
-                var outputStream = (Stream)dialog.OpenFile();
+                var outputStream = dialog.OpenFile();
                 Download(fileSystemService, serverFilePath, outputStream, () => {
                     outputStream.Close();
                     if (callback != null) callback();
@@ -27,7 +27,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Util
         }
 
         public static void Download(IFileSystemService fileSystemService, string serverFilePath, IOutputStreamProvider streamProvider, Action callback) {
-            var outputStream = (Stream)streamProvider.Open();
+            var outputStream = streamProvider.Open();
             Download(fileSystemService, serverFilePath, outputStream, () => {
                 outputStream.Close();
                 if (callback != null) callback();
