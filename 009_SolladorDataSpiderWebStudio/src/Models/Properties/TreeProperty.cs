@@ -26,8 +26,8 @@ namespace Sollador.DataSpider.WebStudio.Models.Properties
             /// <summary>
             /// Both events start with an empty handler so they can be raised without a null check.
             /// </summary>
-            public event EventHandler<NodeChangeEventArgs> ChildAdded = (param0, param1) => { };
-            public event EventHandler<NodeChangeEventArgs> ChildRemoved = (param0, param1) => { };
+            public event EventHandler<NodeChangeEventArgs> ChildAdded = (sender, e) => { };
+            public event EventHandler<NodeChangeEventArgs> ChildRemoved = (sender, e) => { };
 
 
             public Node()
@@ -221,7 +221,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Properties
         }
 
 
-        public event EventHandler<PropertyChangedEventArgs> PropertyValueChanged = (param0, param1) => { };
+        public event EventHandler<PropertyChangedEventArgs> PropertyValueChanged = (sender, e) => { };
 
         public string Name
         {

@@ -11,7 +11,7 @@ namespace Sollador.DataSpider.WebStudio.Models.ScriptRunnerSQS
 {
     public class ScriptRunnerSQSService : BaseService, IScriptRunnerSQSService
     {
-        public event EventHandler<ValueChangedEventArgs<ScriptRunnerSQSStatus>> ScriptRunnerSQSStatusChanged = (param0, param1) => { };
+        public event EventHandler<ValueChangedEventArgs<ScriptRunnerSQSStatus>> ScriptRunnerSQSStatusChanged = (sender, e) => { };
         private ScriptRunnerSQSStatus scriptRunnerSQSStatus = ScriptRunnerSQSStatus.Disabled;
         private bool isLicensed;
 
