@@ -902,16 +902,16 @@ namespace Sollador.DataSpider.WebStudio.Models.PropertyConstraints
             {
                 foreach (Property prop in propertyList)
                 {
-                    Property p = prop;
+                    Property propertyToSend = prop;
 
                     // Matching is by name, so it assumes property names are unique in
                     // propertyList.
                     if (prop.Name == oldValue.Name)
                     {
-                        p = oldValue;
+                        propertyToSend = oldValue;
                     }
                     
-                    foreach (PropertyField field in p.GetFields())
+                    foreach (PropertyField field in propertyToSend.GetFields())
                     {
                         command.Param("property", field.TypedValue).Attr("key", field.Name);
                     }
