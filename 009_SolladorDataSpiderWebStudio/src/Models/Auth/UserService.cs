@@ -197,14 +197,12 @@ namespace Sollador.DataSpider.WebStudio.Models.Auth
 
         private static Command CreateGetUserNamesCommand()
         {
-            Command command = new Command("getUserNames");
-            return command;
+            return new Command("getUserNames");
         }
 
         private static Command CreateGetGroupNamesCommand()
         {
-            Command command = new Command("getGroupNames");
-            return command;
+            return new Command("getGroupNames");
         }
 
         /// <summary>

@@ -879,8 +879,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Project
                     .Attr("shared", shared.ToString()).Request;
             Response response = StudioContext.PostCommandSync("projectManager", request, true, true);
             Result result = response.Results[0];
-            ProjectMetaData retProject = ToProjectMetaData(result.GetParam("project"));
-            return retProject;
+            return ToProjectMetaData(result.GetParam("project"));
         }
 
         private void GetProjectNames(Request request, Action<string[]> callback)
