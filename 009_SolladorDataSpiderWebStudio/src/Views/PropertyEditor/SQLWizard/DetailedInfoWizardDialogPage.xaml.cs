@@ -77,8 +77,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
     private void OnBackClicked()
     {
       this.DetailedDialogCancelEdit();
-      bool flag = this.UpdateWizardPage();
-      if (!flag)
+      bool joinPageRemoved = this.UpdateWizardPage();
+      if (!joinPageRemoved)
         return;
       this.wizardDialog.Back();
     }
@@ -162,16 +162,16 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
       List<TableInfo> tableOptionList = SQLWizardViewModel.CreateTableOptionList();
       // With fewer than two tables there is nothing to join, so an existing join page at index 1
       // is dropped.
-      bool flag = tableOptionList.Count < 2 && this.ViewModel.HasJoinTablesInfoPage;
-      if (flag)
+      bool removeJoinPage = tableOptionList.Count < 2 && this.ViewModel.HasJoinTablesInfoPage;
+      if (removeJoinPage)
       {
         // Assumes the join page sits at index 1 whenever HasJoinTablesInfoPage is true.
-        JoinTablesInfoWizardDialogPage dialogPageAt = (JoinTablesInfoWizardDialogPage) this.wizardDialog.GetPageAt(1);
-        dialogPageAt.Dispose();
+        JoinTablesInfoWizardDialogPage joinPage = (JoinTablesInfoWizardDialogPage) this.wizardDialog.GetPageAt(1);
+        joinPage.Dispose();
         this.wizardDialog.RemoveAt(1);
         this.ViewModel.HasJoinTablesInfoPage = false;
       }
-      return flag;
+      return removeJoinPage;
     }
   }
 }
