@@ -34,9 +34,9 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps
                         // Clearing first keeps at most one extra control in the area; setting null
                         // just empties it.
                         sender.AdditionalDescriptionArea.Children.Clear();
-                        UIElement e2 = ((UIElement)e.NewValue);
-                        if (e2 != null)
-                            sender.AdditionalDescriptionArea.Children.Add(e2);
+                        UIElement control = ((UIElement)e.NewValue);
+                        if (control != null)
+                            sender.AdditionalDescriptionArea.Children.Add(control);
                     }));
 
         // フッタ表示コントロールのDP
@@ -51,9 +51,9 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps
                         // The footer follows the same rule: it is replaced, never stacked, and
                         // null leaves the area empty.
                         sender.FooterArea.Children.Clear();
-                        UIElement e2 = ((UIElement)e.NewValue);
-                        if (e2 != null)
-                            sender.FooterArea.Children.Add(e2);
+                        UIElement control = ((UIElement)e.NewValue);
+                        if (control != null)
+                            sender.FooterArea.Children.Add(control);
                     }));
 
         public String HelpPath
