@@ -17,16 +17,16 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			int num = 0;
-			bool suc = int.TryParse((string)value, out num);
-			if (!suc)
+			int argb = 0;
+			bool parsed = int.TryParse((string)value, out argb);
+			if (!parsed)
 			{
 				return TRANSPARENT_BRUSH;
 			}
 
 			// "X8" always gives eight hex digits, and a negative int gives its two's-complement
 			// form, so all four byte slices are valid.
-			string hex = num.ToString("X8");
+			string hex = argb.ToString("X8");
 
 			byte a = System.Convert.ToByte(hex.Substring(0, 2), 16);
 			byte r = System.Convert.ToByte(hex.Substring(2, 2), 16);

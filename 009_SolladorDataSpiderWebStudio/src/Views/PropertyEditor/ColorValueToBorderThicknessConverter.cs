@@ -14,9 +14,9 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			int num = 0;
-			bool suc = int.TryParse((string)value, out num);
-			if (!suc)
+			int argb = 0;
+			bool parsed = int.TryParse((string)value, out argb);
+			if (!parsed)
 			{
 				return "0";
 			}
