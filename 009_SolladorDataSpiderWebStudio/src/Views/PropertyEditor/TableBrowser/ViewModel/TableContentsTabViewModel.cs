@@ -89,17 +89,17 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.TableBrowser.ViewMo
                             List<IDictionary> list = new List<IDictionary>();
                             foreach (string[] row in dataTable)
                             {
-                                Dictionary<string, string> obj = new Dictionary<string, string>();
+                                Dictionary<string, string> rowValues = new Dictionary<string, string>();
 
                                 for (int i = 0, icount = row.Length; i < icount; i++)
                                 {
                                     // Keys are positional, "Column0", "Column1", ..., matching the
                                     // grid column keys built from ColumnNames; a row longer than
                                     // the header list has cells with no column to show them.
-                                    obj.Add("Column" + i, row[i]);
+                                    rowValues.Add("Column" + i, row[i]);
                                 }
 
-                                list.Add(obj);
+                                list.Add(rowValues);
                             }
 
                             TableContents = DataSourceCreator.ToDataSource(list);
