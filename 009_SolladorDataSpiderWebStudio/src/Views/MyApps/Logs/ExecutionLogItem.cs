@@ -382,23 +382,23 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Logs
         {
             logsOnDisplay.Clear();
 
-            var tmpLogs = new System.Collections.Generic.List<ExecutionLogItem>();
+            var matchedLogs = new System.Collections.Generic.List<ExecutionLogItem>();
             foreach (string id in matched)
             {
-                ExecutionLogItem tmp = logs.FirstOrDefault(log => log.ExecID == id);
-                if (tmp != null)
+                ExecutionLogItem matchedLog = logs.FirstOrDefault(log => log.ExecID == id);
+                if (matchedLog != null)
                 {
                     // An id missing from read is marked unread; IsUnread is also set on the stored
                     // item, not only on the copy.
                     int index = Array.IndexOf(read, id);
-                    tmp.IsUnread = (index == -1);
-                    tmpLogs.Add(tmp);
+                    matchedLog.IsUnread = (index == -1);
+                    matchedLogs.Add(matchedLog);
                 }
             }
 
-            tmpLogs.Sort();
+            matchedLogs.Sort();
 
-            foreach (ExecutionLogItem log in tmpLogs)
+            foreach (ExecutionLogItem log in matchedLogs)
             {
                 // Clones are shown, so later changes to displayed items do not reach the stored
                 // list.
