@@ -53,8 +53,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
             protected override Control CreateControl()
             {
                 ViewModel = new ColorComboBoxViewModel(SimpleProperty);
-                var comboboxField = new ColorComboBoxField { DataContext = ViewModel };
-                return comboboxField;
+                return new ColorComboBoxField { DataContext = ViewModel };
             }
 
             public override void SetConstraint(FieldConstraint constraint)

@@ -19,8 +19,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
             // The view model is created with the control, so SetConstraint must run after
             // CreateControl or ViewModel is still null.
             ViewModel = new DateTimeFieldViewModel(SimpleProperty);
-            var field = new DateTimeField { DataContext = ViewModel };
-            return field;
+            return new DateTimeField { DataContext = ViewModel };
         }
 
         private SimpleProperty SimpleProperty

@@ -19,8 +19,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         protected override Control CreateControl()
         {
-            InformationConstraint control = new InformationConstraint();
-            return control;
+            return new InformationConstraint();
         }
 
         public override void SetConstraint(FieldConstraint constraint)

@@ -17,8 +17,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 
         protected override Control CreateControl()
         {
-            LabelControl control = new LabelControl();
-            return control;
+            return new LabelControl();
         }
 
         /// <summary>

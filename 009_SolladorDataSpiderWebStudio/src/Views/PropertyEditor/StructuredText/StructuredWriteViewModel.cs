@@ -397,8 +397,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.StructuredText
 		{
 			if (node.TreeType == TreeType.Format)
 			{
-				ITreeNode clone = node.Clone();
-				return clone;
+				return node.Clone();
 			}
 			// Every field in a pasted structure copy becomes Constant, so the copy is not tied to
 			// any format field and UpdateLink leaves the format tree alone for it.
