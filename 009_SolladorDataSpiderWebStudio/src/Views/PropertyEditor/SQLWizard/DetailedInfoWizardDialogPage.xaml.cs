@@ -69,9 +69,9 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
 
     public void Dispose()
     {
-      this.DataContext = (object) null;
+      this.DataContext = null;
       if (this.addedWhereClauseSettingControl != null)
-        this.addedWhereClauseSettingControl.DataContext = (object) null;
+        this.addedWhereClauseSettingControl.DataContext = null;
     }
 
     private void OnBackClicked()
@@ -91,7 +91,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
       this.ViewModel.SqlWizardStatus = SQLWizardStatus.DetailedInfoDone;
       // Update completes off the UI thread, so the page change is marshalled back to the main
       // thread.
-      this.ViewModel.Update(() => ThreadUtil.InvokeInMainThread((Action) (() => this.wizardDialog.Next())));
+      this.ViewModel.Update(() => ThreadUtil.InvokeInMainThread(() => this.wizardDialog.Next()));
       return true;
     }
 
@@ -105,11 +105,11 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
         return true;
       this.ViewModel.SqlWizardStatus = SQLWizardStatus.DetailedInfoDone;
       // Next is called until HasNextPage is false, which lands on the last page.
-      this.ViewModel.Update(() => ThreadUtil.InvokeInMainThread((Action) (() =>
+      this.ViewModel.Update(() => ThreadUtil.InvokeInMainThread(() =>
       {
         while (this.wizardDialog.HasNextPage)
           this.wizardDialog.Next();
-      })));
+      }));
       return true;
     }
 

@@ -148,7 +148,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
     private void UpdateResult(SQLWizardResult result)
     {
       this.ViewModel.SqlWizardModel.SqlWizardResult = result;
-      Action onSuccess = (Action) (() => { });
+      Action onSuccess = () => { };
       DBConnection.SetSqlWizardStatement(this.ViewModel.SqlWizardModel.ConfigElementField, result.SqlStatementXml, onSuccess);
     }
   }

@@ -65,7 +65,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
       // The statement is read from the editor before the run so that hand edits are tested.
       this.ViewModel.SqlStatement = this.SQLStatement.Selection.Text;
       this.TestProgressBar.IsIndeterminate = true;
-      this.ViewModel.ExecSQL((Action<QueryResultSetInfo.ExecReturnCode>) (returnCode =>
+      this.ViewModel.ExecSQL(returnCode =>
       {
         // The callback resets the progress bar and reports the return code so the page can switch
         // tabs.
@@ -74,7 +74,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard
         {
           SQLReturnCode = returnCode
         });
-      }));
+      });
     }
 
     private void OnContentChanged(object sender, TextChangedEventArgs e)
