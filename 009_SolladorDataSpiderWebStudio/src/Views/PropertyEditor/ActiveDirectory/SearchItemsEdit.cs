@@ -164,7 +164,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.ActiveDirectory
         {
             // The setting string has the form "names:indexes", e.g. "Name,Mail,Phone:0,2" shows
             // Name and Phone and hides Mail; a value without ":" fails on items[1].
-            string[] items = ((string)itemValueString).Split(new string[] { ":" }, StringSplitOptions.None);
+            string[] items = itemValueString.Split(new string[] { ":" }, StringSplitOptions.None);
             string[] columnItems = items[0].Split(new string[] { "," }, StringSplitOptions.None);
             string[] shownIndex = items[1].Split(new string[] { "," }, StringSplitOptions.None);
             // Every shown entry must be an integer; int.Parse throws on an empty or non-numeric

@@ -164,7 +164,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
                 //toIndices - 5,6,10
                 for (int i = 0, j = fromIndices.Length; i < j; i++)
                 {
-                    var row = (ColumnInfo)selectedColumnList[fromIndices[i]];
+                    var row = selectedColumnList[fromIndices[i]];
                     selectedColumnList.RemoveAt(fromIndices[i]);
                     selectedColumnList.Insert(toIndices[i], row);
                 }
@@ -173,7 +173,7 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor.SQLWizard.ViewModel
             {
                 for (var i = fromIndices.Length - 1; i >= 0; i--)
                 {
-                    var row = (ColumnInfo)selectedColumnList[fromIndices[i]];
+                    var row = selectedColumnList[fromIndices[i]];
                     selectedColumnList.RemoveAt(fromIndices[i]);
                     selectedColumnList.Insert(toIndices[i], row);
                 }
