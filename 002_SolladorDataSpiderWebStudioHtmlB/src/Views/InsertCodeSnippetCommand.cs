@@ -26,12 +26,12 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Views
         /// <summary>
         /// 実行可能性が変更されたときに発生するイベント。
         /// </summary>
-        public event EventHandler CanExecuteChanged = (param0, param1) => { /* No Operation */ };
+        public event EventHandler CanExecuteChanged = (sender, e) => { /* No Operation */ };
 
         /// <summary>
         /// コードスニペットの挿入が要求されたときに発生するイベント。
         /// </summary>
-        public event EventHandler<Framework.Util.EventArgs<string>> InsertCodeSnippetRequested = (param0, param1) => { /* No Operation */ };
+        public event EventHandler<Framework.Util.EventArgs<string>> InsertCodeSnippetRequested = (sender, e) => { /* No Operation */ };
         #endregion
 
         #region Fields

@@ -26,12 +26,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 		/// <summary>
 		/// 컨트롤이 닫히기 바로 전에 발생
 		/// </summary>
-		public event EventHandler Closing = (param0, param1) => {};
+		public event EventHandler Closing = (sender, e) => {};
 
 		/// <summary>
 		/// 컨트롤이 닫힌 후 발생
 		/// </summary>
-		public event EventHandler Closed = (param0, param1) => {};
+		public event EventHandler Closed = (sender, e) => {};
 
 		public CloseableDockTabItem()
 		{
@@ -52,8 +52,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 			}
 
 			// No-op delegates drop all subscribers while keeping each raise free of null checks.
-			Closing = (param0, param1) => {};
-			Closed = (param0, param1) => {};
+			Closing = (sender, e) => {};
+			Closed = (sender, e) => {};
 
 			if (xamDockManager != null)
 			{

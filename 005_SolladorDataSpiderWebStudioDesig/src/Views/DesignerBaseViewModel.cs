@@ -17,7 +17,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views {
 		/// <summary>
 		/// A no-op initial handler lets NotifyPropertyChanged raise the event without a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
 		#region constructor
 		public DesignerBaseViewModel(DesignerContext designerContext) {

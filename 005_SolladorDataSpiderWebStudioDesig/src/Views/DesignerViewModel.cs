@@ -66,8 +66,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
         private AutoBackupProcess autoBackupProcess;
 
         // Events
-        public event EventHandler<EventArgs<ProjectModel>> ProjectClosed = (param0, param1) => { };
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event EventHandler<EventArgs<ProjectModel>> ProjectClosed = (sender, e) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
         #endregion
 
         public DesignerViewModel(StudioContext studioContext, Action callback)
@@ -158,7 +158,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views
 
             // Swapped for a no-op so notifications raised during the teardown below reach no
             // listener.
-            PropertyChanged = (param0, param1) => { };
+            PropertyChanged = (sender, e) => { };
 
             // ObservableCollection.Clear raises Reset with no OldItems, so
             // OnEditorsCollectionChanged returns early and the per-editor removal steps do not run

@@ -16,7 +16,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Project
     public const string KeyLastUpdated = "LastUpdated";
 
     private ProjectModel project;
-    public event EventHandler<EventArgs<bool>> HasErrorChanged = (param0, param1) => { };
+    public event EventHandler<EventArgs<bool>> HasErrorChanged = (sender, e) => { };
     private bool hasError;
 
     public FolderModel ()

@@ -48,8 +48,8 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Debug
         /// check even when nobody has subscribed.
         /// </summary>
         event EventHandler<ChangedVariablesDetectedEventArgs> eventHandler
-             = (param0, param1) => { };
-        event EventHandler executionEvent = (param0, param1) => { }; 
+             = (sender, e) => { };
+        event EventHandler executionEvent = (sender, e) => { }; 
 
         public event EventHandler<ChangedVariablesDetectedEventArgs> ChangedVariablesDetected
         {

@@ -134,7 +134,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
         /// <summary>
         /// The event starts with an empty handler, so raising it needs no null check.
         /// </summary>
-        public event EventHandler<EventArgs<int>> GridCommandExecuted = (param0, param1) => { };
+        public event EventHandler<EventArgs<int>> GridCommandExecuted = (sender, e) => { };
 
         /// <summary>
         ///     Performs additional initialization. Derived class can override this method to add addtional
@@ -326,7 +326,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 
         #endregion
 
-        public event EventHandler IsPspDataFlowVisibleChanged = (param0, param1) => { };
+        public event EventHandler IsPspDataFlowVisibleChanged = (sender, e) => { };
         #endregion
 
         #region PublicMethods
@@ -473,7 +473,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
         /// </summary>
         public void ClearGridCommandExecutedEventHandlers()
         {
-            this.GridCommandExecuted = (param0, param1) => { };
+            this.GridCommandExecuted = (sender, e) => { };
         }
 
         private void AlignLeft()

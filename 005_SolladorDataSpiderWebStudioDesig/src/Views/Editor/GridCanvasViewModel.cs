@@ -7,10 +7,10 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor {
 		/// Starts as a no-op handler so NotifyPropertyChanged can raise it without a null check;
 		/// Dispose swaps it back to drop all subscribers.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
 		public void Dispose() {
-			PropertyChanged = (param0, param1) => { };
+			PropertyChanged = (sender, e) => { };
 			GC.SuppressFinalize(this);
 		}
 

@@ -16,7 +16,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 		/// Starts with an empty handler so NotifyPropertyChanged can raise without a null check.
 		/// Dispose resets it, which drops all subscribers.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => {  };		
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => {  };		
 
 		public const string PropertyIsSelected = "IsSelected";
 
@@ -44,7 +44,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Editor
 			// Clearing empties any menu bound to CommandItems. OnDispose runs after the
 			// subscribers are dropped, so changes it makes raise no notifications.
 			this.commandItems.Clear();
-			this.PropertyChanged = (param0, param1) => {  };		
+			this.PropertyChanged = (sender, e) => {  };		
 
 			this.OnDispose();
 

@@ -26,7 +26,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
 		/// <summary>
 		/// Starts with an empty handler so PropertyChanged can be raised without a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
 		public abstract string Name { get; set; }
 

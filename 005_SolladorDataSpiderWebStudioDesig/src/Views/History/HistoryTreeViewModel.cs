@@ -433,11 +433,11 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.History
         /// These events start with an empty handler, so they are never null and can be raised
         /// without a null check.
         /// </summary>
-        public event EventHandler<Framework.Util.EventArgs<HistoryTreeNode>> SelectedNodeChanged = (param0, param1) => 
+        public event EventHandler<Framework.Util.EventArgs<HistoryTreeNode>> SelectedNodeChanged = (sender, e) => 
         {
 
         };
-        public event EventHandler<Framework.Util.EventArgs<HistoryTreeNode>> HistoryTreeNodeAdded = (param0, param1) => 
+        public event EventHandler<Framework.Util.EventArgs<HistoryTreeNode>> HistoryTreeNodeAdded = (sender, e) => 
         {
 
         };

@@ -103,7 +103,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// <summary>
         /// Starting with an empty delegate lets PropertyChanged be raised without a null check.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         #endregion
 

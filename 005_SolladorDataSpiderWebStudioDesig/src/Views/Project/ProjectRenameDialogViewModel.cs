@@ -37,7 +37,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// <summary>
         /// 검증 오류가 변경되었을 때 발생되는 이벤트.
         /// </summary>
-        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (param0, param1) => { };
+        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (sender, e) => { };
 
         /// <summary>
         /// Dialog

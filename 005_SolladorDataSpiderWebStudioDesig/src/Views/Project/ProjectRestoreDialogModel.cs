@@ -80,7 +80,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// <summary>
         /// PropertyChanged 이벤트.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => {};
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => {};
 
         /// <summary>
         /// PropertyChanged 이벤트를 호출합니다.

@@ -104,7 +104,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Project
         /// <summary>
         /// Occurs when the value of a property changes.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         /// <summary>
         /// Raises the PropertyChanged event.

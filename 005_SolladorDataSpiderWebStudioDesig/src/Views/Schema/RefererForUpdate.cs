@@ -16,7 +16,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Schema
         /// <summary>
         /// プロパティ変更時に呼ばれるイベントです。
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param1, param2) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         /// <summary>
         /// 書き込み可/不可状態を取得/設定します。

@@ -15,7 +15,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {
 		/// <summary>
 		/// The empty default handler lets NotifyPropertyChanged raise without a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => {};
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => {};
 		private string name;
 		private readonly List<PaletteItemSubCategoryViewModel> subCategories = new List<PaletteItemSubCategoryViewModel>();
 		private readonly List<PaletteItemViewModel> paletteItems = new List<PaletteItemViewModel>();

@@ -14,7 +14,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette {
 		/// <summary>
 		/// The empty default handler lets the Label setter raise the event without a null check.
 		/// </summary>
-		public event ValueChangedEventHandler<string> LabelChanged = (param0, param1) => {};
+		public event ValueChangedEventHandler<string> LabelChanged = (sender, e) => {};
 		private readonly List<PaletteItemViewModel> items = new List<PaletteItemViewModel>();
 		private bool editable;
 

@@ -47,7 +47,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.ToolPalette
         /// <summary>
         /// PropertyChanged event.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         /// <summary>
         /// 대표적인 라벨

@@ -11,7 +11,7 @@ namespace Sollador.DataSpider.WebStudio.Views.Controls
 		/// <summary>
 		/// An empty default handler means NotifyPropertyChanged never needs a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => {  };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => {  };
 
 		/// <summary>
 		/// Each setter raises PropertyChanged every time, even when the value is unchanged, so

@@ -148,7 +148,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps
             /// Starts with an empty handler so NotifyPropertyChanged can raise it without a null
             /// check.
             /// </summary>
-            public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+            public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
             /// <summary>
             /// コンストラクタ

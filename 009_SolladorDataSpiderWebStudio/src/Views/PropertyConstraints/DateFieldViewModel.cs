@@ -110,9 +110,9 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
             }
         }
 
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
-        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (param0, param1) => { };
+        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (sender, e) => { };
 
         public IEnumerable GetErrors(string propertyName)
         {

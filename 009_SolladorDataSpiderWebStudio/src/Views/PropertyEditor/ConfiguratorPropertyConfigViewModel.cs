@@ -27,14 +27,14 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyEditor
         private readonly PropertyConfigurator configurator;
         #region InotifyPropertyChanged Members
 
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         #endregion
         #region INotifyDataErrorInfo Members
 
         private readonly Dictionary<string, string[]> errorMessages = new Dictionary<string, string[]>();
 
-        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (param0, param1) => { };
+        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged = (sender, e) => { };
 
         private bool hasError;
 

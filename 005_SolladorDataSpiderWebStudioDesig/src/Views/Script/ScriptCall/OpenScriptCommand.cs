@@ -38,7 +38,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptCall
         /// <summary>
         /// Occurs when changes occur that affect whether the command should execute.
         /// </summary>
-        public event EventHandler CanExecuteChanged = (param1, param2) => { };
+        public event EventHandler CanExecuteChanged = (sender, e) => { };
 
         /// <summary>
         /// Defines the method to be called when the command is invoked.

@@ -154,7 +154,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent
             /// An empty handler is attached from the start, so raising the event never needs a null
             /// check.
             /// </summary>
-            public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+            public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
             public DefaultConfigViewModel(ForeachLoopComponentModel model)
             {
@@ -204,7 +204,7 @@ namespace Sollador.DataSpider.WebStudio.Designer.Views.Script.ScriptComponent
                 get { return new[] { separationPathField, informationField }; }
             }
 
-            public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+            public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
             public XmlDataConfigViewModel(ForeachLoopComponentModel model)
             {

@@ -40,7 +40,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Triggers
         /// <summary>
         /// Task 실행이 완료되면 발생합니다.
         /// </summary>
-        public event System.EventHandler<ExecutionCompletedEventArgs> ExecutionCompleted = (param0, param1) => { };
+        public event System.EventHandler<ExecutionCompletedEventArgs> ExecutionCompleted = (sender, e) => { };
     }
 
     /// <summary>

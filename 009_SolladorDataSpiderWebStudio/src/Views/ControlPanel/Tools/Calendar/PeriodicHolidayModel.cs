@@ -14,12 +14,12 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Calendar {
 		/// <summary>
 		/// Events start with an empty handler so raising them never needs a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 		/// <summary>
 		/// Raised after PropertyChanged so listeners can swap the date or weekday editor with both
 		/// old and new values; it fires even when the value is unchanged.
 		/// </summary>
-		public event EventHandler<ValueChangedEventArgs<bool>> IsDateBaseChanged = (param0, param1) => { };
+		public event EventHandler<ValueChangedEventArgs<bool>> IsDateBaseChanged = (sender, e) => { };
 
 		[Required(ErrorMessageResourceType = typeof(CalendarStrings), ErrorMessageResourceName="HolidayNameRequiredErrorMessage")]
 		public string Name {

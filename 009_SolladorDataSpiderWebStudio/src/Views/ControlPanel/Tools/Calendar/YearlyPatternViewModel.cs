@@ -5,7 +5,7 @@ using static Sollador.DataSpider.WebStudio.Models.Calendar.HolidayPattern;
 
 namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Calendar {
 	public class YearlyPatternViewModel : INotifyPropertyChanged {
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 		private bool isDateBase = true;
 
 		public bool IsDateBase {

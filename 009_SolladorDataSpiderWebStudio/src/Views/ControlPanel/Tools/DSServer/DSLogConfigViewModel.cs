@@ -23,8 +23,8 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {
 		private string logRetentionDescription;
 		private string archiveRetentionDescription;
 
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
-		public event EventHandler ValueChanged = (param0, param1) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
+		public event EventHandler ValueChanged = (sender, e) => { };
 
 		public int LogRetentionPeriod {
 			get { return logRetentionPeriod; }
@@ -127,7 +127,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {
 	/// or saved config.
 	/// </summary>
 	public class DSLogConfigViewModel {
-		public event EventHandler ChangeSaved = (param0, param1) => { };
+		public event EventHandler ChangeSaved = (sender, e) => { };
 
 		private readonly DSLogConfigModel model;
 		private readonly ApplyCommand applyCommand;
@@ -231,7 +231,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {
     }
 
 	public class ApplyCommand : ICommand {
-		public event EventHandler CanExecuteChanged = (param0, param1) => { };
+		public event EventHandler CanExecuteChanged = (sender, e) => { };
 
 		private readonly DSLogConfigViewModel viewModel;
 

@@ -38,9 +38,9 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer
         /// The completion events start with an empty handler, so they can be raised without a null
         /// check even when nobody has subscribed.
         /// </summary>
-        public event EventHandler StartServerCompleted = (param0, param1) => { };
-        public event EventHandler RestartServerCompleted = (param0, param1) => { };
-        public event EventHandler StopServerCompleted = (param0, param1) => { };
+        public event EventHandler StartServerCompleted = (sender, e) => { };
+        public event EventHandler RestartServerCompleted = (sender, e) => { };
+        public event EventHandler StopServerCompleted = (sender, e) => { };
 
         private readonly IFTPServerService ftpServerService;
 
@@ -213,7 +213,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer
     public class StartCommand : ICommand
     {
         private readonly OtherConfigViewModel viewModel;
-        public event EventHandler CanExecuteChanged = (param0, param1) => { };
+        public event EventHandler CanExecuteChanged = (sender, e) => { };
 
         public StartCommand(OtherConfigViewModel viewModel)
         {
@@ -244,7 +244,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer
     public class StopCommand : ICommand
     {
         private readonly OtherConfigViewModel viewModel;
-        public event EventHandler CanExecuteChanged = (param0, param1) => { };
+        public event EventHandler CanExecuteChanged = (sender, e) => { };
 
         public StopCommand(OtherConfigViewModel viewModel)
         {
@@ -273,7 +273,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.FTPServer
     public class RestartCommand : ICommand
     {
         private readonly OtherConfigViewModel viewModel;
-        public event EventHandler CanExecuteChanged = (param0, param1) => { };
+        public event EventHandler CanExecuteChanged = (sender, e) => { };
 
         public RestartCommand(OtherConfigViewModel viewModel)
         {

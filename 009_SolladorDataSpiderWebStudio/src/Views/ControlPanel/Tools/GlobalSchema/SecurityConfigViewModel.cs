@@ -162,7 +162,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.GlobalSchema {
         #endregion
 
         #region INotifyPropertyChanged Members
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
         #endregion
     }
 }

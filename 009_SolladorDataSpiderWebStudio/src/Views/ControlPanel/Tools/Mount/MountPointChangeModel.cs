@@ -91,8 +91,8 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount {
 
         #region INotifyPropertyChanged Members
 
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
-        public event EventHandler Updated = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
+        public event EventHandler Updated = (sender, e) => { };
 
         private void NotifyPropertyChanged(String propertyName) {
             PropertyChanged(this, new PropertyChangedEventArgs(propertyName));

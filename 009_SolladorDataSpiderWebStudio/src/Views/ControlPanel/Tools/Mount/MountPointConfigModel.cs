@@ -125,9 +125,9 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.Mount {
         #endregion
         #region NotifyPropertyChanged
 
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
-        public event EventHandler Updated = (param0, param1) => { };
-        public event EventHandler<MountTypeChangedEventArgs> MountTypeChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
+        public event EventHandler Updated = (sender, e) => { };
+        public event EventHandler<MountTypeChangedEventArgs> MountTypeChanged = (sender, e) => { };
 
         private void NotifyPropertyChanged(String propertyName) {
             PropertyChanged(this, new PropertyChangedEventArgs(propertyName));

@@ -51,7 +51,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
     /// The empty default handler lets the event be raised without a null check when nobody has
     /// subscribed.
     /// </summary>
-    public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+    public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
     
     private void  NotifyPropertyChanged(string propertyName)
     {

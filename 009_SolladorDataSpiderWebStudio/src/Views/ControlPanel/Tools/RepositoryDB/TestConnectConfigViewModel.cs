@@ -14,7 +14,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
   /// </summary>
   public class TestConnectConfigViewModel : StudioBaseViewModel
   {
-    public event EventHandler UpdateCompleted = (param0, param1) => { };
+    public event EventHandler UpdateCompleted = (sender, e) => { };
     
     public TestConnectConfigViewModel(StudioContext context) : base(context)
     {
@@ -114,7 +114,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.RepositoryDB
       }
     }
 
-    public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+    public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
     
     private void NotifyPropertyChanged(string propertyName)
     {

@@ -19,8 +19,8 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.ScriptRunnerSQS
   /// </summary>
   public class GeneralConfigViewModel : StudioBaseViewModel
   {
-    public event EventHandler UpdateCompleted = (param0, param1) => { };
-    public event EventHandler<TestConnectCompletedEventArgs> TestConnectCompleted = (param0, param1) => { };
+    public event EventHandler UpdateCompleted = (sender, e) => { };
+    public event EventHandler<TestConnectCompletedEventArgs> TestConnectCompleted = (sender, e) => { };
 
     public GeneralConfigViewModel(StudioContext studioContext) : base(studioContext)
     {

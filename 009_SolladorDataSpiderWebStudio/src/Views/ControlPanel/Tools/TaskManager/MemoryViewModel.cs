@@ -33,7 +33,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
         /// <summary>
         /// ガベージコレクション完了通知イベントです。
         /// </summary>
-        public event EventHandler GcCompleted = (param0, param1) => { };
+        public event EventHandler GcCompleted = (sender, e) => { };
 
         /// <summary>
         /// 情報でビューモデルを更新します。

@@ -49,7 +49,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
         /// <summary>
         /// 実行中一覧再取得通知イベントです。
         /// </summary>
-        public event EventHandler ExecutionInfosReloaded = (param0, param1) => { };
+        public event EventHandler ExecutionInfosReloaded = (sender, e) => { };
 
         /// <summary>
         /// 最大実行数を設定します。

@@ -36,7 +36,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
         /// <summary>
         /// セッションリスト再取得通知イベントです。
         /// </summary>
-        public event EventHandler SessionInfosReloaded = (param0, param1) => { };
+        public event EventHandler SessionInfosReloaded = (sender, e) => { };
 
         /// <summary>
         /// セッションを強制終了します。

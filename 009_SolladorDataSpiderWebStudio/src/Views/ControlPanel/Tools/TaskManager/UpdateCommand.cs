@@ -13,7 +13,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.TaskManager
         /// <summary>
         /// このコマンドの実行可否が変化したときに発生します。
         /// </summary>
-        public event EventHandler CanExecuteChanged = (param0, param1) => { };
+        public event EventHandler CanExecuteChanged = (sender, e) => { };
         
         /// <summary>
         /// UpdateCommandクラスのインスタンスを生成します。

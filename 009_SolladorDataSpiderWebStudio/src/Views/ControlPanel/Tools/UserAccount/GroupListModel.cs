@@ -15,7 +15,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
         /// <summary>
         /// Property が変更されたときに発生します。
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         /// <summary>
         /// サーバからのMODELに変換して保存する

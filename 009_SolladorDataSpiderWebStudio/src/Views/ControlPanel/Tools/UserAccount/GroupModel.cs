@@ -37,7 +37,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
         /// <summary>
         /// Starts with an empty handler so raising the event never needs a null check.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         public GroupModel()
         {

@@ -12,7 +12,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 		/// <summary>
 		/// An empty default handler lets NotifyUpdated raise the event without a null check.
 		/// </summary>
-		public event System.EventHandler<System.EventArgs> Updated = (param0, param1) => {  };
+		public event System.EventHandler<System.EventArgs> Updated = (sender, e) => {  };
 
 		public GroupViewModel(StudioContext studioContext)
 			: base(studioContext)

@@ -32,7 +32,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 		/// <summary>
 		/// An empty default handler lets ResetPassword raise the event without a null check.
 		/// </summary>
-		public event EventHandler<PasswordResetCompletedEventArgs> PasswordResetCompleted = (param0, param1) => {  };
+		public event EventHandler<PasswordResetCompletedEventArgs> PasswordResetCompleted = (sender, e) => {  };
 
 		public PasswordResetViewModel()
 		{
@@ -103,7 +103,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
 		/// <summary>
 		/// An empty default handler means NotifyPropertyChanged never needs a null check.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => {  };
+		public event PropertyChangedEventHandler PropertyChanged = (sender, e) => {  };
 
 		private string currentPassword;
 		private string newPassword;

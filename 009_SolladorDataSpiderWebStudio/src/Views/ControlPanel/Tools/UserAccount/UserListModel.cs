@@ -12,7 +12,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
         private List<UserModel> users = new List<UserModel>();
         private UserModel selectedUser;
 
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         /// <summary>
         /// Builds a fresh list and replaces Users as a whole, so bindings see a single change

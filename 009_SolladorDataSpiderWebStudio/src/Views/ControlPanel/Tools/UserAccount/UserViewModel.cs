@@ -14,7 +14,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.UserAccount
         private readonly UserListModel userListModel;
         private readonly IUserService userService;
 
-        public event EventHandler<EventArgs> Updated = (param0, param1) => { };
+        public event EventHandler<EventArgs> Updated = (sender, e) => { };
 
         public UserViewModel(StudioContext context) : base(context)
         {

@@ -99,7 +99,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Projects.Download
         /// The empty default handler means PropertyChanged is never null, so NotifyPropertyChanged
         /// can raise it without a null check.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (param0, param1) =>
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) =>
                                                                        {
                                                                        };
 

@@ -22,7 +22,7 @@ namespace Sollador.DataSpider.WebStudio.Views.MyApps.Services.Property
         /// Initialised to an empty handler so raising Closed never needs a null check, even when no
         /// one has subscribed.
         /// </summary>
-        public event EventHandler<FilePropertyClosedEventArgs> Closed = (param0, param1) => { };
+        public event EventHandler<FilePropertyClosedEventArgs> Closed = (sender, e) => { };
 
         /// <summary>
         /// Set once any apply has been requested; it is reported in Closed so the caller knows
