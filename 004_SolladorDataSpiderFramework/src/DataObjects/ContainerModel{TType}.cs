@@ -64,15 +64,20 @@ namespace Sollador.DataSpider.Framework.DataObjects {
 		public override void OnDispose() {
 			base.OnDispose();
 
+			ClearChildModelHandlers();
+
+			GC.SuppressFinalize(this);
+		}
+
+		private void ClearChildModelHandlers() {
 			ChildModelAdding = (a, b) => { };
 			ChildModelRemoving = (a, b) => { };
 			ChildModelMoving = (a, b) => { };
 			ChildModelAdded = (a, b) => { };
 			ChildModelRemoved = (a, b) => { };
 			ChildModelMoved = (a, b) => { };
-
-			GC.SuppressFinalize(this);
 		}
+
 		public TType this[int index] {
 			get { return children[index]; }
 		}
@@ -232,12 +237,7 @@ namespace Sollador.DataSpider.Framework.DataObjects {
 			target.children = new List<TType>();
 
 			// The copy starts with no child event subscribers of its own.
-			target.ChildModelAdding = (a, b) => { };
-			target.ChildModelRemoving = (a, b) => { };
-			target.ChildModelMoving = (a, b) => { };
-			target.ChildModelAdded = (a, b) => { };
-			target.ChildModelRemoved = (a, b) => { };
-			target.ChildModelMoved = (a, b) => { };
+			target.ClearChildModelHandlers();
 
 			foreach(var child in children) {
 				// Each child is copied and added through Add, so the copies get this container as
