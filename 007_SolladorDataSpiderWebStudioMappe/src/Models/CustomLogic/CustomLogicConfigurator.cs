@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using System.Runtime.CompilerServices;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Assertion;
@@ -31,11 +30,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
         /// GetDefinitionId and SetDefinitionId expect it to hold a SimpleProperty.
         /// </summary>
         public const string KeyDefinitionId = "definitionId";
-
-        /// <summary>
-        /// Definition currently placed by each icon, read by its single removal handler.
-        /// </summary>
-        private static readonly ConditionalWeakTable<LogicModel, object[]> currentDefinitions = new ConditionalWeakTable<LogicModel, object[]>();
 
         public LogicModel CreateLogicModel(MappingDocumentModel mapping, string id)
         {
@@ -91,7 +85,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
 
         /// <summary>
         /// Runs each time the definitionId property changes, so handlers registered here pile up on
-        /// the definition with each change.
+        /// the definition and its container with each change.
         /// </summary>
         public void ConfigureInputTypes(LogicModel logicModel)
         {
@@ -104,14 +98,6 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             // throws InvalidCastException.
             var definitions = (CustomLogicDefinitions)logicModel.MappingDocumentModel.Project.CustomLogicDefinitions;
             var definition = definitions.GetDefinitionByID(GetDefinitionId(logicModel));
-            object[] current;
-            bool registered = currentDefinitions.TryGetValue(logicModel, out current);
-            if (!registered)
-            {
-                current = new object[1];
-                currentDefinitions.Add(logicModel, current);
-            }
-            current[0] = definition;
 
             // CastomLogicDefinitionがある場合
             if (definition != null)
@@ -150,19 +136,16 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             }
 
             // モデルの削除を検知したらアイコンに HasError を立てる
-            if (!registered)
-            {
             definitions.ChildModelRemoved += (s, e) =>
             {
-                // When definition is null, no removed definition matches, so this handler never
-                // fires.
-                if (e.Target == current[0])
+                // Compared with the ID the icon holds when the definition goes, so a definition
+                // the icon has since left does not mark it.
+                if (e.Target.ID == GetDefinitionId(logicModel))
                 {
                     logicModel.HasError = true;
                     logicModel.IsModified = true;
                 }
             };
-            }
         }
 
         /// <summary>
