@@ -67,24 +67,8 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
             if (Deployment.Current.Dispatcher.CheckAccess())
                 throw new InvalidOperationException("PostCommandSync cannot be called from UI Thread.");
 
-            Response response = null;
-            Exception error = null;
-            AutoResetEvent wait = new AutoResetEvent(false);
             Assert.IsTrue(uri.Split('/').Length == 1, "uri must not contain slash");
-            CommandExecutor.PostAync(
-                new Uri(uri, UriKind.Relative),
-                XmlSerializer.Serialize(request, userName), resultInfo => {
-                    try {
-                        PostCommandResultHandler(resultInfo, res => { response = res; }, false, false);
-                    } catch (Exception e) {
-                        error = e;
-                    } finally {
-                        wait.Set();
-                    }
-                });
-            wait.WaitOne();
-            if (error != null)
-                throw error;
+            Response response = PostAndWait(uri, XmlSerializer.Serialize(request, userName));
 
             // A communication error is recognised from the synthetic "CommunicationError" result
             // added by PostCommandResultHandler.
@@ -188,6 +172,30 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
                     throw CreateServerError(response);
             }
             callback(response);
+        }
+
+        /// <summary>
+        /// Posts the body through CommandExecutor and blocks until its response is read. Both error
+        /// kinds are left inside the Response; a body that is not XML is rethrown here, after the
+        /// wait has ended.
+        /// </summary>
+        private static Response PostAndWait(string uri, string body) {
+            Response response = null;
+            Exception error = null;
+            AutoResetEvent wait = new AutoResetEvent(false);
+            CommandExecutor.PostAync(new Uri(uri, UriKind.Relative), body, resultInfo => {
+                try {
+                    PostCommandResultHandler(resultInfo, res => { response = res; }, false, false);
+                } catch (Exception e) {
+                    error = e;
+                } finally {
+                    wait.Set();
+                }
+            });
+            wait.WaitOne();
+            if (error != null)
+                throw error;
+            return response;
         }
 
         #endregion
@@ -365,21 +373,7 @@ namespace Sollador.DataSpider.WebStudio.Models.Communication {
             if (Deployment.Current.Dispatcher.CheckAccess())
                 throw new InvalidOperationException("PostResourceSync cannot be called from UI Thread.");
 
-            Response response = null;
-            Exception error = null;
-            AutoResetEvent wait = new AutoResetEvent(false);
-            CommandExecutor.PostAync(new Uri(uri, UriKind.Relative), text, a => {
-                try {
-                    PostCommandResultHandler(a, res => { response = res; }, false, false);
-                } catch (Exception e) {
-                    error = e;
-                } finally {
-                    wait.Set();
-                }
-            });
-            wait.WaitOne();
-            if (error != null)
-                throw error;
+            Response response = PostAndWait(uri, text);
 
             // Unlike PostCommandSync, both error kinds always throw here.
             if (HasCommunicationError(response)) {
