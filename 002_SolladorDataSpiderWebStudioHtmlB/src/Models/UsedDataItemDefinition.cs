@@ -36,6 +36,11 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
         /// </summary>
         internal string[] ColumnKeys { get; private set; }
 
+        /// <summary>
+        /// Makes the used data item of one match, whose values fill one row of the table.
+        /// </summary>
+        internal System.Func<Match, IUsedDataItem> CreateItem { get; private set; }
+
         private static readonly string PrefixScriptVariable = "script";
         private static readonly string PrefixDataComponent = "component";
         private static readonly string PrefixStartComponent = "start";
@@ -61,7 +66,8 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
         {
             Key = "KEY_USED_DATA_COMPONENT",
             Regex = DataVariableRegex,
-            ColumnKeys = new string[] { "KEY_USED_DATA_COMPONENT_NAME", "KEY_USED_DATA_COMPONENT_NAME_COMPILED" }
+            ColumnKeys = new string[] { "KEY_USED_DATA_COMPONENT_NAME", "KEY_USED_DATA_COMPONENT_NAME_COMPILED" },
+            CreateItem = match => new UsedDataComponent(match)
         };
 
         public static UsedDataItemDefinition UsedScriptVariableDefinition = new UsedDataItemDefinition()
@@ -72,7 +78,8 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
                 "KEY_USED_SCRIPT_VARIABLE_NAME",
                 "KEY_USED_SCRIPT_VARIABLE_NAME_COMPILED",
                 "KEY_USED_SCRIPT_VARIABLE_VALUE"
-            }
+            },
+            CreateItem = match => new UsedDataVariable(UsedScriptVariableDefinition, match, "compiled_scriptName")
         };
 
         public static UsedDataItemDefinition UsedPropertyVariableDefinition = new UsedDataItemDefinition()
@@ -83,7 +90,8 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
                 "KEY_USED_COMPONENT_PROPERTY_NAME",
                 "KEY_USED_COMPONENT_PROPERTY_NAME_COMPILED",
                 "KEY_USED_COMPONENT_PROPERTY_VALUE"
-            }
+            },
+            CreateItem = match => new UsedDataVariable(UsedPropertyVariableDefinition, match, "compiled_propertyName")
         };
 
         /// <summary>

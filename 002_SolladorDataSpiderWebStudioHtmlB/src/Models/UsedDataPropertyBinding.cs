@@ -33,7 +33,7 @@ namespace Sollador.DataSpider.WebStudio.HtmlBuilder.Models
             // two rows.
             foreach (Match mc in definition.Regex.Matches(velocityTemplate))
             {
-                item = new UsedDataComponent(mc);
+                item = definition.CreateItem(mc);
                 // The row count so far is used as the index, which numbers compiled names 0, 1, 2
                 // in match order.
                 newValues.Add(item.CreateColumnValues(newValues.Count));

@@ -55,8 +55,10 @@ namespace WebStudio.Tests.HtmlBuilder
             {
                 var configurator = NewConfigurator(server);
 
-                NewBindings(configurator)(
-                    "<p>$component.in1.rows</p><p>${script.x} $script.count}</p>" +
+                Action<string> edit = NewBindings(configurator);
+                edit("<p>$component.in1.rows</p><p>${script.x} $script.count}</p>" +
+                    "<p>$property.comp1.timeout, $component.in2.getText()「$component.in1」</p>");
+                edit("<p>$component.in1.rows</p><p>$script.count</p>" +
                     "<p>$property.comp1.timeout, $component.in2.getText()「$component.in1」</p>");
 
                 Assert.Equal(new[]
@@ -65,8 +67,8 @@ namespace WebStudio.Tests.HtmlBuilder
                     new[] { "in2", "compiled_compName1" },
                     new[] { "in1", "compiled_compName2" },
                 }, Table(configurator, "KEY_USED_DATA_COMPONENT").Values);
-                Assert.Equal(new[] { new[] { "count", "compiled_compName0" } }, Table(configurator, "USED_SCRIPT_VARIABLE").Values);
-                Assert.Equal(new[] { new[] { "comp1", "compiled_compName0" } }, Table(configurator, "USED_COMPONENT_PROPERTY").Values);
+                Assert.Equal(new[] { new[] { "count", "compiled_scriptName0", "${count}" } }, Table(configurator, "USED_SCRIPT_VARIABLE").Values);
+                Assert.Equal(new[] { new[] { "comp1.timeout", "compiled_propertyName0", "${comp1:timeout}" } }, Table(configurator, "USED_COMPONENT_PROPERTY").Values);
             }
         }
 
