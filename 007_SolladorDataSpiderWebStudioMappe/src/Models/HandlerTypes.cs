@@ -4,7 +4,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
 {
     /// <summary>
     /// Maps handler type names from the server to HandlerType. An unknown name throws
-    /// KeyNotFoundException, and both "none" and "node" give HandlerType.Node.
+    /// KeyNotFoundException.
     /// </summary>
     public static class HandlerTypes
     {
@@ -19,7 +19,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models
         {
             name2TypeTable = new Dictionary<string, HandlerType>
             {
-                {"none", HandlerType.Node},
+                {"none", HandlerType.None},
                 {"loop", HandlerType.Loop},
                 {"loop_base", HandlerType.LoopBase},
                 {"key", HandlerType.Key},

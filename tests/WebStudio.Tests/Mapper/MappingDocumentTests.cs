@@ -210,5 +210,14 @@ namespace WebStudio.Tests.Mapper
             Assert.Same(loop, line.InputLoopLink.InputSource);
             Assert.Same(second, line.InputDataLink);
         }
+
+        [Theory]
+        [InlineData("none", HandlerType.None)]
+        [InlineData("node", HandlerType.Node)]
+        [InlineData("loop_base", HandlerType.LoopBase)]
+        public void AHandlerTypeNameFromTheServerGivesItsType(string name, HandlerType type)
+        {
+            Assert.Equal(type, HandlerTypes.GetHandlerType(name));
+        }
     }
 }
