@@ -129,6 +129,9 @@ namespace WebStudio.Tests.Mapper
             CustomLogicConfigurator.SetDefinitionId(stray, "d3");
             Assert.False(stray.HasError);
             CustomLogicConfigurator.SetDefinitionId(stray, "d4");
+            // and a definition it left no longer changes its inputs
+            solo.Mapping.AddInputHandler(new CustomLogicHandlerModel(MappingIOModel.InputOutput.Input) { Name = "only" });
+            Assert.Empty(stray.InputTypes);
             definitions.RemoveDefinition(solo);
             Assert.False(stray.HasError);
 

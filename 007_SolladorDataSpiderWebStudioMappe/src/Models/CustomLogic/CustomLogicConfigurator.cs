@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
+using System.Runtime.CompilerServices;
 using Sollador.DataSpider.WebStudio.Models.Properties;
 using Sollador.DataSpider.Framework.DataObjects;
 using Sollador.DataSpider.Framework.Assertion;
@@ -30,6 +31,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
         /// GetDefinitionId and SetDefinitionId expect it to hold a SimpleProperty.
         /// </summary>
         public const string KeyDefinitionId = "definitionId";
+
+        /// <summary>
+        /// Detaches, for each icon, the handlers that its last ConfigureInputTypes attached.
+        /// </summary>
+        private static readonly ConditionalWeakTable<LogicModel, Action> detachHandlers = new ConditionalWeakTable<LogicModel, Action>();
 
         public LogicModel CreateLogicModel(MappingDocumentModel mapping, string id)
         {
@@ -84,8 +90,8 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
         public event EventHandler Loaded;
 
         /// <summary>
-        /// Runs each time the definitionId property changes, so handlers registered here pile up on
-        /// the definition and its container with each change.
+        /// Runs each time the definitionId property changes; the handlers the previous run attached
+        /// to the definition and its container are detached first.
         /// </summary>
         public void ConfigureInputTypes(LogicModel logicModel)
         {
@@ -98,6 +104,13 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             // throws InvalidCastException.
             var definitions = (CustomLogicDefinitions)logicModel.MappingDocumentModel.Project.CustomLogicDefinitions;
             var definition = definitions.GetDefinitionByID(GetDefinitionId(logicModel));
+            Action detach;
+            if (detachHandlers.TryGetValue(logicModel, out detach))
+            {
+                detach();
+            }
+            ContainerModelHandler<CustomLogicHandlerModel> handlerAdded = null, handlerRemoved = null;
+            EventHandler<ModifiedChangedEventArgs> modifiedChanged = null;
 
             // CastomLogicDefinitionがある場合
             if (definition != null)
@@ -113,11 +126,11 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
                 // 入力マッピングに変更があった場合、デザインを更新
                 // NOTE: 実装を見ると最もシンプルだったので、現状 definition.Mapping.InputHandlers で更新を見ている
                 //       しかしデザイナ/ロジックの更新指針を統一させる場合には、見なおした方がよいだろう
-                definition.Mapping.InputHandlers.ChildModelAdded += (s, e) => logicModel.InputTypes = definition.Mapping.InputHandlers.Children.Convert(handler => HandlerType.String);
+                definition.Mapping.InputHandlers.ChildModelAdded += handlerAdded = (s, e) => logicModel.InputTypes = definition.Mapping.InputHandlers.Children.Convert(handler => HandlerType.String);
                 // Removes only the input at the removed index, keeping the icon's other inputs in
                 // step with the handler list.
-                definition.Mapping.InputHandlers.ChildModelRemoved += (s, e) => logicModel.RemoveInputHandler(e.Index);
-                definition.ModifiedChanged += (s, e) =>
+                definition.Mapping.InputHandlers.ChildModelRemoved += handlerRemoved = (s, e) => logicModel.RemoveInputHandler(e.Index);
+                definition.ModifiedChanged += modifiedChanged = (s, e) =>
                 {
                     // Only a change to modified marks the icon; a definition becoming unmodified
                     // leaves the icon's flag as it is.
@@ -136,7 +149,7 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
             }
 
             // モデルの削除を検知したらアイコンに HasError を立てる
-            definitions.ChildModelRemoved += (s, e) =>
+            ContainerModelHandler<CustomLogicDefinition> definitionRemoved = (s, e) =>
             {
                 // Compared with the ID the icon holds when the definition goes, so a definition
                 // the icon has since left does not mark it.
@@ -146,6 +159,17 @@ namespace Sollador.DataSpider.WebStudio.Mapper.Models.CustomLogic
                     logicModel.IsModified = true;
                 }
             };
+            definitions.ChildModelRemoved += definitionRemoved;
+            detachHandlers.AddOrUpdate(logicModel, () =>
+            {
+                definitions.ChildModelRemoved -= definitionRemoved;
+                if (definition != null)
+                {
+                    definition.Mapping.InputHandlers.ChildModelAdded -= handlerAdded;
+                    definition.Mapping.InputHandlers.ChildModelRemoved -= handlerRemoved;
+                    definition.ModifiedChanged -= modifiedChanged;
+                }
+            });
         }
 
         /// <summary>
