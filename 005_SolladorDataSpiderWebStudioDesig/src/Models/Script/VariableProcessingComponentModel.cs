@@ -109,13 +109,12 @@ namespace Sollador.DataSpider.WebStudio.Designer.Models.Script
             var inputConstraints = new List<IOValueConstraint>(ComponentModelUtil.StandardInputConstraints);
             var outputConstraints = new List<IOValueConstraint>(ComponentModelUtil.StandardOutputConstraints);
 
-            // The XML input port is gated by HasXmlOutput and the output port by HasXmlInput,
-            // crossed over as written.
-            if (HasXmlOutput)
+            // The XML input port is gated by HasXmlInput and the output port by HasXmlOutput.
+            if (HasXmlInput)
             {
                 inputConstraints.Add(new IOValueConstraint("main_data", IoType.Xml));
             }
-            if (HasXmlInput)
+            if (HasXmlOutput)
             {
                 outputConstraints.Add(new IOValueConstraint("main_data", IoType.Xml));
             }
