@@ -64,6 +64,21 @@ namespace WebStudio.Tests.Designer
         }
 
         [Fact]
+        public void AComponentIsCopiedWithAnOutputSchemaBoundToNothing()
+        {
+            using var server = new StudioServer();
+            var context = DesignerFixture.NewContext(server);
+            var script = DesignerFixture.NewScript(context);
+            var stop = DesignerFixture.Add(script, "BreakComponent", "stop");
+            stop.SetBoundOutputSchemaModel("main_data", null);
+
+            var copy = stop.Copy(script);
+
+            Assert.True(copy.BoundOutputSchemaModelExists("main_data"));
+            Assert.Null(copy.GetBoundOutputSchemaModel("main_data"));
+        }
+
+        [Fact]
         public void ARenamedComponentIsRenamedOnlyBeforeTheColonOfAReference()
         {
             Assert.Equal("x:db2", ComponentModelUtil.ReplaceIdentifiableName("db:db2", "db", "x"));

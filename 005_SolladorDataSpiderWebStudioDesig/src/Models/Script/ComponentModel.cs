@@ -116,7 +116,7 @@ using Sollador.DataSpider.Framework.Util;
             }
             copy.boundOutputSchemaModels = new Dictionary<string, object>();
             foreach (var key in boundOutputSchemaModels.Keys) {
-                copy.boundOutputSchemaModels.Add(key, ((DataModel)boundOutputSchemaModels[key]).Copy());
+                copy.boundOutputSchemaModels.Add(key, boundOutputSchemaModels[key] == null ? null : ((DataModel)boundOutputSchemaModels[key]).Copy());
             }
 
             // Script stays null after copying; the caller must attach the copy to a script. Setup
