@@ -86,6 +86,8 @@ namespace Infragistics.Controls.Layouts
                 case XamDockPaneCommand.Activate:
                     return new Primitives.ActivateCommand();
 
+                // Close is the pane close button's command: HideCommand closes the pane.
+                case XamDockPaneCommand.Close:
                 case XamDockPaneCommand.Hide:
                     return new Primitives.HideCommand();
 
