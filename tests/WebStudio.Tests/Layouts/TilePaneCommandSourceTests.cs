@@ -6,7 +6,7 @@ namespace WebStudio.Tests.Layouts
 {
     // The dock manager's and tile view's other rules act on WPF controls (panes, tiles, the
     // keyboard) and their assemblies carry WPF theme attributes, so only this source's parameter
-    // rule runs here without WPF.
+    // and command rules run here without WPF.
     public class TilePaneCommandSourceTests
     {
         [Fact]
@@ -17,6 +17,7 @@ namespace WebStudio.Tests.Layouts
             source.Parameter = "setmaximized";
 
             Assert.Null(source.Parameter);
+            Assert.IsType<Infragistics.Controls.Lists.Primitives.MaximizeCommand>(source.Command);
         }
 
         [Fact]
