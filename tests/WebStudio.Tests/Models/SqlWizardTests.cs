@@ -108,6 +108,11 @@ namespace WebStudio.Tests.Models
                 "WHERE\n\tA.CUSTOMER_ID = B.ID AND\n\tA.STATUS ='open' OR\n\tA.ID >=?{from}\nORDER BY\n\tA.ID DESC\n",
                 SQLStatementGenerateUtil.GenerateStatement(Select(true)));
 
+            // Grouping columns come before the ordering, as SQL requires.
+            SQLWizardModel grouped = Select(true);
+            grouped.GroupByList.Add(new ColumnInfo(grouped.SelectedTableList[0], "ID"));
+            Assert.EndsWith("A.ID >=?{from}\nGROUP BY\n\tA.ID\nORDER BY\n\tA.ID DESC\n", SQLStatementGenerateUtil.GenerateStatement(grouped));
+
             // Writing statements, edited from an existing one.
             var model = new SQLWizardModel(WizardMode.Write, "DELETE FROM ORDERS", Database(false), () => { });
             Assert.Equal(EditMode.Edit, model.SqlEditMode);

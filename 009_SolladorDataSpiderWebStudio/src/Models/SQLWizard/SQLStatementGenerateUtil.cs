@@ -163,17 +163,17 @@ namespace Sollador.DataSpider.WebStudio.Models.SQLWizard
             /// <returns>Selectステートメント</returns>
             public override string GenerateStatement()
             {
-                // The clauses are appended in a fixed order, and ORDER BY is emitted before GROUP
-                // BY. Every clause except FROM returns an empty string when it has nothing to add.
-                // FROM is always written, even when there are no tables.
+                // The clauses are appended in a fixed order, and GROUP BY is emitted before ORDER
+                // BY, as SQL requires. Every clause except FROM returns an empty string when it has
+                // nothing to add. FROM is always written, even when there are no tables.
                 StringBuilder sb = new StringBuilder(512);
 
                 sb.Append(CreateSelectPhrase());
                 sb.Append(CreateFromPhrase());
                 sb.Append(CreateJoinPhrase());
                 sb.Append(CreateWherePhrase());
-                sb.Append(CreateOrderByPhrase());
                 sb.Append(CreateGroupByPhrase());
+                sb.Append(CreateOrderByPhrase());
 
                 return sb.ToString();
             }
