@@ -143,7 +143,9 @@ namespace Sollador.DataSpider.WebStudio.Models.ExecLog {
 
 		/// <summary>
 		/// Sub-conditions that are null are left out, and the parser treats a missing child param
-		/// as null, so this round-trips with ToSearchCondition.
+		/// as null. The read and matched ids are not written: the server keeps them (addReadId,
+		/// its own search) and adds them to the condition it answers with, which is what
+		/// ToSearchCondition reads.
 		/// </summary>
 		public static Param ToConditionParam(SearchCondition condition) {
 			var conditionParam = new Param("condition").Attr("name", condition.Name);
