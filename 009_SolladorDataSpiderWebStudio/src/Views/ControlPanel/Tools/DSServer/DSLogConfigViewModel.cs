@@ -159,9 +159,9 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {
 
 		public bool IsLogRetentionPeriodValid {
 			get {
-				// The log period only counts as invalid while deletion is on; the archive check
-				// below depends on archiving instead.
-				if (!model.IsLogDeleteEnabled) {
+				// The log period only counts as invalid while archiving is on (the flag that lets it
+				// be edited); the archive check below depends on deletion instead.
+				if (!model.IsLogArchiveEnabled) {
 					return true;
 				}
 				return validationService.GetErrors("Model.LogRetentionPeriod").Count == 0;
@@ -170,7 +170,7 @@ namespace Sollador.DataSpider.WebStudio.Views.ControlPanel.Tools.DSServer {
 
 		public bool IsArchiveRetentionPeriodValid {
 			get {
-				if (!model.IsLogArchiveEnabled) {
+				if (!model.IsLogDeleteEnabled) {
 					return true;
 				}
 				return validationService.GetErrors("Model.ArchiveRetentionPeriod").Count == 0;
