@@ -64,8 +64,8 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 			else if (typeof(TColumn).Equals(typeof(DataGridColumn)))
 			{
 				// The template is built once per provider, but XamlReader.Parse runs each time
-				// ColumnProvider is called, so every column gets its own DataTemplate instances; the
-				// same checkbox shows the cell whether or not it is being edited.
+				// ColumnProvider is called, so every column gets its own DataTemplate instance; with no
+				// editing template, the grid shows the same checkbox while a cell is being edited.
 				var cellTemplate = new System.Text.StringBuilder();
 				cellTemplate.AppendLine("<DataTemplate xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">");
 				// Braces are doubled so AppendFormat emits literal XAML binding braces; the
@@ -81,9 +81,6 @@ namespace Sollador.DataSpider.WebStudio.Views.PropertyConstraints
 						return new DataGridTemplateColumn
 						{
 							CellTemplate = (
-								System.Windows.DataTemplate)
-								System.Windows.Markup.XamlReader.Parse(cellTemplate.ToString()),
-							CellEditingTemplate = (
 								System.Windows.DataTemplate)
 								System.Windows.Markup.XamlReader.Parse(cellTemplate.ToString()),
 							ClipboardContentBinding = new Binding(string.Format("[{0}]", column.Key))
