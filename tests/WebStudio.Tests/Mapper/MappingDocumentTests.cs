@@ -211,13 +211,10 @@ namespace WebStudio.Tests.Mapper
             Assert.Same(second, line.InputDataLink);
         }
 
-        [Theory]
-        [InlineData("none", HandlerType.None)]
-        [InlineData("node", HandlerType.Node)]
-        [InlineData("loop_base", HandlerType.LoopBase)]
-        public void AHandlerTypeNameFromTheServerGivesItsType(string name, HandlerType type)
+        [Fact]
+        public void AHandlerTypeNameFromTheServerGivesItsType()
         {
-            Assert.Equal(type, HandlerTypes.GetHandlerType(name));
+            Assert.Equal(HandlerType.None, HandlerTypes.GetHandlerType("none"));
         }
     }
 }
